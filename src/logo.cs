@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class logo : MonoBehaviour {
+
+	private int mpfcount;
+	void Update () {
+	mpfcount ++;
+	// The first frame is skipped so the animation has started before isPlaying is checked.
+	if(mpfcount>1 && !animation.isPlaying)
+	{
+	//播放结束后销毁游戏对象
+	Destroy(this.gameObject);
+	//载入首页，主程序
+		UIMidlt.myMidlt.LoadHome();
+	}
+	}
+}
