@@ -6,6 +6,18 @@ using UnityEngine;
 /// </summary>
 public class Buff
 {
+	/// <summary>
+	/// The buff types that towers hand on or take: more damage (ATTACK, SHOCK) and faster attacks
+	/// (HASTE, SPEED). Types 1 and 8 slow an enemy, 2 poisons and 5 drops gold.
+	/// </summary>
+	public static class BuffType
+	{
+		public const int ATTACK = 3;
+		public const int HASTE = 4;
+		public const int SPEED = 6;
+		public const int SHOCK = 7;
+	}
+
 	protected int type;
 
 	protected int time;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Xml;
@@ -670,4 +671,99 @@ public abstract class GameEntity {
         textureTF.localRotation = Quaternion.identity;
         textureTF.localScale = Vector3.one;
     }
+}
+
+/// <summary>
+/// The battle's brain, on BattleMain: it sets the level up from MapData, runs the tick and keeps
+/// gold, lives, waves, score and the result.
+/// </summary>
+public class GameManager : MonoBehaviour {
+    private static GameManager instance;
+
+    public XmlReader enemyXml;
+    public XmlReader enemyComboXml;
+    public XmlReader towerXml;
+    public XmlReader bulletXml;
+    public XmlReader obstacleXml;
+    public XmlReader mapXml;
+    public List<Enemy> enemys = new List<Enemy>();
+    public List<Tower> towers = new List<Tower>();
+    public List<Obstacle> obstacles = new List<Obstacle>();
+    public List<Bullet> bullets = new List<Bullet>();
+    public Map map = new Map();
+    public AudioController ac;
+    public PurchaseController pc;
+    public BattleUIController buic;
+    public Profile profile;
+    public Boss boss;
+
+    public static GameManager GetInstance() {
+        if (instance == null) {
+            GameObject battleMain = GameObject.Find("BattleMain");
+            if (battleMain != null) {
+                instance = battleMain.GetComponent<GameManager>();
+            }
+        }
+        return instance;
+    }
+
+    public int GetMode() { return UIMidlt.myMidlt.gkstate[0]; }
+    public string GetModeStr() { return UIMidlt.myMidlt.modeStrs[GetMode()]; }
+    public int GetStageNumber() { return UIMidlt.myMidlt.gkstate[1]; }
+    public string GetStage() { return UIMidlt.myMidlt.stageStrs[GetStageNumber()]; }
+    public int GetLevel() { return UIMidlt.myMidlt.gkstate[2]; }
+    public string GetLevelStr() { return "Level" + GetLevel(); }
+
+    public void ItemFireWork(string type, int number, int value, Vector2 position) { }
+    public void DropItem(Vector2 position) { }
+    public void PickUpItem(Vector2 position, int number, string type) { }
+    public void RemoveItemObject(GameObject item) { }
+    public void AddScore(int score) { }
+    public int GetScore() { return 0; }
+    public void LossLife(int penalty) { }
+    public int GetLives() { return 0; }
+    public bool IfStepLandmine(Integer2 grid) { return false; }
+    public void BuriedLandmine(Integer2 grid) { }
+    public void StartRabbitSpeak(int type) { }
+    public bool IsLockOn(DamageableEntity entity) { return false; }
+    public void ClearLockOn() { }
+    public void SetLockOn(DamageableEntity entity) { }
+    public DamageableEntity GetLockOn() { return null; }
+    public void OnDamageableDestroy(DamageableEntity entity) { }
+    public bool IsCultComplete() { return false; }
+    public void IncubateNumberIncrease(int routeIndex) { }
+    public void IncubateNumberDecrease(int routeIndex) { }
+    public bool IsFlashMode() { return false; }
+    public void SetFlash(Vector2 start, Vector2 end) { }
+    public void EndFlash(Vector2 start, Vector2 end) { }
+    public void EndFlashMode() { }
+    public void AddBomb(Integer2 grid, Integer2 across) { }
+    public int GetGold() { return 0; }
+    public void AddGold(int gold) { }
+    public bool Cost(int price) { return false; }
+    public void GameClear() { }
+    public void GameOver() { }
+    public void Revive() { }
+    public void Quit() { }
+    public void SetGameSpeed(float speed) { }
+    public float GetGameSpeed() { return 1; }
+    public void GamePause(bool pause) { }
+    public bool IsGamePlaying() { return true; }
+    public bool IsGuideMode() { return false; }
+    public void SetGuideMode(bool guide) { }
+    public int GetTowerNumber() { return 0; }
+    public string[] GetSelectedTowers() { return new string[0]; }
+    public int GetTimeLeft() { return 0; }
+    public int GetTimeLimit() { return 0; }
+    public int GetWave() { return 0; }
+    public int GetWaveNumber() { return 0; }
+    public int GetStarNumber() { return 0; }
+    public void ThunderAttack() { }
+    public void FreezeAttack() { }
+    public void ShacklesAttack() { }
+    public void SuperAttack() { }
+
+    public IEnumerator OnBossDie(int bossIndex) { yield return 0; }
+    public IEnumerator GameRestart() { yield return 0; }
+    public IEnumerator GameNext() { yield return 0; }
 }

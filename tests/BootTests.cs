@@ -1,0 +1,17 @@
+using UnityEngine;
+using Xunit;
+
+public class BootTests {
+    [Fact]
+    public void BootsThroughWaitBgAndLogoToHomeWithTheGiftPack() {
+        using (Game game = new Game()) {
+            Assert.Null(Game.Find("WaitBg"));
+            Assert.Null(Game.Find("logonow(Clone)"));
+            string screen = game.Screen;
+            Assert.Contains("homeUI(Clone)/Theme: sprite HomeTheme", screen);
+            Assert.Contains("homeUI(Clone)/Libao(Clone)/Title0: sprite", screen);
+            Assert.DoesNotContain("Libao(Clone)/Title1", screen);
+            Assert.Empty(Debug.errors);
+        }
+    }
+}
