@@ -4,7 +4,8 @@
 //   drag PATH DX DY   press on that item, move the pointer by DX, DY over some frames, release
 //   key NAME          a key (e.g. Escape) held for one frame
 //   wait N            run N frames
-//   show              print the screen: each active object that draws (path, sprite or text)
+//   show              print the screen: each active object that draws (path, position, sprite
+//                     or text)
 // Tests start the game through the same code.
 using System;
 using System.Globalization;
@@ -150,11 +151,13 @@ public class GameHost {
         if (renderer != null && renderer.enabled) {
             tk2dBaseSprite sprite = t.GetComponent<tk2dBaseSprite>();
             tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();
+            Vector3 p = t.position;
+            string at = string.Format(CultureInfo.InvariantCulture, " ({0:0},{1:0})", p.x, p.y);
             if (sprite != null) {
-                sb.Append(path).Append(": sprite ").Append(sprite.spriteName).Append('\n');
+                sb.Append(path).Append(at).Append(": sprite ").Append(sprite.spriteName).Append('\n');
             }
             if (text != null) {
-                sb.Append(path).Append(": text \"").Append(text.text.Replace("\n", "\\n")).Append("\"\n");
+                sb.Append(path).Append(at).Append(": text \"").Append(text.text.Replace("\n", "\\n")).Append("\"\n");
             }
         }
         foreach (Transform child in t) {
@@ -168,13 +171,17 @@ public class GameHost {
         if (parts.Length == 0 || parts[0].StartsWith("#")) {
             return;
         }
+        // A path may hold spaces ("TowerButton (Eggplant0)"): it is all that stands between the
+        // command and its numbers.
+        int numbers = parts[0] == "drag" ? 2 : 0;
+        string path = string.Join(" ", parts, 1, Math.Max(parts.Length - 1 - numbers, 0));
         try {
             switch (parts[0]) {
                 case "tap":
-                    Tap(parts[1]);
+                    Tap(path);
                     break;
                 case "drag":
-                    Drag(parts[1], Number(parts[2]), Number(parts[3]));
+                    Drag(path, Number(parts[parts.Length - 2]), Number(parts[parts.Length - 1]));
                     break;
                 case "key":
                     Key(parts[1]);

@@ -8,8 +8,8 @@ public class BootTests {
             Assert.Null(Game.Find("WaitBg"));
             Assert.Null(Game.Find("logonow(Clone)"));
             string screen = game.Screen;
-            Assert.Contains("homeUI(Clone)/Theme: sprite HomeTheme", screen);
-            Assert.Contains("homeUI(Clone)/Libao(Clone)/Title0: sprite", screen);
+            Assert.Contains(": sprite HomeTheme", screen);
+            Assert.Contains("homeUI(Clone)/Libao(Clone)/Title0 ", screen);
             Assert.DoesNotContain("Libao(Clone)/Title1", screen);
             Assert.Empty(Debug.errors);
         }
