@@ -674,10 +674,20 @@ public abstract class GameEntity {
 }
 
 /// <summary>
-/// The battle's brain, on BattleMain: it sets the level up from MapData, runs the tick and keeps
-/// gold, lives, waves, score and the result.
+/// The battle's brain, on BattleMain: it sets the level up from MapData, runs the tick (enemies,
+/// towers and bullets are plain classes that it updates), and keeps gold, lives, waves, score,
+/// skills, items and the result.
 /// </summary>
 public class GameManager : MonoBehaviour {
+    private const int TowerSlots = 4;
+    private const int LifeNumber = 10;
+    private const int WaveOverDelay = 300;
+    private const int GameClearPickDelay = 350;
+    private const int RabbitSpeakDelay = 250;
+    private static readonly string[] rabbitSpeakStrings = {
+        "怪物来啦！", "好痛！", "快用技能！", "这一波挡住了！", "干得漂亮！"
+    };
+
     private static GameManager instance;
 
     public XmlReader enemyXml;
@@ -697,73 +707,820 @@ public class GameManager : MonoBehaviour {
     public Profile profile;
     public Boss boss;
 
+    private bool playing;
+    private bool ended;
+    private float gameSpeed = 1;
+    private bool guideMode;
+    private int stageNumber;
+    private int level;
+    private int gold;
+    private int score;
+    private int lives;
+    private int wave;
+    private int waveNumber;
+    private int waveOverCounter;
+    private int incubateNumber;
+    private int timeLimit;
+    private int timeLeft;
+    private int towerNumber = TowerSlots;
+    private string[] selectedTowers = new string[TowerSlots];
+    private List<XmlReader> waves;
+    private List<Route> routes = new List<Route>();
+    private List<bool> routeHasWave = new List<bool>();
+    private List<GameObject> levelObjects = new List<GameObject>();
+    private List<GameObject> itemObjects = new List<GameObject>();
+    private Dictionary<Integer2, GameObject> landmines = new Dictionary<Integer2, GameObject>();
+    private DamageableEntity lockOn;
+    private Vector3 rabbitPosition;
+    private bool hasRabbit;
+    private GameObject rabbitSpeak;
+    private int rabbitSpeakCounter;
+
+    void Awake() {
+        instance = this;
+    }
+
+    /// <summary>Runs once BattleMain has its name and every scene object can be found.</summary>
+    void Start() {
+        ResAndObj.InitBattle();
+        profile = UIMidlt.myMidlt.getProfile();
+        ac = UIMidlt.myMidlt.getAudioController();
+        pc = UIMidlt.myMidlt.getPurchaseController();
+        buic = GetComponent<BattleUIController>();
+        towerXml = XmlReader.ReadFrom("TowerData");
+        bulletXml = XmlReader.ReadFrom("BulletData");
+        enemyXml = XmlReader.ReadFrom("EnemyData");
+        enemyComboXml = XmlReader.ReadFrom("EnemyComboData");
+        obstacleXml = XmlReader.ReadFrom("ObstacleData");
+        mapXml = XmlReader.ReadFrom("MapData");
+        SetUpLevel();
+        buic.ShowTowerSelectDialog();
+    }
+
     public static GameManager GetInstance() {
-        if (instance == null) {
-            GameObject battleMain = GameObject.Find("BattleMain");
-            if (battleMain != null) {
-                instance = battleMain.GetComponent<GameManager>();
-            }
-        }
         return instance;
     }
 
-    public int GetMode() { return UIMidlt.myMidlt.gkstate[0]; }
-    public string GetModeStr() { return UIMidlt.myMidlt.modeStrs[GetMode()]; }
-    public int GetStageNumber() { return UIMidlt.myMidlt.gkstate[1]; }
-    public string GetStage() { return UIMidlt.myMidlt.stageStrs[GetStageNumber()]; }
-    public int GetLevel() { return UIMidlt.myMidlt.gkstate[2]; }
-    public string GetLevelStr() { return "Level" + GetLevel(); }
+    // ---- Mode, stage and level ----
 
-    public void ItemFireWork(string type, int number, int value, Vector2 position) { }
-    public void DropItem(Vector2 position) { }
-    public void PickUpItem(Vector2 position, int number, string type) { }
-    public void RemoveItemObject(GameObject item) { }
-    public void AddScore(int score) { }
-    public int GetScore() { return 0; }
-    public void LossLife(int penalty) { }
-    public int GetLives() { return 0; }
-    public bool IfStepLandmine(Integer2 grid) { return false; }
-    public void BuriedLandmine(Integer2 grid) { }
-    public void StartRabbitSpeak(int type) { }
-    public bool IsLockOn(DamageableEntity entity) { return false; }
-    public void ClearLockOn() { }
-    public void SetLockOn(DamageableEntity entity) { }
-    public DamageableEntity GetLockOn() { return null; }
-    public void OnDamageableDestroy(DamageableEntity entity) { }
-    public bool IsCultComplete() { return false; }
-    public void IncubateNumberIncrease(int routeIndex) { }
-    public void IncubateNumberDecrease(int routeIndex) { }
-    public bool IsFlashMode() { return false; }
-    public void SetFlash(Vector2 start, Vector2 end) { }
-    public void EndFlash(Vector2 start, Vector2 end) { }
-    public void EndFlashMode() { }
+    public int GetMode() {
+        return UIMidlt.myMidlt.gkstate[0];
+    }
+
+    public string GetModeStr() {
+        return UIMidlt.myMidlt.modeStrs[GetMode()];
+    }
+
+    public int GetStageNumber() {
+        return stageNumber;
+    }
+
+    public string GetStage() {
+        return UIMidlt.myMidlt.stageStrs[stageNumber];
+    }
+
+    public int GetLevel() {
+        return level;
+    }
+
+    public string GetLevelStr() {
+        return "Level" + level;
+    }
+
+    /// <summary>
+    /// Theme mode names stage and level in gkstate; challenge and minute modes keep one flat level
+    /// index over all their stages, which is split here into stage and level.
+    /// </summary>
+    private void ResolveLevel() {
+        int mode = GetMode();
+        stageNumber = UIMidlt.myMidlt.gkstate[1];
+        level = UIMidlt.myMidlt.gkstate[2];
+        if (mode != 0) {
+            stageNumber = 0;
+            while (stageNumber < UIMidlt.myMidlt.stageCount - 1 && level >= UIMidlt.myMidlt.levelCount[mode][stageNumber]) {
+                level -= UIMidlt.myMidlt.levelCount[mode][stageNumber];
+                stageNumber++;
+            }
+        }
+    }
+
+    /// <summary>The level's index in Profile: within its stage in theme mode, flat otherwise.</summary>
+    private int ProfileLevel() {
+        return GetMode() == 0 ? level : UIMidlt.myMidlt.gkstate[2];
+    }
+
+    private int ProfileStage() {
+        return GetMode() == 0 ? stageNumber : 0;
+    }
+
+    private string[] LevelScope(params string[] inner) {
+        List<string> scopes = new List<string>(inner);
+        scopes.Add(GetLevelStr());
+        scopes.Add(GetStage());
+        scopes.Add(GetModeStr());
+        return scopes.ToArray();
+    }
+
+    // ---- Set-up ----
+
+    private void SetUpLevel() {
+        ResolveLevel();
+        ResAndObj.ReloadBattle();
+        Route.count = 0;
+        map = new Map();
+        playing = false;
+        ended = false;
+        score = 0;
+        lives = LifeNumber;
+        wave = 0;
+        lockOn = null;
+        SetGameSpeed(1);
+        gold = mapXml.ReadInt(LevelScope("Gold"));
+        towerNumber = mapXml.IsNodeExist("TowerNumber", LevelScope()) ? mapXml.ReadInt(LevelScope("TowerNumber")) : TowerSlots;
+        foreach (XmlReader reader in mapXml.ReadList(LevelScope("Routes"))) {
+            routes.Add(ReadRoute(reader));
+            routeHasWave.Add(false);
+        }
+        BuildMap();
+        waves = mapXml.ReadList(LevelScope("Waves"));
+        waveNumber = waves.Count;
+        StartWave(0);
+        buic.InitDialog();
+        buic.ResetTopBar();
+        buic.ResetSkillBar();
+        buic.SkillMenuClose();
+        ac.PlayBackground(ResAndObj.audioBGStage);
+    }
+
+    /// <summary>
+    /// A route: its start cell (x, y) and its phases, e.g. "R3 U2~ @L4": a direction letter (L, R,
+    /// D, U), the steps, "~" for underground, and "@" where the loop starts.
+    /// </summary>
+    private Route ReadRoute(XmlReader reader) {
+        Route route = new Route(new Integer2(reader.ReadInt("x"), reader.ReadInt("y")), reader.IsNodeExist("Lair"));
+        foreach (string token in reader.ReadString("Phases").Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
+            string phase = token.TrimStart('@').TrimEnd('~');
+            route.AddPhase("LRDU".IndexOf(phase[0]), int.Parse(phase.Substring(1)), token.EndsWith("~"), token.StartsWith("@"));
+        }
+        return route;
+    }
+
+    private void BuildMap() {
+        int[,] road = new int[Map.Width, Map.Height];
+        foreach (Route route in routes) {
+            road = route.AddRoadToGridMap(road, false);
+        }
+        map.SetRoad(road);
+        foreach (Route route in routes) {
+            List<Map.PortalValue> portals = new List<Map.PortalValue>();
+            route.AddPortalValueToList(portals);
+            foreach (Map.PortalValue portal in portals) {
+                map.SetGridType(portal.grid, Map.GridType.PORTAL);
+                AddLevelObject(ResAndObj.portal, ResAndObj.roadLayer, portal.grid, ResAndObj.mapCollection, "Portal", DirectionAngle(portal.direction));
+            }
+            Integer2 start = route.GetStartGrid();
+            if (!route.IsLairRoute()) {
+                map.SetGridType(start, Map.GridType.START_POINT);
+                AddLevelObject(ResAndObj.startPoint, ResAndObj.roadLayer, start, ResAndObj.mapCollection, "StartPoint", DirectionAngle(route.GetDirection(0)));
+            }
+            if (!route.IsLoop()) {
+                Integer2 end = route.GetPosition(route.GetLength() - 1);
+                if (!map.IsRabbit(end)) {
+                    map.SetGridType(end, Map.GridType.RABBIT);
+                    rabbitPosition = AddLevelObject(ResAndObj.rabbit, ResAndObj.frontMapLayer, end, ResAndObj.mapCollection, "Rabbit", 0).transform.localPosition;
+                    hasRabbit = true;
+                }
+            }
+        }
+        for (int x = 0; x < Map.Width; x++) {
+            for (int y = 0; y < Map.Height; y++) {
+                if (road[x, y] != 0) {
+                    AddRoad(new Integer2(x, y), road[x, y]);
+                }
+            }
+        }
+        GameObject background = Instantiate(ResAndObj.background) as GameObject;
+        background.name = "Background";
+        background.transform.parent = ResAndObj.backgroundLayer;
+        background.transform.localPosition = new Vector3(Map.Width * Map.CellSize / 2, Map.Height * Map.CellSize / 2, 0);
+        background.GetComponent<tk2dSprite>().SetSprite(ResAndObj.stageMapCollection, "Background");
+        levelObjects.Add(background);
+    }
+
+    /// <summary>The z rotation of something facing a direction (0 left, 1 right, 2 down, 3 up).</summary>
+    private static float DirectionAngle(int direction) {
+        return new float[] { 180, 0, 270, 90 }[direction];
+    }
+
+    // Road pieces by the sides they open to, in turning order (right, up, left, down), as drawn
+    // unturned; a cell's piece is the one that, turned by a quarter some times, fits its sides.
+    private static readonly string[] roadSprites = { "RoadEnd", "RoadStraight", "RoadCorner", "RoadFork", "RoadCross" };
+    private static readonly int[][] roadSides = { new int[] { 0 }, new int[] { 0, 2 }, new int[] { 0, 1 }, new int[] { 0, 1, 3 }, new int[] { 0, 1, 2, 3 } };
+    private static readonly int[] sideBits = { 1, 3, 0, 2 };
+
+    private void AddRoad(Integer2 grid, int bits) {
+        for (int piece = 0; piece < roadSprites.Length; piece++) {
+            for (int turn = 0; turn < 4; turn++) {
+                int mask = 0;
+                foreach (int side in roadSides[piece]) {
+                    mask |= 1 << sideBits[(side + turn) % 4];
+                }
+                if (mask == bits) {
+                    AddLevelObject(ResAndObj.road, ResAndObj.roadLayer, grid, ResAndObj.stageMapCollection, roadSprites[piece], turn * 90);
+                    return;
+                }
+            }
+        }
+    }
+
+    private GameObject AddLevelObject(GameObject prefab, Transform layer, Integer2 grid, tk2dSpriteCollectionData collection, string sprite, float angle) {
+        GameObject go = Instantiate(prefab) as GameObject;
+        go.name = sprite + grid.x.ToString("00") + grid.y.ToString("00");
+        go.transform.parent = layer;
+        go.transform.localPosition = Map.GetPositionByGrid(grid);
+        go.transform.localRotation = Quaternion.Euler(0, 0, angle);
+        go.GetComponent<tk2dSprite>().SetSprite(collection, sprite);
+        levelObjects.Add(go);
+        return go;
+    }
+
+    // ---- The tick ----
+
+    void FixedUpdate() {
+        if (!playing || ended) {
+            return;
+        }
+        // Entities add and remove themselves while these run, so each walks a copy and skips
+        // the ones that have gone meanwhile.
+        foreach (Route route in routes.ToArray()) {
+            route.Update();
+        }
+        foreach (Enemy enemy in enemys.ToArray()) {
+            if (playing && enemys.Contains(enemy)) {
+                enemy.Update();
+            }
+        }
+        foreach (Obstacle obstacle in obstacles.ToArray()) {
+            if (obstacles.Contains(obstacle)) {
+                obstacle.Update();
+            }
+        }
+        foreach (Tower tower in towers.ToArray()) {
+            if (towers.Contains(tower)) {
+                tower.Update();
+            }
+        }
+        foreach (Bullet bullet in bullets.ToArray()) {
+            if (bullets.Contains(bullet)) {
+                bullet.Update();
+            }
+        }
+        if (boss != null) {
+            boss.Update();
+        }
+        UpdateWave();
+        if (rabbitSpeakCounter > 0 && --rabbitSpeakCounter == 0) {
+            rabbitSpeak.SetActive(false);
+        }
+    }
+
+    // ---- Waves ----
+
+    /// <summary>Hands each route its enemies of this wave: "AAB|CC" gives route 0 "AAB" and route 1 "CC".</summary>
+    private void StartWave(int index) {
+        incubateNumber = 0;
+        waveOverCounter = 0;
+        int scope = waves[index].ReadInt("Scope");
+        string[] lists = waves[index].ReadString("Enemies").Split('|');
+        for (int i = 0; i < routes.Count; i++) {
+            List<char> classifications = new List<char>(i < lists.Length ? lists[i].Trim() : "");
+            routeHasWave[i] = classifications.Count > 0;
+            if (routeHasWave[i] && routes[i].IsActive()) {
+                routes[i].ToIncubateEnemyTheme(classifications, scope);
+            }
+        }
+        if (index > 0 && index == waveNumber - 1) {
+            buic.StartCoroutine("ShowCenterLast");
+            ac.PlaySound(ResAndObj.audioLast);
+        }
+        buic.ResetTopWave();
+    }
+
+    public void IncubateNumberIncrease(int routeIndex) {
+        incubateNumber++;
+    }
+
+    public void IncubateNumberDecrease(int routeIndex) {
+        incubateNumber--;
+    }
+
+    /// <summary>Every active route that had enemies this wave has let them all out.</summary>
+    private bool IsWaveIncubated() {
+        int active = 0;
+        for (int i = 0; i < routes.Count; i++) {
+            if (routeHasWave[i] && routes[i].IsActive()) {
+                active++;
+            }
+        }
+        return incubateNumber >= active;
+    }
+
+    private void UpdateWave() {
+        if (!IsWaveIncubated() || enemys.Count > 0) {
+            waveOverCounter = 0;
+            return;
+        }
+        waveOverCounter++;
+        if (wave >= waveNumber - 1) {
+            // The last wave is over: a while to pick up what lies around, then the victory.
+            if (waveOverCounter >= GameClearPickDelay) {
+                GameClear();
+            }
+        } else if (waveOverCounter == 1) {
+            StartRabbitSpeak(3);
+        } else if (waveOverCounter >= WaveOverDelay) {
+            wave++;
+            StartWave(wave);
+            StartRabbitSpeak(0);
+        }
+    }
+
+    public int GetWave() {
+        return wave;
+    }
+
+    public int GetWaveNumber() {
+        return waveNumber;
+    }
+
+    // ---- Gold, score, lives ----
+
+    public int GetGold() {
+        return gold;
+    }
+
+    public void AddGold(int gold) {
+        this.gold += gold;
+        OnGoldChanged();
+    }
+
+    public bool Cost(int price) {
+        if (gold < price) {
+            return false;
+        }
+        gold -= price;
+        OnGoldChanged();
+        return true;
+    }
+
+    private void OnGoldChanged() {
+        buic.OnGoldChanged();
+        foreach (Tower tower in towers) {
+            tower.ShowUpgradeHint(tower.GetLevel() < 3 && gold >= DataDictionary.GetInstance().GetInt(towerXml, "Price", "Level" + (tower.GetLevel() + 1), tower.GetEntityType()));
+        }
+    }
+
+    public void AddScore(int score) {
+        this.score += score;
+    }
+
+    public int GetScore() {
+        return score;
+    }
+
+    public int GetLives() {
+        return lives;
+    }
+
+    public void LossLife(int penalty) {
+        lives = Mathf.Max(lives - penalty, 0);
+        buic.ResetTopLife();
+        ac.PlaySound(ResAndObj.audioEscape);
+        StartRabbitSpeak(lives > 3 ? 1 : 2);
+        if (lives <= 0 && GetMode() != 2) {
+            GamePause(true);
+            buic.ShowReviveDialog();
+        }
+    }
+
+    /// <summary>A bought revive: every rabbit life back, and every enemy on the board killed.</summary>
+    public void Revive() {
+        lives = LifeNumber;
+        foreach (Enemy enemy in enemys.ToArray()) {
+            if (enemys.Contains(enemy)) {
+                enemy.Die();
+            }
+        }
+        buic.ResetTopLife();
+    }
+
+    public int GetTimeLeft() {
+        return timeLeft;
+    }
+
+    public int GetTimeLimit() {
+        return timeLimit;
+    }
+
+    // ---- The result ----
+
+    public void GameOver() {
+        if (ended) {
+            return;
+        }
+        ended = true;
+        playing = false;
+        buic.ShowFailed();
+        ac.PlaySound(ResAndObj.audioFailed);
+    }
+
+    public void GameClear() {
+        if (ended) {
+            return;
+        }
+        ended = true;
+        playing = false;
+        // The summary compares the result with the saved records, so it is shown first.
+        buic.ShowVictory();
+        ac.PlaySound(ResAndObj.audioVictory);
+        SaveResult();
+    }
+
+    /// <summary>Stars: all lives kept gives three, half of them or more two, fewer one.</summary>
+    public int GetStarNumber() {
+        if (lives >= LifeNumber) {
+            return 3;
+        }
+        return lives * 2 >= LifeNumber ? 2 : 1;
+    }
+
+    private void SaveResult() {
+        int mode = GetMode();
+        int s = ProfileStage();
+        int l = ProfileLevel();
+        int count = profile.levelStars[mode][s].Length;
+        profile.levelProgress[mode][s] = Mathf.Max(profile.levelProgress[mode][s], Mathf.Min(l + 2, count));
+        profile.levelStars[mode][s][l] = Mathf.Max(profile.levelStars[mode][s][l], GetStarNumber());
+        profile.levelBestResult[mode][s][l] = Mathf.Max(profile.levelBestResult[mode][s][l], score);
+        if (score > profile.highscore) {
+            profile.highscore = score;
+        }
+        profile.SaveAll();
+    }
+
+    // ---- Pause, speed, guide, tower pick ----
+
+    public void GamePause(bool pause) {
+        playing = !pause;
+    }
+
+    public bool IsGamePlaying() {
+        return playing;
+    }
+
+    public void SetGameSpeed(float speed) {
+        gameSpeed = speed;
+        Time.timeScale = speed;
+    }
+
+    public float GetGameSpeed() {
+        return gameSpeed;
+    }
+
+    public bool IsGuideMode() {
+        return guideMode;
+    }
+
+    public void SetGuideMode(bool guide) {
+        guideMode = guide;
+    }
+
+    public int GetTowerNumber() {
+        return towerNumber;
+    }
+
+    public string[] GetSelectedTowers() {
+        return selectedTowers;
+    }
+
+    // ---- Restart, next level, back to the levels ----
+
+    private void ClearBattle() {
+        foreach (Enemy enemy in enemys.ToArray()) {
+            enemy.Destroy();
+        }
+        foreach (Bullet bullet in bullets.ToArray()) {
+            bullet.Destroy();
+        }
+        foreach (Tower tower in towers.ToArray()) {
+            tower.Destroy();
+        }
+        foreach (Obstacle obstacle in obstacles.ToArray()) {
+            obstacle.Destroy();
+        }
+        foreach (GameObject go in levelObjects) {
+            Destroy(go);
+        }
+        foreach (GameObject go in itemObjects) {
+            Destroy(go);
+        }
+        foreach (GameObject go in landmines.Values) {
+            Destroy(go);
+        }
+        levelObjects.Clear();
+        itemObjects.Clear();
+        landmines.Clear();
+        routes.Clear();
+        routeHasWave.Clear();
+        hasRabbit = false;
+        rabbitSpeakCounter = 0;
+        if (rabbitSpeak != null) {
+            rabbitSpeak.SetActive(false);
+        }
+        buic.ClearActionMenu();
+        buic.ClearCenterBar();
+        buic.HideLockOnIndicator();
+    }
+
+    /// <summary>The same level again; the tower pick that the UI shows again keeps its choice.</summary>
+    public IEnumerator GameRestart() {
+        ClearBattle();
+        SetUpLevel();
+        yield return 0;
+    }
+
+    public IEnumerator GameNext() {
+        ClearBattle();
+        UIMidlt.myMidlt.gkstate[2]++;
+        Array.Clear(selectedTowers, 0, selectedTowers.Length);
+        SetUpLevel();
+        buic.ShowTowerSelectDialog();
+        yield return 0;
+    }
+
+    public void Quit() {
+        Time.timeScale = 1;
+        GameObjectPool.GetInstance().Clear();
+        Destroy(gameObject);
+        UIMidlt.myMidlt.StartCoroutine("LoadLevel");
+    }
+
+    // ---- Lock-on ----
+
+    public void SetLockOn(DamageableEntity entity) {
+        lockOn = entity;
+        buic.SetLockOnIndicator(entity);
+    }
+
+    public DamageableEntity GetLockOn() {
+        return lockOn;
+    }
+
+    public bool IsLockOn(DamageableEntity entity) {
+        return lockOn != null && lockOn == entity;
+    }
+
+    public void ClearLockOn() {
+        lockOn = null;
+        buic.HideLockOnIndicator();
+    }
+
+    public void OnDamageableDestroy(DamageableEntity entity) {
+        if (IsLockOn(entity)) {
+            ClearLockOn();
+        }
+        if (entity is Enemy) {
+            enemys.Remove((Enemy)entity);
+        } else if (entity is Obstacle) {
+            obstacles.Remove((Obstacle)entity);
+        }
+    }
+
+    // ---- Items and pick-ups ----
+
+    public void PickUpItem(Vector2 position, int number, string type) {
+        if (number <= 0) {
+            return;
+        }
+        switch (type) {
+            case "PickUpGold":
+                AddGold(number);
+                break;
+            case "Clock":
+                timeLeft = Mathf.Min(timeLeft + number, timeLimit);
+                break;
+            case "GoldenRabbit":
+                profile.goldenRabbit += number;
+                break;
+            case "Bread":
+                profile.bread += number;
+                break;
+            case "Milk":
+                profile.milk += number;
+                break;
+            case "Key":
+                profile.key += number;
+                break;
+        }
+        if (type != "PickUpGold" && type != "Clock") {
+            profile.SaveItem();
+        }
+        GameObject pickUp = Instantiate(ResAndObj.pickUp) as GameObject;
+        pickUp.name = type + "_" + number;
+        pickUp.transform.parent = ResAndObj.pickUps;
+        pickUp.transform.localPosition = position;
+        pickUp.GetComponent<tk2dSprite>().SetSprite(type);
+        StartCoroutine(RisePickUp(pickUp));
+        ac.PlaySound(ResAndObj.audioPickUp);
+    }
+
+    /// <summary>A pick-up rises for 50 frames, fading over the last 30, and goes.</summary>
+    private IEnumerator RisePickUp(GameObject pickUp) {
+        tk2dSprite sprite = pickUp.GetComponent<tk2dSprite>();
+        for (int t = 0; t < 50 && pickUp != null; t++) {
+            pickUp.transform.Translate(0, 1f, 0);
+            if (t >= 20) {
+                Color color = sprite.color;
+                color.a = 1f - (t - 20) / 30f;
+                sprite.color = color;
+            }
+            yield return 0;
+        }
+        Destroy(pickUp);
+    }
+
+    public void DropItem(Vector2 position) {
+        float chance = UnityEngine.Random.value;
+        if (chance < 0.005f) {
+            ItemFireWork("GoldenRabbit", 1, 1, position);
+        } else if (chance < 0.015f) {
+            ItemFireWork("Milk", 1, 1, position);
+        } else if (chance < 0.025f) {
+            ItemFireWork("Bread", 1, 1, position);
+        }
+    }
+
+    /// <summary>Scatters count items of the type around the position, each worth value; a tap picks one up.</summary>
+    public void ItemFireWork(string type, int count, int value, Vector2 position) {
+        for (int i = 0; i < count; i++) {
+            GameObject item = GameObjectPool.GetInstance().Borrow("Item");
+            if (item == null) {
+                item = Instantiate(ResAndObj.item) as GameObject;
+            }
+            item.name = type + "_" + value;
+            item.transform.parent = ResAndObj.items;
+            float angle = UnityEngine.Random.value * 2 * Mathf.PI;
+            float distance = count > 1 ? 30f + UnityEngine.Random.value * 90f : 0f;
+            item.transform.localPosition = new Vector3(position.x + Mathf.Cos(angle) * distance, position.y + Mathf.Sin(angle) * distance, -1);
+            item.GetComponent<tk2dSprite>().SetSprite(type);
+            item.GetComponent<tk2dUIItem>().OnClickUIItem += buic.OnItemClicked;
+            itemObjects.Add(item);
+        }
+    }
+
+    public void RemoveItemObject(GameObject item) {
+        itemObjects.Remove(item);
+    }
+
+    // ---- Skills ----
+
+    public void ThunderAttack() {
+        profile.thunder--;
+        profile.SaveItem();
+        ShowSkill(ResAndObj.thunder);
+        // Every ordinary enemy above ground falls; elites stand.
+        foreach (Enemy enemy in enemys.ToArray()) {
+            if (enemys.Contains(enemy) && !enemy.IsElite() && !enemy.IsUnderground()) {
+                enemy.Die();
+            }
+        }
+        StartRabbitSpeak(4);
+    }
+
+    public void FreezeAttack() {
+        profile.freeze--;
+        profile.SaveItem();
+        ShowSkill(ResAndObj.freeze);
+        BuffEnemies(1, 400, 100, "Frost");
+    }
+
+    public void ShacklesAttack() {
+        profile.shackles--;
+        profile.SaveItem();
+        ShowSkill(ResAndObj.shackles);
+        BuffEnemies(8, 800, 50, "MudSlow");
+    }
+
+    public void SuperAttack() {
+        profile.super--;
+        profile.SaveItem();
+        foreach (Tower tower in towers) {
+            AddBuff(tower, new Buff(Buff.BuffType.ATTACK, 600, 50), "Super");
+            AddBuff(tower, new Buff(Buff.BuffType.SPEED, 600, 50), null);
+        }
+        StartRabbitSpeak(4);
+    }
+
+    private void BuffEnemies(int type, int duration, int value, string effect) {
+        foreach (Enemy enemy in enemys) {
+            AddBuff(enemy, new Buff(type, duration, value), enemy.IsUnderground() ? null : effect);
+        }
+        StartRabbitSpeak(4);
+    }
+
+    /// <summary>A buff of a type the entity holds only refreshes it; a new one brings its effect.</summary>
+    private void AddBuff(GameEntity entity, Buff buff, string effect) {
+        if (entity.UpdateBuff(buff)) {
+            return;
+        }
+        if (effect != null) {
+            GameObject e = GameEntity.GenerateEffect(effect, entity.GetPosition(), entity.GetSize(), true, entity);
+            e.name = e.name + " (" + entity.GetName() + ")";
+            buff.SetEffect(e);
+        }
+        entity.AddBuff(buff);
+    }
+
+    /// <summary>A skill's picture over the board for a moment.</summary>
+    private void ShowSkill(GameObject prefab) {
+        GameObject skill = Instantiate(prefab) as GameObject;
+        skill.transform.parent = ResAndObj.frontEffectLayer;
+        skill.transform.localPosition = new Vector3(Map.Width * Map.CellSize / 2, Map.Height * Map.CellSize / 2, -5);
+        StartCoroutine(DestroyLater(skill, 50));
+    }
+
+    private IEnumerator DestroyLater(GameObject go, int frames) {
+        for (int i = 0; i < frames; i++) {
+            yield return 0;
+        }
+        Destroy(go);
+    }
+
+    public void BuriedLandmine(Integer2 grid) {
+        profile.landmine--;
+        profile.SaveItem();
+        GameObject landmine = Instantiate(ResAndObj.landmine) as GameObject;
+        landmine.name = "Landmine" + grid.x.ToString("00") + grid.y.ToString("00");
+        landmine.transform.parent = ResAndObj.backMapLayer;
+        landmine.transform.localPosition = Map.GetPositionByGrid(grid);
+        map.SetGridType(grid, Map.GridType.LANDMINE);
+        landmines[grid.Clone()] = landmine;
+    }
+
+    public bool IfStepLandmine(Integer2 grid) {
+        GameObject landmine;
+        if (!landmines.TryGetValue(grid, out landmine)) {
+            return false;
+        }
+        landmines.Remove(grid);
+        Destroy(landmine);
+        map.SetGridType(grid, Map.GridType.EMPTY);
+        return true;
+    }
+
+    public void StartRabbitSpeak(int type) {
+        if (!hasRabbit) {
+            return;
+        }
+        if (rabbitSpeak == null) {
+            rabbitSpeak = Instantiate(ResAndObj.speak) as GameObject;
+            rabbitSpeak.name = "Speak (Rabbit)";
+            rabbitSpeak.transform.parent = ResAndObj.speaks;
+            rabbitSpeak.GetComponent<FollowEntity>().enable = false;
+        }
+        rabbitSpeak.SetActive(true);
+        rabbitSpeak.transform.localPosition = rabbitPosition + new Vector3(rabbitPosition.x < 768 ? 200 : -200, rabbitPosition.y < 448 ? 200 : -200, -5);
+        tk2dTextMesh text = rabbitSpeak.GetComponentInChildren<tk2dTextMesh>();
+        text.text = rabbitSpeakStrings[type];
+        text.Commit();
+        rabbitSpeakCounter = RabbitSpeakDelay;
+    }
+
+    /// <summary>Every pet is grown: towers hit a fifth harder.</summary>
+    public bool IsCultComplete() {
+        for (int i = 0; i < UIMidlt.myMidlt.culPetCount; i++) {
+            if (profile.culPetState[i, 0] != 2) {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    // ---- Obstacles, bosses and the swipe (see their issues) ----
+
     public void AddBomb(Integer2 grid, Integer2 across) { }
-    public int GetGold() { return 0; }
-    public void AddGold(int gold) { }
-    public bool Cost(int price) { return false; }
-    public void GameClear() { }
-    public void GameOver() { }
-    public void Revive() { }
-    public void Quit() { }
-    public void SetGameSpeed(float speed) { }
-    public float GetGameSpeed() { return 1; }
-    public void GamePause(bool pause) { }
-    public bool IsGamePlaying() { return true; }
-    public bool IsGuideMode() { return false; }
-    public void SetGuideMode(bool guide) { }
-    public int GetTowerNumber() { return 0; }
-    public string[] GetSelectedTowers() { return new string[0]; }
-    public int GetTimeLeft() { return 0; }
-    public int GetTimeLimit() { return 0; }
-    public int GetWave() { return 0; }
-    public int GetWaveNumber() { return 0; }
-    public int GetStarNumber() { return 0; }
-    public void ThunderAttack() { }
-    public void FreezeAttack() { }
-    public void ShacklesAttack() { }
-    public void SuperAttack() { }
 
-    public IEnumerator OnBossDie(int bossIndex) { yield return 0; }
-    public IEnumerator GameRestart() { yield return 0; }
-    public IEnumerator GameNext() { yield return 0; }
+    public bool IsFlashMode() {
+        return false;
+    }
+
+    public void SetFlash(Vector2 start, Vector2 end) { }
+
+    public void EndFlash(Vector2 start, Vector2 end) { }
+
+    public void EndFlashMode() { }
+
+    public IEnumerator OnBossDie(int bossIndex) {
+        yield return 0;
+    }
 }
