@@ -559,9 +559,7 @@ public class UIMidlt : MonoBehaviour {
 			}break;
 		case 1://chellenge mode 
 			if(gk<21)return true;
-			// This comparison is reached only with gk of 21 or more, so the gk == 20 branch here
-			// never runs and enemyId is always gk+4.
-			if(gk == 20){enemyId=42;gkext=43;}
+			if(gk == 21){enemyId=42;gkext=43;}
 			else			enemyId=gk+4;break;
 		case 2://minute mode
 			if(gk<14)		return true;
