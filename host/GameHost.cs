@@ -154,7 +154,9 @@ public class GameHost {
             Vector3 p = t.position;
             string at = string.Format(CultureInfo.InvariantCulture, " ({0:0},{1:0})", p.x, p.y);
             if (sprite != null) {
-                sb.Append(path).Append(at).Append(": sprite ").Append(sprite.spriteName).Append('\n');
+                tk2dSpriteAnimator animator = t.GetComponent<tk2dSpriteAnimator>();
+                string clip = animator != null && animator.Playing ? " (clip " + animator.CurrentClip.name + ")" : "";
+                sb.Append(path).Append(at).Append(": sprite ").Append(sprite.spriteName).Append(clip).Append('\n');
             }
             if (text != null) {
                 sb.Append(path).Append(at).Append(": text \"").Append(text.text.Replace("\n", "\\n")).Append("\"\n");

@@ -243,22 +243,44 @@ namespace UnityEngine {
 
         internal static GameObject Find(string name) {
             if (name.Contains("/")) {
-                string path = name.StartsWith("/") ? name.Substring(1) : name;
+                // "A/B" starts at any object named A (at the root only with a leading "/").
+                bool anchored = name.StartsWith("/");
+                string path = anchored ? name.Substring(1) : name;
                 int slash = path.IndexOf('/');
                 string first = path.Substring(0, slash);
                 string rest = path.Substring(slash + 1);
                 foreach (GameObject root in roots) {
-                    if (root.name == first && root.activeInHierarchy) {
-                        Transform t = root.transformComponent.Find(rest);
-                        if (t != null && t.owner.activeInHierarchy) {
-                            return t.owner;
-                        }
+                    GameObject found = FindPath(root, first, rest, anchored);
+                    if (found != null) {
+                        return found;
                     }
                 }
                 return null;
             }
             foreach (GameObject root in roots) {
                 GameObject found = FindIn(root, name);
+                if (found != null) {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        static GameObject FindPath(GameObject go, string first, string rest, bool anchored) {
+            if (go.destroyed || !go.activeFlag) {
+                return null;
+            }
+            if (go.name == first) {
+                Transform t = go.transformComponent.Find(rest);
+                if (t != null && t.owner.activeInHierarchy) {
+                    return t.owner;
+                }
+            }
+            if (anchored) {
+                return null;
+            }
+            foreach (Transform child in go.transformComponent.children) {
+                GameObject found = FindPath(child.owner, first, rest, false);
                 if (found != null) {
                     return found;
                 }
