@@ -1,0 +1,173 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests {
+    const string Main = "BattleMain/";
+
+    static GameManager Gm { get { return GameManager.GetInstance(); } }
+
+    /// <summary>From home into Rainforest's first level, with the Eggplant picked and started.</summary>
+    public static void Start(Game game) {
+        game.host.Tap("homeUI(Clone)/Libao(Clone)/Close");
+        game.host.Tap("homeUI(Clone)/Theme");
+        game.host.Tap("themUI(Clone)/thems/StageRainforest");
+        game.host.Tap("themlevelUI(Clone)/levels/level0");
+        game.host.Wait(5);
+        game.host.Tap("TowerSelectDialog/TowerList/Tower0_Eggplant");
+        game.host.Tap("TowerSelectDialog/StartButton");
+    }
+
+    public static void Build(Game game, string cell) {
+        game.host.Tap(Main + "Scene/Cell" + cell);
+        game.host.Tap(Main + "BuildMenu/Build_Eggplant");
+    }
+
+    /// <summary>Runs frames until the condition holds; false if it never did.</summary>
+    public static bool WaitFor(Game game, Func<bool> condition, int frames) {
+        for (int i = 0; i < frames && !condition(); i += 50) {
+            game.host.Wait(50);
+        }
+        return condition();
+    }
+
+    static bool Shown(string path) {
+        return Game.Find(path) != null;
+    }
+
+    [Fact]
+    public void TowersKillTheWavesAndTheVictoryIsSavedAndOpensTheNextLevel() {
+        using (Game game = new Game()) {
+            Start(game);
+            Build(game, "0202");
+            Build(game, "0502");
+            Build(game, "0804");
+            game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
+            Assert.True(WaitFor(game, () => Shown("Summary(Clone)"), 6000));
+            Assert.Contains("Summary(Clone)/Title (768,768): sprite SummarySuccess", game.Screen);
+            Assert.Equal(10, Gm.GetLives());
+            Assert.Equal(3, Gm.GetStarNumber());
+            Assert.True(Gm.GetScore() > 0);
+
+            game.Restart();
+            Profile profile = UIMidlt.myMidlt.getProfile();
+            Assert.Equal(2, profile.levelProgress[0][0]);
+            Assert.Equal(3, profile.levelStars[0][0][0]);
+            Assert.True(profile.highscore > 0);
+            Assert.Empty(Debug.errors);
+        }
+    }
+
+    [Fact]
+    public void EscapedEnemiesCostLivesUntilTheUnpaidReviveOfferEndsInFailure() {
+        using (Game game = new Game()) {
+            Start(game);
+            game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
+            Assert.True(WaitFor(game, () => Shown(Main + "ConfirmDialog"), 6000));
+            Assert.Equal(0, Gm.GetLives());
+            Assert.False(Gm.IsGamePlaying());
+            game.host.Tap(Main + "ConfirmDialog/UnlockButton");
+            Assert.Contains("ConfirmDialog/Content (768,498): text \"购买失败！\"", game.Screen);
+            game.host.Tap(Main + "ConfirmDialog/OkButton");
+            Assert.Contains("Summary(Clone)/Title (768,768): sprite SummaryFailed", game.Screen);
+            Assert.Equal(1, UIMidlt.myMidlt.getProfile().levelProgress[0][0]);
+        }
+    }
+
+    [Fact]
+    public void PaidReviveBringsTheLivesBackAndClearsTheBoard() {
+        using (Game game = new Game()) {
+            Start(game);
+            game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
+            Assert.True(WaitFor(game, () => Shown(Main + "ConfirmDialog"), 6000));
+            com.unity3d.player.UnityPlayerActivity.answerPaidForTest = true;
+            game.host.Tap(Main + "ConfirmDialog/UnlockButton");
+            game.host.Tap(Main + "ConfirmDialog/OkButton");
+            Assert.Equal(10, Gm.GetLives());
+            Assert.Empty(Gm.enemys);
+            Assert.True(Gm.IsGamePlaying());
+            Assert.Null(Game.Find("Summary(Clone)"));
+        }
+    }
+
+    [Fact]
+    public void BuildUpgradeAndSellFollowTheGoldAndTheRoad() {
+        using (Game game = new Game()) {
+            Start(game);
+            game.host.Tap(Main + "TopBar/PauseButton");
+            game.host.Tap(Main + "Scene/Cell0303");
+            Assert.False(Shown(Main + "BuildMenu/Build_Eggplant"));
+            Assert.Equal(400, Gm.GetGold());
+
+            Build(game, "0202");
+            Assert.Equal(300, Gm.GetGold());
+            game.host.Tap(Main + "TowerButtons/TowerButton (" + Gm.towers[0].GetName() + ")");
+            game.host.Tap(Main + "TowerMenu/Upgrade");
+            Assert.Equal(220, Gm.GetGold());
+            Assert.Equal(1, Gm.towers[0].GetLevel());
+            game.host.Tap(Main + "TowerButtons/TowerButton (" + Gm.towers[0].GetName() + ")");
+            game.host.Tap(Main + "TowerMenu/Sell");
+            Assert.Equal(310, Gm.GetGold());
+            Assert.Empty(Gm.towers);
+
+            Build(game, "0202");
+            Build(game, "0502");
+            Build(game, "0802");
+            Assert.Equal(10, Gm.GetGold());
+            game.host.Tap(Main + "Scene/Cell0902");
+            string error;
+            Assert.Null(game.host.FindItem(Main + "BuildMenu/Build_Eggplant", out error));
+        }
+    }
+
+    [Fact]
+    public void PauseContinueSpeedRestartNextLevelAndBackToTheLevels() {
+        using (Game game = new Game()) {
+            Start(game);
+            Build(game, "0202");
+            game.host.Tap(Main + "TopBar/MenuButton");
+            Assert.False(Gm.IsGamePlaying());
+            game.host.Tap(Main + "PauseDialog/Continue");
+            Assert.True(Gm.IsGamePlaying());
+            game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
+            Assert.Equal(2f, Time.timeScale);
+            game.host.Tap(Main + "TopBar/PauseButton");
+            Assert.False(Gm.IsGamePlaying());
+
+            game.host.Tap(Main + "TopBar/MenuButton");
+            game.host.Tap(Main + "PauseDialog/Restart");
+            Assert.Empty(Gm.towers);
+            Assert.Equal(400, Gm.GetGold());
+            Assert.Equal(1f, Time.timeScale);
+            game.host.Tap("TowerSelectDialog/StartButton");
+            Assert.True(Gm.IsGamePlaying());
+
+            game.host.Key("P");
+            Assert.True(WaitFor(game, () => Shown("Summary(Clone)/NextButton"), 200));
+            game.host.Tap("Summary(Clone)/NextButton");
+            Assert.Equal(1, Gm.GetLevel());
+            Assert.True(Shown("TowerSelectDialog/TowerList/Tower0_Eggplant"));
+            game.host.Tap("TowerSelectDialog/TowerList/Tower0_Eggplant");
+            game.host.Tap("TowerSelectDialog/StartButton");
+
+            game.host.Tap(Main + "TopBar/MenuButton");
+            game.host.Tap(Main + "PauseDialog/Level");
+            Assert.Null(Game.Find("BattleMain"));
+            Assert.True(Shown("themlevelUI(Clone)/levels/level1"));
+            Assert.Empty(Debug.errors);
+        }
+    }
+
+    [Fact]
+    public void DebugKeysSetTheSpeedAndPause() {
+        using (Game game = new Game()) {
+            Start(game);
+            game.host.Key("Z");
+            Assert.Equal(0.5f, Time.timeScale);
+            game.host.Key("V");
+            Assert.Equal(4f, Time.timeScale);
+            game.host.Key("Space");
+            Assert.False(Gm.IsGamePlaying());
+        }
+    }
+}
