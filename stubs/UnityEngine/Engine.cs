@@ -271,9 +271,9 @@ namespace UnityEngine {
                 return null;
             }
             if (go.name == first) {
-                Transform t = go.transformComponent.Find(rest);
-                if (t != null && t.owner.activeInHierarchy) {
-                    return t.owner;
+                GameObject found = FindActiveBelow(go, rest.Split('/'), 0);
+                if (found != null) {
+                    return found;
                 }
             }
             if (anchored) {
@@ -283,6 +283,22 @@ namespace UnityEngine {
                 GameObject found = FindPath(child.owner, first, rest, false);
                 if (found != null) {
                     return found;
+                }
+            }
+            return null;
+        }
+
+        // The first active object down the path of names, among same-named siblings too.
+        static GameObject FindActiveBelow(GameObject go, string[] parts, int index) {
+            if (index == parts.Length) {
+                return go;
+            }
+            foreach (Transform child in go.transformComponent.children) {
+                if (child.owner.name == parts[index] && child.owner.activeFlag && !child.owner.destroyed) {
+                    GameObject found = FindActiveBelow(child.owner, parts, index + 1);
+                    if (found != null) {
+                        return found;
+                    }
                 }
             }
             return null;
