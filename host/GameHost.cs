@@ -148,7 +148,8 @@ public class GameHost {
             return;
         }
         Renderer renderer = t.renderer;
-        if (renderer != null && renderer.enabled) {
+        Vector3 scale = t.lossyScale;
+        if (renderer != null && renderer.enabled && scale.x != 0 && scale.y != 0) {
             tk2dBaseSprite sprite = t.GetComponent<tk2dBaseSprite>();
             tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();
             Vector3 p = t.position;

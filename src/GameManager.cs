@@ -725,6 +725,9 @@ public class GameManager : MonoBehaviour {
     private int towerNumber = TowerSlots;
     private string[] selectedTowers = new string[TowerSlots];
     private List<XmlReader> waves;
+    private List<XmlReader> routeReaders;
+    private List<List<char>> minuteQueues = new List<List<char>>();
+    private int waveTimer;
     private List<Route> routes = new List<Route>();
     private List<bool> routeHasWave = new List<bool>();
     private List<GameObject> levelObjects = new List<GameObject>();
@@ -837,7 +840,13 @@ public class GameManager : MonoBehaviour {
         SetGameSpeed(1);
         gold = mapXml.ReadInt(LevelScope("Gold"));
         towerNumber = mapXml.IsNodeExist("TowerNumber", LevelScope()) ? mapXml.ReadInt(LevelScope("TowerNumber")) : TowerSlots;
-        foreach (XmlReader reader in mapXml.ReadList(LevelScope("Routes"))) {
+        // Minute mode counts its limit (seconds in the data) in fixed steps.
+        timeLimit = GetMode() == 2 ? Mathf.RoundToInt(mapXml.ReadInt(LevelScope("TimeLimit")) / Time.fixedDeltaTime) : 0;
+        timeLeft = timeLimit;
+        waveTimer = 0;
+        minuteQueues.Clear();
+        routeReaders = mapXml.ReadList(LevelScope("Routes"));
+        foreach (XmlReader reader in routeReaders) {
             routes.Add(ReadRoute(reader));
             routeHasWave.Add(false);
         }
@@ -978,7 +987,11 @@ public class GameManager : MonoBehaviour {
         if (boss != null) {
             boss.Update();
         }
-        UpdateWave();
+        if (GetMode() == 2) {
+            UpdateMinute();
+        } else {
+            UpdateWave();
+        }
         if (rabbitSpeakCounter > 0 && --rabbitSpeakCounter == 0) {
             rabbitSpeak.SetActive(false);
         }
@@ -986,14 +999,29 @@ public class GameManager : MonoBehaviour {
 
     // ---- Waves ----
 
-    /// <summary>Hands each route its enemies of this wave: "AAB|CC" gives route 0 "AAB" and route 1 "CC".</summary>
+    /// <summary>
+    /// Hands each route its enemies of this wave: "AAB|CC" gives route 0 "AAB" and route 1 "CC".
+    /// In minute mode a route ends once it has let its enemies out, so each later wave walks new
+    /// routes laid along the level's.
+    /// </summary>
     private void StartWave(int index) {
         incubateNumber = 0;
         waveOverCounter = 0;
         int scope = waves[index].ReadInt("Scope");
         string[] lists = waves[index].ReadString("Enemies").Split('|');
-        for (int i = 0; i < routes.Count; i++) {
+        for (int i = 0; i < routeReaders.Count; i++) {
             List<char> classifications = new List<char>(i < lists.Length ? lists[i].Trim() : "");
+            if (GetMode() == 2) {
+                if (classifications.Count > 0) {
+                    Route route = index == 0 ? routes[i] : ReadRoute(routeReaders[i]);
+                    route.ToIncubateEnemyMinute(classifications);
+                    minuteQueues.Add(classifications);
+                    if (index > 0) {
+                        routes.Add(route);
+                    }
+                }
+                continue;
+            }
             routeHasWave[i] = classifications.Count > 0;
             if (routeHasWave[i] && routes[i].IsActive()) {
                 routes[i].ToIncubateEnemyTheme(classifications, scope);
@@ -1042,6 +1070,28 @@ public class GameManager : MonoBehaviour {
             wave++;
             StartWave(wave);
             StartRabbitSpeak(0);
+        }
+    }
+
+    /// <summary>
+    /// Minute mode: the clock runs down, a wave comes every 625 steps, and the level is won once
+    /// the last wave is out and every enemy is gone; the clock at 0 loses it.
+    /// </summary>
+    private void UpdateMinute() {
+        timeLeft--;
+        buic.ResetTopTime();
+        if (wave < waveNumber - 1) {
+            if (++waveTimer >= 625) {
+                waveTimer = 0;
+                wave++;
+                StartWave(wave);
+            }
+        } else if (enemys.Count == 0 && !minuteQueues.Exists(queue => queue.Count > 0)) {
+            GameClear();
+            return;
+        }
+        if (timeLeft <= 0) {
+            GameOver();
         }
     }
 
@@ -1146,12 +1196,23 @@ public class GameManager : MonoBehaviour {
         SaveResult();
     }
 
-    /// <summary>Stars: all lives kept gives three, half of them or more two, fewer one.</summary>
+    /// <summary>
+    /// Stars by the share kept, in percent: of the lives in theme mode (all of them for three
+    /// stars), of the lives in challenge mode (40), of the time in minute mode (70); half of that
+    /// share gives two stars, less one.
+    /// </summary>
     public int GetStarNumber() {
-        if (lives >= LifeNumber) {
+        int kept = GetMode() == 2 ? timeLeft * 100 / timeLimit : lives * 100 / LifeNumber;
+        int full = GetMode() == 0 ? 100 : (GetMode() == 1 ? Constant.Required_Full_Star_Challange : Constant.Required_Full_Star_Minute);
+        if (kept >= full) {
             return 3;
         }
-        return lives * 2 >= LifeNumber ? 2 : 1;
+        return kept * 2 >= full ? 2 : 1;
+    }
+
+    /// <summary>The result a minute level keeps: whole seconds left, as the summary shows them.</summary>
+    private int SecondsLeft() {
+        return Mathf.CeilToInt(timeLeft * Time.fixedDeltaTime);
     }
 
     private void SaveResult() {
@@ -1161,11 +1222,24 @@ public class GameManager : MonoBehaviour {
         int count = profile.levelStars[mode][s].Length;
         profile.levelProgress[mode][s] = Mathf.Max(profile.levelProgress[mode][s], Mathf.Min(l + 2, count));
         profile.levelStars[mode][s][l] = Mathf.Max(profile.levelStars[mode][s][l], GetStarNumber());
-        profile.levelBestResult[mode][s][l] = Mathf.Max(profile.levelBestResult[mode][s][l], score);
-        if (score > profile.highscore) {
+        int result = mode == 2 ? SecondsLeft() : score;
+        int uploadType = 0;
+        if (result > profile.levelBestResult[mode][s][l]) {
+            profile.levelBestResult[mode][s][l] = result;
+            if (mode == 2) {
+                uploadType = 2;
+            }
+        }
+        if (mode != 2 && score > profile.highscore) {
             profile.highscore = score;
+            uploadType = 1;
         }
         profile.SaveAll();
+        // A new record goes to the leaderboard: the score, or the sum of the best times.
+        if (uploadType != 0) {
+            UIMidlt.myMidlt.uploadType = uploadType;
+            UIMidlt.myMidlt.StartCoroutine("UploadHighscore");
+        }
     }
 
     // ---- Pause, speed, guide, tower pick ----

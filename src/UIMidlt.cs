@@ -107,6 +107,7 @@ public class UIMidlt : MonoBehaviour {
 			
 			result = netHander.SaveScore(uploadType, uploadScore);
 		}
+		StartCoroutine("ShowUploadBar", result);
 		yield return 0;
 	}
 	

@@ -25,6 +25,10 @@ namespace UnityEngine {
 
         /// <summary>Clears the scene and the clocks; the next objects start a new run.</summary>
         public static void Reset() {
+            // The old scene's objects are gone (as when a scene unloads), so stale references equal null.
+            foreach (GameObject root in roots.ToArray()) {
+                MarkDestroyed(root);
+            }
             roots.Clear();
             behaviours.Clear();
             destroyQueue.Clear();
