@@ -684,6 +684,8 @@ public class GameManager : MonoBehaviour {
     private const int WaveOverDelay = 300;
     private const int GameClearPickDelay = 350;
     private const int RabbitSpeakDelay = 250;
+    private const int BombDelay = 60;
+    private const int BombDamage = 200;
     private static readonly string[] rabbitSpeakStrings = {
         "怪物来啦！", "好痛！", "快用技能！", "这一波挡住了！", "干得漂亮！"
     };
@@ -735,6 +737,8 @@ public class GameManager : MonoBehaviour {
     private bool hasRabbit;
     private GameObject rabbitSpeak;
     private int rabbitSpeakCounter;
+    private List<Trigger> bombs = new List<Trigger>();
+    private List<int> bombDelays = new List<int>();
 
     void Awake() {
         instance = this;
@@ -827,6 +831,7 @@ public class GameManager : MonoBehaviour {
         ResolveLevel();
         ResAndObj.ReloadBattle();
         Route.count = 0;
+        Obstacle.count = 0;
         map = new Map();
         playing = false;
         ended = false;
@@ -842,6 +847,7 @@ public class GameManager : MonoBehaviour {
             routeHasWave.Add(false);
         }
         BuildMap();
+        AddObstacles();
         waves = mapXml.ReadList(LevelScope("Waves"));
         waveNumber = waves.Count;
         StartWave(0);
@@ -944,6 +950,38 @@ public class GameManager : MonoBehaviour {
         return go;
     }
 
+    // A lair route's lair: <Lair><x>10</x><y>5</y></Lair> in the route, its lower left cell; it faces
+    // the route's way out. The level's obstacles: <Obstacles><Obstacle><Class>A</Class><x>6</x><y>4</y>
+    // and, optionally, <Compensation> (50 gold a step), <Time> (seconds), <Bomb/>, and towers built
+    // on it when it falls, <Tower><Type>Eggplant</Type><Level>1</Level><x>0</x><y>0</y></Tower> (x, y
+    // inside it).
+    private void AddObstacles() {
+        List<XmlReader> routeReaders = mapXml.ReadList(LevelScope("Routes"));
+        for (int i = 0; i < routes.Count; i++) {
+            if (routes[i].IsLairRoute()) {
+                new Lair(new Integer2(routeReaders[i].ReadInt("x", "Lair"), routeReaders[i].ReadInt("y", "Lair")), routes[i], routes[i].GetDirection(0));
+            }
+        }
+        if (!mapXml.IsNodeExist("Obstacles", LevelScope())) {
+            return;
+        }
+        foreach (XmlReader reader in mapXml.ReadList(LevelScope("Obstacles"))) {
+            Obstacle obstacle = new Obstacle(new Integer2(reader.ReadInt("x"), reader.ReadInt("y")), reader.ReadChar("Class"));
+            if (reader.IsNodeExist("Compensation")) {
+                obstacle.SetCompensation(reader.ReadInt("Compensation"));
+            }
+            if (reader.IsNodeExist("Time")) {
+                obstacle.SetCompensateTime(reader.ReadInt("Time"));
+            }
+            obstacle.SetBomb(reader.IsNodeExist("Bomb"));
+            foreach (XmlReader tower in reader.ReadList()) {
+                if (tower.NodeName() == "Tower") {
+                    obstacle.AddCompensateTower(tower.ReadString("Type"), tower.ReadInt("Level"), new Integer2(tower.ReadInt("x"), tower.ReadInt("y")));
+                }
+            }
+        }
+    }
+
     // ---- The tick ----
 
     void FixedUpdate() {
@@ -975,6 +1013,7 @@ public class GameManager : MonoBehaviour {
                 bullet.Update();
             }
         }
+        UpdateBombs();
         if (boss != null) {
             boss.Update();
         }
@@ -1229,6 +1268,8 @@ public class GameManager : MonoBehaviour {
         }
         levelObjects.Clear();
         itemObjects.Clear();
+        bombs.Clear();
+        bombDelays.Clear();
         landmines.Clear();
         routes.Clear();
         routeHasWave.Clear();
@@ -1293,6 +1334,12 @@ public class GameManager : MonoBehaviour {
             enemys.Remove((Enemy)entity);
         } else if (entity is Obstacle) {
             obstacles.Remove((Obstacle)entity);
+            // The last obstacle falling clears the level's obstacles; ClearBattle's ones stand.
+            if (obstacles.Count == 0 && ((Obstacle)entity).GetHitPoint() <= 0) {
+                buic.StartCoroutine("ShowCenterObstacleClear");
+                profile.levelObstacleClear[GetMode()][ProfileStage()][ProfileLevel()] = true;
+                profile.SaveAll();
+            }
         }
     }
 
@@ -1307,7 +1354,8 @@ public class GameManager : MonoBehaviour {
                 AddGold(number);
                 break;
             case "Clock":
-                timeLeft = Mathf.Min(timeLeft + number, timeLimit);
+                // number is in seconds, timeLeft in ticks.
+                timeLeft = Mathf.Min(timeLeft + Mathf.RoundToInt(number / Time.fixedDeltaTime), timeLimit);
                 break;
             case "GoldenRabbit":
                 profile.goldenRabbit += number;
@@ -1508,7 +1556,34 @@ public class GameManager : MonoBehaviour {
 
     // ---- Obstacles, bosses and the swipe (see their issues) ----
 
-    public void AddBomb(Integer2 grid, Integer2 across) { }
+    // A fallen bomb goes off BombDelay ticks later: BombDamage to every enemy above ground and obstacle within one cell of its cells.
+    public void AddBomb(Integer2 grid, Integer2 across) {
+        Vector2 centre = Map.GetPositionByGrid(grid) + new Vector2((across.x - 1) * Map.CellSize / 2, (across.y - 1) * Map.CellSize / 2);
+        bombs.Add(new RectangleTrigger(centre, (across.x + 2) * Map.CellSize / 2, (across.y + 2) * Map.CellSize / 2));
+        bombDelays.Add(BombDelay);
+    }
+
+    private void UpdateBombs() {
+        for (int i = bombs.Count - 1; i >= 0; i--) {
+            if (--bombDelays[i] > 0) {
+                continue;
+            }
+            Trigger area = bombs[i];
+            bombs.RemoveAt(i);
+            bombDelays.RemoveAt(i);
+            ac.PlaySound(ResAndObj.audioBomb);
+            foreach (Enemy enemy in enemys.ToArray()) {
+                if (enemys.Contains(enemy) && area.CollideBy(enemy.GetCollider())) {
+                    enemy.BeDamaged(BombDamage);
+                }
+            }
+            foreach (Obstacle obstacle in obstacles.ToArray()) {
+                if (obstacles.Contains(obstacle) && area.CollideBy(obstacle.GetCollider())) {
+                    obstacle.BeDamaged(BombDamage);
+                }
+            }
+        }
+    }
 
     public bool IsFlashMode() {
         return false;

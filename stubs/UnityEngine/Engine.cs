@@ -25,6 +25,10 @@ namespace UnityEngine {
 
         /// <summary>Clears the scene and the clocks; the next objects start a new run.</summary>
         public static void Reset() {
+            // The last run's objects are gone: whatever static still holds one sees null.
+            foreach (GameObject go in roots.ToArray()) {
+                MarkDestroyed(go);
+            }
             roots.Clear();
             behaviours.Clear();
             destroyQueue.Clear();
