@@ -684,6 +684,10 @@ public class GameManager : MonoBehaviour {
     private const int WaveOverDelay = 300;
     private const int GameClearPickDelay = 350;
     private const int RabbitSpeakDelay = 250;
+    private const int BossVisits = 5;
+    private const int BossDelay = 190;
+    private const int FlashDamage = 20;
+    private const int FlashFadeFrames = 10;
     private static readonly string[] rabbitSpeakStrings = {
         "怪物来啦！", "好痛！", "快用技能！", "这一波挡住了！", "干得漂亮！"
     };
@@ -735,6 +739,8 @@ public class GameManager : MonoBehaviour {
     private bool hasRabbit;
     private GameObject rabbitSpeak;
     private int rabbitSpeakCounter;
+    private bool flashMode;
+    private GameObject flash;
 
     void Awake() {
         instance = this;
@@ -992,6 +998,9 @@ public class GameManager : MonoBehaviour {
         waveOverCounter = 0;
         int scope = waves[index].ReadInt("Scope");
         string[] lists = waves[index].ReadString("Enemies").Split('|');
+        if (GetMode() == 0 && waves[index].IsNodeExist("Boss")) {
+            StartBoss(waves[index].ReadString("Boss"));
+        }
         for (int i = 0; i < routes.Count; i++) {
             List<char> classifications = new List<char>(i < lists.Length ? lists[i].Trim() : "");
             routeHasWave[i] = classifications.Count > 0;
@@ -1032,8 +1041,9 @@ public class GameManager : MonoBehaviour {
         }
         waveOverCounter++;
         if (wave >= waveNumber - 1) {
-            // The last wave is over: a while to pick up what lies around, then the victory.
-            if (waveOverCounter >= GameClearPickDelay) {
+            // The last wave is over and its boss gone: a while to pick up what lies around, then
+            // the victory.
+            if (waveOverCounter >= GameClearPickDelay && boss == null) {
                 GameClear();
             }
         } else if (waveOverCounter == 1) {
@@ -1230,6 +1240,12 @@ public class GameManager : MonoBehaviour {
         levelObjects.Clear();
         itemObjects.Clear();
         landmines.Clear();
+        StopCoroutine("OnBossDie");
+        if (boss != null) {
+            boss.Destroy();
+        }
+        flashMode = false;
+        Destroy(flash);
         routes.Clear();
         routeHasWave.Clear();
         hasRabbit = false;
@@ -1510,17 +1526,73 @@ public class GameManager : MonoBehaviour {
 
     public void AddBomb(Integer2 grid, Integer2 across) { }
 
-    public bool IsFlashMode() {
-        return false;
+    /// <summary>
+    /// The stage's boss comes with the wave that names it, on each play of the level until its
+    /// visits there are spent; each visit gone starts it a fifth of its hit points lower (its
+    /// status). Towers lock on to it, and swipes take over the board's taps.
+    /// </summary>
+    private void StartBoss(string type) {
+        int visits = profile.bossChallengeCounter[stageNumber][level];
+        if (visits <= 0) {
+            return;
+        }
+        new Boss(type, BossVisits - visits);
+        flashMode = true;
+        SetLockOn(boss);
+        ac.PlayBackground(ResAndObj.audioBGBoss);
     }
 
-    public void SetFlash(Vector2 start, Vector2 end) { }
+    public bool IsFlashMode() {
+        return flashMode;
+    }
 
-    public void EndFlash(Vector2 start, Vector2 end) { }
+    /// <summary>The swipe so far: a flash from where it started to where the finger is.</summary>
+    public void SetFlash(Vector2 start, Vector2 end) {
+        if (!playing) {
+            return;
+        }
+        if (flash == null) {
+            flash = Instantiate(ResAndObj.flash) as GameObject;
+            flash.transform.parent = ResAndObj.flashes;
+        }
+        flash.transform.localPosition = (start + end) / 2;
+        flash.transform.localRotation = Quaternion.Euler(0, 0, ToolSet.AngleOfPoints2D(start, end));
+        flash.transform.localScale = new Vector3((end - start).magnitude / Map.CellSize, 1, 1);
+    }
 
-    public void EndFlashMode() { }
+    /// <summary>A finished swipe hurts the boss once when its line crosses the boss; its flash goes soon after.</summary>
+    public void EndFlash(Vector2 start, Vector2 end) {
+        if (flash == null) {
+            return;
+        }
+        StartCoroutine(DestroyLater(flash, FlashFadeFrames));
+        flash = null;
+        if (boss != null && !boss.IsDead() && new SegmentTrigger(start, end).CollideBy(boss.GetCollider())) {
+            boss.BeDamaged(FlashDamage);
+        }
+    }
 
+    /// <summary>
+    /// The boss has spent this visit's share of hit points (it retreats) or its last (it dies):
+    /// the swipe ends, towers let it go, and the level has one visit less, saved.
+    /// </summary>
+    public void EndFlashMode() {
+        flashMode = false;
+        Destroy(flash);
+        if (IsLockOn(boss)) {
+            ClearLockOn();
+        }
+        profile.bossChallengeCounter[stageNumber][level]--;
+        profile.SaveBoss();
+    }
+
+    /// <summary>The boss has died: its banner, the stage's music back, and it goes with the banner.</summary>
     public IEnumerator OnBossDie(int bossIndex) {
-        yield return 0;
+        buic.StartCoroutine("ShowBossClear", bossIndex);
+        ac.StartCoroutine("FadeOutToBackground", ResAndObj.audioBGStage);
+        for (int i = 0; i < BossDelay; i++) {
+            yield return 0;
+        }
+        boss.Destroy();
     }
 }
