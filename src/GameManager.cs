@@ -1644,7 +1644,7 @@ public class GameManager : MonoBehaviour {
         return true;
     }
 
-    // ---- Obstacles, bosses and the swipe (see their issues) ----
+    // ---- Obstacles, bombs, bosses and the swipe ----
 
     // A fallen bomb goes off BombDelay ticks later: BombDamage to every enemy above ground and obstacle within one cell of its cells.
     public void AddBomb(Integer2 grid, Integer2 across) {
