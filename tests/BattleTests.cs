@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -7,30 +6,6 @@ public class BattleTests {
 
     static GameManager Gm { get { return GameManager.GetInstance(); } }
 
-    /// <summary>From home into Rainforest's first level, with the Eggplant picked and started.</summary>
-    public static void Start(Game game) {
-        game.host.Tap("homeUI(Clone)/Libao(Clone)/Close");
-        game.host.Tap("homeUI(Clone)/Theme");
-        game.host.Tap("themUI(Clone)/thems/StageRainforest");
-        game.host.Tap("themlevelUI(Clone)/levels/level0");
-        game.host.Wait(5);
-        game.host.Tap("TowerSelectDialog/TowerList/Tower0_Eggplant");
-        game.host.Tap("TowerSelectDialog/StartButton");
-    }
-
-    public static void Build(Game game, string cell) {
-        game.host.Tap(Main + "Scene/Cell" + cell);
-        game.host.Tap(Main + "BuildMenu/Build_Eggplant");
-    }
-
-    /// <summary>Runs frames until the condition holds; false if it never did.</summary>
-    public static bool WaitFor(Game game, Func<bool> condition, int frames) {
-        for (int i = 0; i < frames && !condition(); i += 50) {
-            game.host.Wait(50);
-        }
-        return condition();
-    }
-
     static bool Shown(string path) {
         return Game.Find(path) != null;
     }
@@ -38,12 +13,12 @@ public class BattleTests {
     [Fact]
     public void TowersKillTheWavesAndTheVictoryIsSavedAndOpensTheNextLevel() {
         using (Game game = new Game()) {
-            Start(game);
-            Build(game, "0202");
-            Build(game, "0502");
-            Build(game, "0804");
+            game.EnterLevel(0, "level0");
+            game.Build("0202");
+            game.Build("0502");
+            game.Build("0804");
             game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
-            Assert.True(WaitFor(game, () => Shown("Summary(Clone)"), 6000));
+            Assert.True(game.WaitFor(() => Shown("Summary(Clone)"), 6000));
             Assert.Contains("Summary(Clone)/Title (768,768): sprite SummarySuccess", game.Screen);
             Assert.Equal(10, Gm.GetLives());
             Assert.Equal(3, Gm.GetStarNumber());
@@ -61,9 +36,9 @@ public class BattleTests {
     [Fact]
     public void EscapedEnemiesCostLivesUntilTheUnpaidReviveOfferEndsInFailure() {
         using (Game game = new Game()) {
-            Start(game);
+            game.EnterLevel(0, "level0");
             game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
-            Assert.True(WaitFor(game, () => Shown(Main + "ConfirmDialog"), 6000));
+            Assert.True(game.WaitFor(() => Shown(Main + "ConfirmDialog"), 6000));
             Assert.Equal(0, Gm.GetLives());
             Assert.False(Gm.IsGamePlaying());
             game.host.Tap(Main + "ConfirmDialog/UnlockButton");
@@ -77,9 +52,9 @@ public class BattleTests {
     [Fact]
     public void PaidReviveBringsTheLivesBackAndClearsTheBoard() {
         using (Game game = new Game()) {
-            Start(game);
+            game.EnterLevel(0, "level0");
             game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
-            Assert.True(WaitFor(game, () => Shown(Main + "ConfirmDialog"), 6000));
+            Assert.True(game.WaitFor(() => Shown(Main + "ConfirmDialog"), 6000));
             com.unity3d.player.UnityPlayerActivity.answerPaidForTest = true;
             game.host.Tap(Main + "ConfirmDialog/UnlockButton");
             game.host.Tap(Main + "ConfirmDialog/OkButton");
@@ -93,13 +68,13 @@ public class BattleTests {
     [Fact]
     public void BuildUpgradeAndSellFollowTheGoldAndTheRoad() {
         using (Game game = new Game()) {
-            Start(game);
+            game.EnterLevel(0, "level0");
             game.host.Tap(Main + "TopBar/PauseButton");
             game.host.Tap(Main + "Scene/Cell0303");
             Assert.False(Shown(Main + "BuildMenu/Build_Eggplant"));
             Assert.Equal(400, Gm.GetGold());
 
-            Build(game, "0202");
+            game.Build("0202");
             Assert.Equal(300, Gm.GetGold());
             game.host.Tap(Main + "TowerButtons/TowerButton (" + Gm.towers[0].GetName() + ")");
             game.host.Tap(Main + "TowerMenu/Upgrade");
@@ -110,9 +85,9 @@ public class BattleTests {
             Assert.Equal(310, Gm.GetGold());
             Assert.Empty(Gm.towers);
 
-            Build(game, "0202");
-            Build(game, "0502");
-            Build(game, "0802");
+            game.Build("0202");
+            game.Build("0502");
+            game.Build("0802");
             Assert.Equal(10, Gm.GetGold());
             game.host.Tap(Main + "Scene/Cell0902");
             string error;
@@ -123,8 +98,8 @@ public class BattleTests {
     [Fact]
     public void PauseContinueSpeedRestartNextLevelAndBackToTheLevels() {
         using (Game game = new Game()) {
-            Start(game);
-            Build(game, "0202");
+            game.EnterLevel(0, "level0");
+            game.Build("0202");
             game.host.Tap(Main + "TopBar/MenuButton");
             Assert.False(Gm.IsGamePlaying());
             game.host.Tap(Main + "PauseDialog/Continue");
@@ -143,7 +118,7 @@ public class BattleTests {
             Assert.True(Gm.IsGamePlaying());
 
             game.host.Key("P");
-            Assert.True(WaitFor(game, () => Shown("Summary(Clone)/NextButton"), 200));
+            Assert.True(game.WaitFor(() => Shown("Summary(Clone)/NextButton"), 200));
             game.host.Tap("Summary(Clone)/NextButton");
             Assert.Equal(1, Gm.GetLevel());
             Assert.True(Shown("TowerSelectDialog/TowerList/Tower0_Eggplant"));
@@ -161,7 +136,7 @@ public class BattleTests {
     [Fact]
     public void DebugKeysSetTheSpeedAndPause() {
         using (Game game = new Game()) {
-            Start(game);
+            game.EnterLevel(0, "level0");
             game.host.Key("Z");
             Assert.Equal(0.5f, Time.timeScale);
             game.host.Key("V");

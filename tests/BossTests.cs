@@ -10,20 +10,9 @@ public class BossTests {
         Profile profile = UIMidlt.myMidlt.getProfile();
         profile.levelProgress[0][1] = 1;
         profile.chargeTowerUnlocked[4] = generator;
-        game.host.Tap("homeUI(Clone)/Libao(Clone)/Close");
-        game.host.Tap("homeUI(Clone)/Theme");
-        game.host.Tap("themUI(Clone)/Right");
-        game.host.Tap("themUI(Clone)/thems/StageSnowfield");
-        game.host.Tap("themlevelUI(Clone)/levels/level0");
-        game.host.Wait(5);
-        game.host.Tap("TowerSelectDialog/TowerList/Tower0_Eggplant");
-        if (generator) {
-            game.host.Tap("TowerSelectDialog/TowerList/Tower2_Generator");
-        }
-        game.host.Tap("TowerSelectDialog/StartButton");
+        game.EnterLevel(1, "level0", generator ? new[] { "Tower0_Eggplant", "Tower2_Generator" } : new[] { "Tower0_Eggplant" });
         foreach (string cell in generator ? new[] { "0904", "0304", "0503" } : new[] { "0304", "0503", "0306", "0603" }) {
-            game.host.Tap("BattleMain/Scene/Cell" + cell);
-            game.host.Tap("BattleMain/BuildMenu/Build_" + (cell == "0904" ? "Generator" : "Eggplant"));
+            game.Build(cell, cell == "0904" ? "Generator" : "Eggplant");
         }
         game.host.Tap("BattleMain/TopBar/SpeedBar/SpeedButton");
         GameManager gm = GameManager.GetInstance();

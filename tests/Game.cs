@@ -25,6 +25,35 @@ public sealed class Game : IDisposable {
 
     public static GameObject Find(string path) { return GameObject.Find(path); }
 
+    /// <summary>From home into a theme level (stage by its page, card by name), with these towers picked and started.</summary>
+    public void EnterLevel(int stage, string card, params string[] towers) {
+        host.Tap("homeUI(Clone)/Libao(Clone)/Close");
+        host.Tap("homeUI(Clone)/Theme");
+        for (int i = 0; i < stage; i++) {
+            host.Tap("themUI(Clone)/Right");
+        }
+        host.Tap("themUI(Clone)/thems/Stage" + UIMidlt.myMidlt.stageStrs[stage]);
+        host.Tap("themlevelUI(Clone)/levels/" + card);
+        host.Wait(5);
+        foreach (string tower in towers.Length > 0 ? towers : new string[] { "Tower0_Eggplant" }) {
+            host.Tap("TowerSelectDialog/TowerList/" + tower);
+        }
+        host.Tap("TowerSelectDialog/StartButton");
+    }
+
+    public void Build(string cell, string tower = "Eggplant") {
+        host.Tap("BattleMain/Scene/Cell" + cell);
+        host.Tap("BattleMain/BuildMenu/Build_" + tower);
+    }
+
+    /// <summary>Runs frames until the condition holds; false if it never did.</summary>
+    public bool WaitFor(Func<bool> condition, int frames) {
+        for (int i = 0; i < frames && !condition(); i += 50) {
+            host.Wait(50);
+        }
+        return condition();
+    }
+
     public void Dispose() {
         com.unity3d.player.UnityPlayerActivity.answerPaidForTest = false;
         if (Directory.Exists(prefs)) {

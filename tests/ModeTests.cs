@@ -34,9 +34,9 @@ public class ModeTests {
             Assert.Equal(1, Gm.GetMode());
             Assert.Equal("Challenge", Gm.GetModeStr());
             foreach (string cell in new string[] { "0202", "0502", "0804", "0404" }) {
-                BattleTests.Build(game, cell);
+                game.Build(cell);
             }
-            Assert.True(BattleTests.WaitFor(game, () => Gm.GetScore() > 0, 3000));
+            Assert.True(game.WaitFor(() => Gm.GetScore() > 0, 3000));
             Profile.highscore = 0;
             game.host.Key("P");
             game.host.Wait(5);
@@ -67,13 +67,13 @@ public class ModeTests {
             Assert.Equal(2, Gm.GetMode());
             Assert.Equal(4500, Gm.GetTimeLimit());
             foreach (string cell in new string[] { "0305", "0805", "0802", "0302" }) {
-                BattleTests.Build(game, cell);
+                game.Build(cell);
             }
             Assert.True(Gm.GetTimeLeft() < Gm.GetTimeLimit());
             Assert.Null(Game.Find(Main + "TopBar/WaveBar"));
             Assert.NotNull(Game.Find(Main + "TopBar/TimeBar"));
             game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
-            Assert.True(BattleTests.WaitFor(game, () => Game.Find("Summary(Clone)") != null, 6000));
+            Assert.True(game.WaitFor(() => Game.Find("Summary(Clone)") != null, 6000));
             Assert.Equal(2, Gm.GetWave());
             Assert.Contains("Summary(Clone)/Title (768,768): sprite SummarySuccess", game.Screen);
             Assert.Contains("text \"剩余时间：\"", game.Screen);
@@ -90,7 +90,7 @@ public class ModeTests {
         using (Game game = new Game()) {
             StartBoughtMode(game, "Minute");
             game.host.Key("V");
-            Assert.True(BattleTests.WaitFor(game, () => Game.Find("Summary(Clone)") != null, 6000));
+            Assert.True(game.WaitFor(() => Game.Find("Summary(Clone)") != null, 6000));
             Assert.Contains("Summary(Clone)/Title (768,768): sprite SummaryFailed", game.Screen);
             Assert.Equal(0, Gm.GetTimeLeft());
             Assert.Equal(0, Profile.levelBestResult[2][0][0]);
@@ -100,9 +100,9 @@ public class ModeTests {
     [Fact]
     public void AFailedUploadOffersRetryAndCancel() {
         using (Game game = new Game()) {
-            BattleTests.Start(game);
-            BattleTests.Build(game, "0202");
-            Assert.True(BattleTests.WaitFor(game, () => GameManager.GetInstance().GetScore() > 0, 3000));
+            game.EnterLevel(0, "level0");
+            game.Build("0202");
+            Assert.True(game.WaitFor(() => GameManager.GetInstance().GetScore() > 0, 3000));
             com.httpservices.service.DataHandle.connected = false;
             try {
                 game.host.Key("P");

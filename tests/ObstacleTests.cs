@@ -10,18 +10,7 @@ public class ObstacleTests {
     /// <summary>Rainforest with the given progress, whose latest card is the level, played with Eggplant.</summary>
     static void StartLevel(Game game, int progress, string level) {
         UIMidlt.myMidlt.getProfile().levelProgress[0][0] = progress;
-        game.host.Tap("homeUI(Clone)/Libao(Clone)/Close");
-        game.host.Tap("homeUI(Clone)/Theme");
-        game.host.Tap("themUI(Clone)/thems/StageRainforest");
-        game.host.Tap("themlevelUI(Clone)/levels/" + level);
-        game.host.Wait(5);
-        game.host.Tap("TowerSelectDialog/TowerList/Tower0_Eggplant");
-        game.host.Tap("TowerSelectDialog/StartButton");
-    }
-
-    static void Build(Game game, string cell) {
-        game.host.Tap(Battle + "Scene/Cell" + cell);
-        game.host.Tap(Battle + "BuildMenu/Build_Eggplant");
+        game.EnterLevel(0, level);
     }
 
     static void LockOn(Game game, string name) {
@@ -39,7 +28,7 @@ public class ObstacleTests {
     public void LockedOnStumpFallsPaysAndFreesItsCell() {
         using (Game game = new Game()) {
             StartLevel(game, 2, "level1");
-            Build(game, "0605");
+            game.Build("0605");
             LockOn(game, "Stump0");
             game.host.Tap(Battle + "TopBar/SpeedBar/SpeedButton");
             WaitGone(game, Layer + "Stump0");
@@ -56,7 +45,7 @@ public class ObstacleTests {
     public void BombHitsItsNeighboursAfterTheDelayOnly() {
         using (Game game = new Game()) {
             StartLevel(game, 2, "level1");
-            Build(game, "0202");
+            game.Build("0202");
             LockOn(game, "Bush1");
             game.host.Tap(Battle + "TopBar/SpeedBar/SpeedButton");
             WaitGone(game, Layer + "Bush1");
@@ -78,7 +67,7 @@ public class ObstacleTests {
             StartLevel(game, 3, "level2");
             Assert.True(Gm.enemys.Exists(fromLair));
             foreach (string cell in new string[] { "0904", "1004", "1104", "0906" }) {
-                Build(game, cell);
+                game.Build(cell);
             }
             LockOn(game, "Lair0");
             game.host.Tap(Battle + "TopBar/SpeedBar/SpeedButton");
@@ -97,7 +86,7 @@ public class ObstacleTests {
     public void LastObstacleShowsTheBannerAndTheCardBadgeAfterARestart() {
         using (Game game = new Game()) {
             StartLevel(game, 4, "level3");
-            Build(game, "0203");
+            game.Build("0203");
             LockOn(game, "Stump0");
             game.host.Tap(Battle + "TopBar/SpeedBar/SpeedButton");
             WaitGone(game, Layer + "Stump0");

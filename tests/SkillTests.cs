@@ -23,7 +23,7 @@ public class SkillTests {
     [Fact]
     public void LockedSkillOffersItsUnlockWhichStaysLockedUnpaid() {
         using (Game game = new Game()) {
-            BattleTests.Start(game);
+            game.EnterLevel(0, "level0");
             game.host.Tap(Main + "SkillBar/PopUp/PopUp");
             game.host.Tap(Menu + "Thunder");
             game.host.Tap(Main + "ConfirmDialog/UnlockButton");
@@ -37,7 +37,7 @@ public class SkillTests {
     [Fact]
     public void ThunderKillsTheOrdinaryEnemiesThenIsBoughtWithGoldenRabbits() {
         using (Game game = new Game()) {
-            BattleTests.Start(game);
+            game.EnterLevel(0, "level0");
             com.unity3d.player.UnityPlayerActivity.answerPaidForTest = true;
             Unlock(game, "Thunder");
             Assert.Equal(1, Profile.thunder);
@@ -68,7 +68,7 @@ public class SkillTests {
     [Fact]
     public void FreezeStopsAndShacklesSlowTheEnemies() {
         using (Game game = new Game()) {
-            BattleTests.Start(game);
+            game.EnterLevel(0, "level0");
             com.unity3d.player.UnityPlayerActivity.answerPaidForTest = true;
             Unlock(game, "Freeze");
             Unlock(game, "Shackles");
@@ -93,8 +93,8 @@ public class SkillTests {
     [Fact]
     public void SuperRaisesTheTowersAttack() {
         using (Game game = new Game()) {
-            BattleTests.Start(game);
-            BattleTests.Build(game, "0202");
+            game.EnterLevel(0, "level0");
+            game.Build("0202");
             com.unity3d.player.UnityPlayerActivity.answerPaidForTest = true;
             Unlock(game, "Super");
             game.host.Tap(Main + "SkillBar/PopUp/PopUp");
@@ -107,7 +107,7 @@ public class SkillTests {
     [Fact]
     public void ALandmineDraggedOntoTheRoadKillsTheEnemyThatStepsOnIt() {
         using (Game game = new Game()) {
-            BattleTests.Start(game);
+            game.EnterLevel(0, "level0");
             com.unity3d.player.UnityPlayerActivity.answerPaidForTest = true;
             Unlock(game, "Landmine");
             Assert.Equal(3, Profile.landmine);
@@ -116,7 +116,7 @@ public class SkillTests {
             game.host.Drag(Menu + "Landmine", 1088 - from.x, 448 - from.y);
             Assert.NotNull(Game.Find(Main + "BackMapLayer/Landmine0803"));
             Assert.Equal(2, Profile.landmine);
-            Assert.True(BattleTests.WaitFor(game, () => Game.Find(Main + "BackMapLayer/Landmine0803") == null, 1000));
+            Assert.True(game.WaitFor(() => Game.Find(Main + "BackMapLayer/Landmine0803") == null, 1000));
             Assert.Equal(10, Gm.GetLives());
             Assert.Contains("text \"干得漂亮！\"", game.Screen);
         }
@@ -125,14 +125,14 @@ public class SkillTests {
     [Fact]
     public void ALockedOnEnemyIsMarkedUntilItDies() {
         using (Game game = new Game()) {
-            BattleTests.Start(game);
+            game.EnterLevel(0, "level0");
             game.host.Wait(60);
             Enemy enemy = Gm.enemys[0];
             game.host.Tap(Main + "LockOnButtons/LockOnButton (" + enemy.GetName() + ")");
             Assert.True(Gm.IsLockOn(enemy));
             Assert.NotNull(Game.Find(Main + "LockOnIndicator"));
-            BattleTests.Build(game, "0402");
-            Assert.True(BattleTests.WaitFor(game, () => enemy.IsDead(), 1000));
+            game.Build("0402");
+            Assert.True(game.WaitFor(() => enemy.IsDead(), 1000));
             Assert.Null(Gm.GetLockOn());
             Assert.Null(Game.Find(Main + "LockOnIndicator"));
         }
@@ -141,7 +141,7 @@ public class SkillTests {
     [Fact]
     public void TappedItemsGoIntoTheProfile() {
         using (Game game = new Game()) {
-            BattleTests.Start(game);
+            game.EnterLevel(0, "level0");
             Gm.ItemFireWork("GoldenRabbit", 10, 1, new Vector2(640, 448));
             int before = Profile.goldenRabbit;
             game.host.Tap(Main + "Items/GoldenRabbit_1");
