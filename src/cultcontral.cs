@@ -168,7 +168,7 @@ public class cultcontral : MonoBehaviour {
 					// Growth is replayed from the saved state: +2 sprite scale and +5 height per
 					// stage. State 1 gets one step and state 2 gets two, the same steps FeedBread
 					// and FeedMilk add when a food is finished.
-					if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==1){
+					if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==1&&(UIMidlt.myMidlt.getProfile().culPetState[(i-1),1]==0||UIMidlt.myMidlt.getProfile().culPetState[(i-1),2]==0)){
 						SC.scale=new Vector3(SC.scale.x+2f,SC.scale.y+2f,1f);
 						pet_obj.transform.localPosition=new Vector3(pet_obj.transform.localPosition.x,pet_obj.transform.localPosition.y+5f,pet_obj.transform.localPosition.z);
 					}else if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==2){
@@ -195,7 +195,7 @@ public class cultcontral : MonoBehaviour {
 									
 					// Bosses grow through transform scale instead: +0.05 scale and +20 height per
 					// stage.
-					if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==1){
+					if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==1&&(UIMidlt.myMidlt.getProfile().culPetState[(i-1),1]==0||UIMidlt.myMidlt.getProfile().culPetState[(i-1),2]==0)){
 						pet_obj.transform.localScale=new Vector3(pet_obj.transform.localScale.x+0.05f,pet_obj.transform.localScale.y+0.05f,1f);
 						pet_obj.transform.localPosition=new Vector3(pet_obj.transform.localPosition.x,pet_obj.transform.localPosition.y+20f,pet_obj.transform.localPosition.z);
 					}else if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==2){
