@@ -166,8 +166,8 @@ public class cultcontral : MonoBehaviour {
 
 					tk2dSprite SC=pet_obj.GetComponent<tk2dSprite>();
 					// Growth is replayed from the saved state: +2 sprite scale and +5 height per
-					// stage. State 1 gets one step and state 2 gets two, the same steps FeedBread
-					// and FeedMilk add when a food is finished.
+					// stage. State 1 with one food finished gets one step and state 2 gets two, the
+					// same steps FeedBread and FeedMilk add when a food is finished.
 					if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==1&&(UIMidlt.myMidlt.getProfile().culPetState[(i-1),1]==0||UIMidlt.myMidlt.getProfile().culPetState[(i-1),2]==0)){
 						SC.scale=new Vector3(SC.scale.x+2f,SC.scale.y+2f,1f);
 						pet_obj.transform.localPosition=new Vector3(pet_obj.transform.localPosition.x,pet_obj.transform.localPosition.y+5f,pet_obj.transform.localPosition.z);
