@@ -154,7 +154,6 @@ public class HelpContral : MonoBehaviour
 		IEnumerator OnLandmineClicked ()
 		{
 		StopCoroutine ("OnThunderClicked");
-		StopCoroutine ("OnLandmineClicked");
 
 				// The demo loops forever, one step per frame. The enemy walks for 100 frames, then
 				// the landmine is replaced by smoke and an explosion, and the loop waits 50 more
@@ -308,14 +307,14 @@ public class HelpContral : MonoBehaviour
 
 		if (demoIsBullet) {
 			if (towerType == "Octopus") {
-				// Only the Octopus uses all eight slots. The BoomerangLauncher branch does not
-				// deactivate the other slots, so they keep whatever state the previous tower left.
+				// Only the Octopus uses all eight slots.
 				for (int i = 0; i < 8; i++) {
 					demoBullets [i].SetActive (true);
 				}
 			} else if (towerType == "BoomerangLauncher") {
-				demoBullets [0].SetActive (true);
-				demoBullets [4].SetActive (true);
+				for (int i = 0; i < 8; i++) {
+					demoBullets [i].SetActive (i % 4 == 0);
+				}
 			} else {
 				demoBullets [0].SetActive (true);
 				for (int i = 1; i < 8; i++) {
@@ -489,8 +488,9 @@ public class HelpContral : MonoBehaviour
 					demoBullets [i].SetActive (true);
 				}
 			} else if (towerType == "BoomerangLauncher") {
-				demoBullets [0].SetActive (true);
-				demoBullets [4].SetActive (true);
+				for (int i = 0; i < 8; i++) {
+					demoBullets [i].SetActive (i % 4 == 0);
+				}
 			} else {
 				demoBullets [0].SetActive (true);
 				for (int i = 1; i < 8; i++) {
