@@ -154,6 +154,7 @@ public class HelpContral : MonoBehaviour
 		IEnumerator OnLandmineClicked ()
 		{
 		StopCoroutine ("OnThunderClicked");
+		StopCoroutine ("OnLandmineClicked");
 
 				// The demo loops forever, one step per frame. The enemy walks for 100 frames, then
 				// the landmine is replaced by smoke and an explosion, and the loop waits 50 more

@@ -394,10 +394,11 @@ namespace UnityEngine {
             Coroutine c = new Coroutine();
             c.routine = routine;
             c.methodName = methodName;
-            owner.coroutines.Add(c);
+            // The first step runs before the coroutine is listed, so a StopCoroutine of its own
+            // name in that step stops the ones already running, not itself.
             Step(owner, c);
-            if (c.done) {
-                owner.coroutines.Remove(c);
+            if (!c.done) {
+                owner.coroutines.Add(c);
             }
             return c;
         }
