@@ -971,7 +971,6 @@ public class GameManager : MonoBehaviour {
     // on it when it falls, <Tower><Type>Eggplant</Type><Level>1</Level><x>0</x><y>0</y></Tower> (x, y
     // inside it).
     private void AddObstacles() {
-        List<XmlReader> routeReaders = mapXml.ReadList(LevelScope("Routes"));
         for (int i = 0; i < routes.Count; i++) {
             if (routes[i].IsLairRoute()) {
                 new Lair(new Integer2(routeReaders[i].ReadInt("x", "Lair"), routeReaders[i].ReadInt("y", "Lair")), routes[i], routes[i].GetDirection(0));

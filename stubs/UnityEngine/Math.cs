@@ -100,7 +100,7 @@ namespace UnityEngine {
                 double ez;
                 if (Math.Abs(sinx) >= 0.99999) {
                     ex = Math.Sign(sinx) * Math.PI / 2;
-                    ey = Math.Atan2(2.0 * (w * y - x * z), 1 - 2.0 * (y * y + z * z)) * 0;
+                    ey = 0;
                     ez = Math.Atan2(-2.0 * (x * y - w * z), 1 - 2.0 * (x * x + z * z));
                 } else {
                     ex = Math.Asin(sinx);

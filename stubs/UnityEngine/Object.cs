@@ -52,11 +52,10 @@ namespace UnityEngine {
         }
 
         public override bool Equals(object other) {
-            Object o = other as Object;
-            if (o == null && other != null && !(other is Object)) {
+            if (other != null && !(other is Object)) {
                 return false;
             }
-            return this == o;
+            return this == (Object)other;
         }
 
         public override int GetHashCode() {
