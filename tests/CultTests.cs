@@ -11,8 +11,8 @@ public class CultTests {
         game.host.Tap("homeUI(Clone)/Cult");
     }
 
-    static string Text(string path) { return Game.Find(Cult + path).GetComponent<tk2dTextMesh>().text; }
-    static string Sprite(string path) { return Game.Find(Cult + path).GetComponent<tk2dSprite>().spriteName; }
+    static string Text(string path) { return Game.Text(Cult + path); }
+    static string Sprite(string path) { return Game.Sprite(Cult + path); }
     static Vector3 PetScale(int n) { return Game.Find("PetAnimate_" + n).GetComponent<tk2dSprite>().scale; }
 
     [Fact]

@@ -6,8 +6,7 @@ public class CupTests {
     const string Cup = "cupUI(Clone)/";
 
     static string Sprite(string path) {
-        GameObject go = Game.Find(Cup + path);
-        return go == null ? null : go.GetComponent<tk2dSprite>().spriteName;
+        return Game.Sprite(Cup + path);
     }
 
     [Fact]

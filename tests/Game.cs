@@ -25,6 +25,16 @@ public sealed class Game : IDisposable {
 
     public static GameObject Find(string path) { return GameObject.Find(path); }
 
+    /// <summary>The sprite name of the active object at path; null when there is none.</summary>
+    public static string Sprite(string path) {
+        GameObject go = Find(path);
+        return go == null ? null : go.GetComponent<tk2dSprite>().spriteName;
+    }
+
+    public static string Text(string path) {
+        return Find(path).GetComponent<tk2dTextMesh>().text;
+    }
+
     /// <summary>From home into a theme level (stage by its page, card by name), with these towers picked and started.</summary>
     public void EnterLevel(int stage, string card, params string[] towers) {
         host.Tap("homeUI(Clone)/Libao(Clone)/Close");

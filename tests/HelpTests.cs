@@ -12,7 +12,7 @@ public class HelpTests {
     }
 
     static string Sprite(string path) {
-        return Game.Find(Help + path).GetComponent<tk2dSprite>().spriteName;
+        return Game.Sprite(Help + path);
     }
 
     static float Bar(string name) {

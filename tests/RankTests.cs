@@ -6,7 +6,7 @@ public class RankTests {
     const string Rank = "rankUI(Clone)/";
 
     static string Text(string path) {
-        return Game.Find(Rank + path).GetComponent<tk2dTextMesh>().text;
+        return Game.Text(Rank + path);
     }
 
     [Fact]

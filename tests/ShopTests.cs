@@ -14,8 +14,8 @@ public class ShopTests {
     }
 
     static Profile P { get { return UIMidlt.myMidlt.getProfile(); } }
-    static string Text(string path) { return Game.Find(S + path).GetComponent<tk2dTextMesh>().text; }
-    static string Sprite(string path) { return Game.Find(S + path).GetComponent<tk2dSprite>().spriteName; }
+    static string Text(string path) { return Game.Text(S + path); }
+    static string Sprite(string path) { return Game.Sprite(S + path); }
     static string Goods { get { return UnityPlayerActivity.payRequests[UnityPlayerActivity.payRequests.Count - 1].goods; } }
 
     // Taps the given paths, confirms, reads the answer and closes the dialog with OK.
