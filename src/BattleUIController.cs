@@ -2327,10 +2327,8 @@ public class BattleUIController : MonoBehaviour {
 	}
 
 	private void ShareResultHandler(cn.sharesdk.unity3d.ResponseState state, cn.sharesdk.unity3d.PlatformType type, Hashtable shareInfo, Hashtable error, bool end) {
-		// The result panel is hidden and only its text is updated. A state other than success or
-		// fail keeps the old text.
-		summaryMask.gameObject.SetActive(false);
-		summaryShareResult.gameObject.SetActive(false);
+		summaryMask.gameObject.SetActive(true);
+		summaryShareResult.gameObject.SetActive(true);
 		// Success and fail states set their text, and any other state keeps what was there before.
 		if (state == cn.sharesdk.unity3d.ResponseState.Success) {
 			summaryShareResultContent.GetComponent<tk2dTextMesh>().text = textShareSuccess;

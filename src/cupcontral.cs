@@ -295,10 +295,9 @@ public class cupcontral : MonoBehaviour {
 
 	void ShareResultHandler (ResponseState state,PlatformType type , Hashtable shareInfo,Hashtable error,bool end){
 
-		// Both overlays are hidden before the text is set, so the result text changes without
-		// being shown here. States other than Success or Fail leave the previous text in place.
-		mask.gameObject.SetActive (false);
-		shareResult.gameObject.SetActive (false);
+		// States other than Success or Fail leave the previous text in place.
+		mask.gameObject.SetActive (true);
+		shareResult.gameObject.SetActive (true);
 
 		if (state == ResponseState.Success) {
 			shareResultContent.GetComponent<tk2dTextMesh>().text = textShareSuccess;

@@ -46,6 +46,13 @@ public class BattleTests {
             game.host.Tap(Main + "ConfirmDialog/OkButton");
             Assert.Contains("Summary(Clone)/Title (768,768): sprite SummaryFailed", game.Screen);
             Assert.Equal(1, UIMidlt.myMidlt.getProfile().levelProgress[0][0]);
+
+            game.host.Tap("Summary(Clone)/ShareButton");
+            Assert.Equal("守卫贱小兔", cn.sharesdk.unity3d.ShareSDK.lastShared["title"]);
+            Assert.Equal("分享成功！", Game.Text("Summary(Clone)/ShareResult/Content"));
+            game.host.Tap("Summary(Clone)/ShareResult/OKButton");
+            Assert.Null(Game.Find("Summary(Clone)/ShareResult"));
+            Assert.Null(Game.Find("Summary(Clone)/Mask"));
         }
     }
 

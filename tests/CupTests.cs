@@ -59,10 +59,11 @@ public class CupTests {
             ShareSDK.lastShared = null;
             game.host.Tap(Cup + "Share");
             Assert.Equal("守卫贱小兔", ShareSDK.lastShared["title"]);
-            // The result is written to the panel, which the handler keeps hidden.
-            Transform result = Game.Find("cupUI(Clone)").transform.FindChild("ShareResult");
-            Assert.Equal("分享成功！", result.FindChild("Content").GetComponent<tk2dTextMesh>().text);
-            Assert.False(result.gameObject.activeSelf);
+            Assert.Equal("分享成功！", Game.Text(Cup + "ShareResult/Content"));
+            Assert.NotNull(Game.Find(Cup + "Mask"));
+            game.host.Tap(Cup + "ShareResult/OK");
+            Assert.Null(Game.Find(Cup + "ShareResult"));
+            Assert.Null(Game.Find(Cup + "Mask"));
 
             game.host.Tap(Cup + "Back");
             Assert.Null(Game.Find("cupUI(Clone)"));
