@@ -117,7 +117,7 @@ public class HelpTests {
     }
 
     [Fact]
-    public void BackFromHelpOpenedOnTheStagesReturnsToTheStages() {
+    public void BackFromHelpOpenedOnTheStagesOrLevelsReturnsThere() {
         using (Game game = new Game()) {
             game.host.Tap("homeUI(Clone)/Libao(Clone)/Close");
             game.host.Tap("homeUI(Clone)/Theme");
@@ -126,6 +126,12 @@ public class HelpTests {
             Assert.Null(Game.Find("HelpUI(Clone)"));
             Assert.NotNull(Game.Find("themUI(Clone)"));
             Assert.Null(Game.Find("homeUI(Clone)"));
+
+            game.host.Tap("themUI(Clone)/thems/StageRainforest");
+            game.host.Tap("themlevelUI(Clone)/Help");
+            game.host.Tap(Help + "Back");
+            Assert.Null(Game.Find("HelpUI(Clone)"));
+            Assert.NotNull(Game.Find("themlevelUI(Clone)/levels/level0"));
             Assert.Empty(Debug.errors);
         }
     }

@@ -67,6 +67,9 @@ public class ShopTests {
             Assert.Equal("Laser", Sprite("List/Tower/Laser/Button"));
             Assert.Null(Game.Find(S + "UnlockTowerRMBButton"));
             Assert.Equal(1, PlayerPrefs.GetInt("TowerLock|2"));
+            UnityPlayerActivity.answerPaidForTest = true;
+            Assert.Equal("解锁成功！", Buy(game, "List/Tower/Battery/Button", "UnlockTowerRMBButton"));
+            Assert.Equal("Battery", Sprite("List/Tower/Battery/Button"));
             Assert.Empty(Debug.errors);
         }
     }
