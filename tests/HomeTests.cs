@@ -35,6 +35,9 @@ public class HomeTests {
             game.host.Tap(Home + "Libao(Clone)/Close");
             game.host.Tap(Home + "Settings");
             Assert.NotNull(Game.Find(Home + "Setting/BGMusic/Off"));
+            // The bar runs from x 390 (0) to 690 (1): each thumb stands at its saved volume.
+            Assert.Contains(Home + "Setting/BGMusicVolume/Thumb (540,280)", game.Screen);
+            Assert.Contains(Home + "Setting/MusicVolume/Thumb (690,400)", game.Screen);
             Assert.Empty(Debug.errors);
         }
     }

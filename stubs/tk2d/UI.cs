@@ -85,7 +85,8 @@ public class tk2dUIItem : MonoBehaviour {
 public class tk2dUITweenItem : MonoBehaviour { }
 
 /// <summary>A scrollbar: dragging its thumb by its length moves Value from 0 to 1, and each move is
-/// reported through OnScroll and SendMessageOnScrollMethodName. Setting Value in code reports nothing.</summary>
+/// reported through OnScroll and SendMessageOnScrollMethodName. Setting Value in code reports nothing.
+/// The thumb stands at Value times the length along x from the scrollbar's origin, its end at 0.</summary>
 public class tk2dUIScrollbar : MonoBehaviour {
     public tk2dUIItem thumbBtn;
     public float length = 200;
@@ -99,7 +100,18 @@ public class tk2dUIScrollbar : MonoBehaviour {
 
     public float Value {
         get { return value; }
-        set { this.value = Mathf.Clamp01(value); }
+        set {
+            this.value = Mathf.Clamp01(value);
+            PlaceThumb();
+        }
+    }
+
+    void PlaceThumb() {
+        if (thumbBtn != null) {
+            Vector3 position = thumbBtn.transform.localPosition;
+            position.x = value * length;
+            thumbBtn.transform.localPosition = position;
+        }
     }
 
     void Awake() {
@@ -129,6 +141,7 @@ public class tk2dUIScrollbar : MonoBehaviour {
             return;
         }
         value = newValue;
+        PlaceThumb();
         if (OnScroll != null) {
             OnScroll(this);
         }
