@@ -140,8 +140,7 @@ public class tk2dUIScrollbar : MonoBehaviour {
         if (newValue == value) {
             return;
         }
-        value = newValue;
-        PlaceThumb();
+        Value = newValue;
         if (OnScroll != null) {
             OnScroll(this);
         }
