@@ -19,6 +19,7 @@ public class HomeTests {
             game.host.Tap(Home + "Setting/Music");
             game.host.Tap(Home + "Setting/BGMusic");
             game.host.Drag(Home + "Setting/BGMusicVolume/Thumb", -150, 0);
+            Assert.Contains(Home + "Setting/BGMusicVolume/Thumb (540,280)", game.Screen);
             Assert.False(Profile.musicflag);
             Assert.True(Audio("Sound").mute);
             Assert.True(Audio("Background").mute);
