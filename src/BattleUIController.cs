@@ -92,7 +92,7 @@ public class BattleUIController : MonoBehaviour {
 		}
 		
 		// system back key: back, tower select dialog, summary, pause dialog
-		if (Input.GetKey(KeyCode.Escape)) {
+		if (Input.GetKeyDown(KeyCode.Escape)) {
 			if (towerSelectDialog.gameObject.activeSelf) {
 				Destroy((towerSelectDialog.gameObject));
 				gm.Quit();

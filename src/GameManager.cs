@@ -455,22 +455,21 @@ public class Enemy : DamageableEntity {
     }
 
     /// <summary>
-    /// The leftover is applied with the opposite sign to the direction, because overDistance is
-    /// subtracted from the step, so it is negative or zero.
+    /// The leftover, positive or zero, is applied along the new direction.
     /// </summary>
     private void WalkCorrection(int direction, float distance) {
         switch (direction) {
             case 0:
-                gameObject.transform.Translate(distance, 0, 0);
-                break;
-            case 1:
                 gameObject.transform.Translate(-distance, 0, 0);
                 break;
+            case 1:
+                gameObject.transform.Translate(distance, 0, 0);
+                break;
             case 2:
-                gameObject.transform.Translate(0, distance, 0);
+                gameObject.transform.Translate(0, -distance, 0);
                 break;
             case 3:
-                gameObject.transform.Translate(0, -distance, 0);
+                gameObject.transform.Translate(0, distance, 0);
                 break;
             default:
                 Debug.LogError("Invalid direction: " + direction);

@@ -74,7 +74,7 @@ public class HelpContral : MonoBehaviour
 	void Update ()
 	{
 		MobileInput ();
-		if (Input.GetKey (KeyCode.Escape)) {
+		if (Input.GetKeyDown (KeyCode.Escape)) {
 			OutHelp ();		
 		}
 

@@ -120,9 +120,9 @@ public class ShopControl : MonoBehaviour {
 
 	/*********下面是一些方法函数*********/
 	void Update() {
-		// GetKey stays true while the key is held. BackHome destroys this object, so it runs only
-		// once for this screen.
-		if (Input.GetKey(KeyCode.Escape)) {
+		// GetKeyDown is true only on the frame the key goes down, so a held key leaves this screen
+		// and nothing on the next.
+		if (Input.GetKeyDown(KeyCode.Escape)) {
 			BackHome();
 		}
 	}

@@ -128,7 +128,7 @@ public class cultcontral : MonoBehaviour {
 		}
 		
 		//******************操作*************************************************************************
-        if (Input.GetKey(KeyCode.Escape)) LoadHome();
+        if (Input.GetKeyDown(KeyCode.Escape)) LoadHome();
 	}
 	
 	//******************初始化宠物动画******************

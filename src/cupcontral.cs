@@ -44,9 +44,9 @@ public class cupcontral : MonoBehaviour {
 
 		// Update is called once per frame
 		void Update () {
-			// GetKey fires on every frame while the key is held, but this object is destroyed on
-			// the first of those frames.
-			if(Input.GetKey(KeyCode.Escape)){
+			// GetKeyDown fires only on the frame the key goes down, so a held key does not reach
+			// the home screen that this loads.
+			if(Input.GetKeyDown(KeyCode.Escape)){
 				BackHome();
 			}
 		}

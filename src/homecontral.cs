@@ -31,7 +31,7 @@ public class homecontral : MonoBehaviour {
 	void Update () {
 		// Escape closes any gift pack or pay result and opens the quit prompt. Destroy on a null
 		// field does nothing.
-		if(Input.GetKey(KeyCode.Escape)){
+		if(Input.GetKeyDown(KeyCode.Escape)){
 			shadow.SetActive(true);
 			quitConfirm.SetActive(true);
 			set_obj.SetActive(false);

@@ -64,8 +64,8 @@ public class levelcontral : UnityEngine.MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // GetKey is true on every frame the key is held, not just the first.
-        if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.Escape))
+        // GetKeyDown is true only on the frame the key goes down, not on every frame it is held.
+        if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape))
             { 
                 BackThems();
             } 

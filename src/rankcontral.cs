@@ -81,9 +81,9 @@ public class rankcontral : MonoBehaviour {
 				}
 			}
 		}
-		// GetKey is true on every frame the key is held. closeRank destroys this object, so the
-		// panel closes on the first such frame.
-		if(Input.GetKey(KeyCode.Escape))
+		// GetKeyDown is true only on the frame the key goes down, so a held key closes this panel
+		// and nothing on the screen that follows.
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			closeRank();
 		}

@@ -47,7 +47,7 @@ public class themscontral : MonoBehaviour
 	void Update(){
 
 		// On Android, Unity maps the back button to KeyCode.Escape.
-		if(Input.GetKey(KeyCode.Escape)){
+		if(Input.GetKeyDown(KeyCode.Escape)){
 		    
 			LoadHome();
 		}

@@ -38,6 +38,15 @@ public class BattleTests {
         using (Game game = new Game()) {
             game.EnterLevel(0, "level0");
             game.host.Tap(Main + "TopBar/SpeedBar/SpeedButton");
+            // On the straight road an enemy goes as far each frame, over a cell's centre too.
+            Assert.True(game.WaitFor(() => Gm.enemys.Count > 0, 500));
+            Enemy first = Gm.enemys[0];
+            float x = first.GetPosition().x, step = 0;
+            for (game.host.Wait(1); Gm.enemys.Contains(first); game.host.Wait(1)) {
+                step = step == 0 ? first.GetPosition().x - x : step;
+                Assert.True(Mathf.Abs(first.GetPosition().x - x - step) < 0.01f, (first.GetPosition().x - x) + " != " + step);
+                x = first.GetPosition().x;
+            }
             Assert.True(game.WaitFor(() => Shown(Main + "ConfirmDialog"), 6000));
             Assert.Equal(0, Gm.GetLives());
             Assert.False(Gm.IsGamePlaying());
@@ -116,7 +125,10 @@ public class BattleTests {
             game.host.Tap(Main + "TopBar/PauseButton");
             Assert.False(Gm.IsGamePlaying());
 
-            game.host.Tap(Main + "TopBar/MenuButton");
+            // A back key held over frames opens the pause dialog and no more.
+            game.HoldKey(KeyCode.Escape, 5);
+            Assert.True(Shown(Main + "PauseDialog"));
+            Assert.True(Shown("BattleMain"));
             game.host.Tap(Main + "PauseDialog/Restart");
             Assert.Empty(Gm.towers);
             Assert.Equal(400, Gm.GetGold());

@@ -68,6 +68,12 @@ public class CupTests {
             game.host.Tap(Cup + "Back");
             Assert.Null(Game.Find("cupUI(Clone)"));
             Assert.NotNull(Game.Find("homeUI(Clone)/Cup"));
+
+            // A back key held over frames leaves for home, whose quit prompt stays shut.
+            game.host.Tap("homeUI(Clone)/Cup");
+            game.HoldKey(KeyCode.Escape, 5);
+            Assert.NotNull(Game.Find("homeUI(Clone)/Cup"));
+            Assert.Null(Game.Find("homeUI(Clone)/QuitConfirm"));
             Assert.Empty(Debug.errors);
         }
     }

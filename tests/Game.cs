@@ -56,6 +56,14 @@ public sealed class Game : IDisposable {
         host.Tap("BattleMain/BuildMenu/Build_" + tower);
     }
 
+    /// <summary>Holds a key down over some frames, as a finger that stays on the back key.</summary>
+    public void HoldKey(KeyCode key, int frames) {
+        Input.HoldKey(key);
+        host.Wait(frames);
+        Input.ReleaseKey(key);
+        host.Wait(5);
+    }
+
     /// <summary>Runs frames until the condition holds; false if it never did.</summary>
     public bool WaitFor(Func<bool> condition, int frames) {
         for (int i = 0; i < frames && !condition(); i += 50) {
