@@ -27,6 +27,7 @@ public class netUntils {
 			catch (Exception e)
 			{
 				Debug.Log("初始化异常:");
+				if(dataHandle == null) return;
 				// A receive code equal to EMPTYDATA only logs "Empty Data". Any other code also
 				// logs the exception message and the receive string.
 				int rcode = dataHandle.Call<int>("getReceiveCode");
@@ -57,6 +58,7 @@ public class netUntils {
 		}catch(Exception e)
 		{
 			Debug.Log("获取网络是否可用失败！");
+			if(dataHandle == null) return bret;
 			int rcode = dataHandle.Call<int>("getReceiveCode");
 			Debug.Log("ReceiveCode: "+rcode);
 			if(rcode == dataHandle.GetStatic<int>("EMPTYDATA"))
@@ -79,15 +81,14 @@ public class netUntils {
 	 */
 	public string[,] GetScoreListForUnity(int type,int number)
 	{
-		string[,] ret=null;
+		// The result always has 50 rows, also when the call throws. Rows past the returned entries
+		// stay null, and callers count the non-null score column to find how many entries came back.
+		string[,] ret=new string[50,2];
 		try
 		{
 			// type and number are passed to the Java side unchanged.
 			AndroidJavaObject[] retObj = dataHandle.Call<AndroidJavaObject[]> ("GetScoreListForUnity",type,number);	
 			int i =0;
-			// The result always has 50 rows. Rows past the returned entries stay null, and callers
-			// count the non-null score column to find how many entries came back.
-			ret = new string[50,2];
 			foreach(AndroidJavaObject score in retObj){
 				string[] temp = score.Call<string[]>("getArray");
 				ret[i,0] = temp[0];
@@ -98,6 +99,7 @@ public class netUntils {
 			Debug.Log("i: "+i);
 		}catch(Exception e)
 		{
+			if(dataHandle == null) return ret;
 			int rcode = dataHandle.Call<int>("getReceiveCode");
 			Debug.Log("ReceiveCode: "+rcode);
 			if(rcode == dataHandle.GetStatic<int>("EMPTYDATA"))
@@ -127,6 +129,7 @@ public class netUntils {
 			ret = dataHandle.Call<string[]> ("GetRankAndScore",type);	
 		}catch(Exception e)
 		{
+			if(dataHandle == null) return ret;
 			int rcode = dataHandle.Call<int>("getReceiveCode");
 			Debug.Log("ReceiveCode: "+rcode);
 			if(rcode == dataHandle.GetStatic<int>("EMPTYDATA"))
@@ -158,6 +161,7 @@ public class netUntils {
 			ret = dataHandle.Call<bool>("SaveScore",type,score,false);
 		}catch(Exception e)
 		{
+			if(dataHandle == null) return ret;
 			Debug.Log("Exception:"+e.Message);
 			string receive_string = dataHandle.Call<string>("getReceiveString");
 			Debug.Log("Receive String: "+receive_string);

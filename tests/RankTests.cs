@@ -45,6 +45,19 @@ public class RankTests {
     }
 
     [Fact]
+    public void ANewServerWithEmptyBoardsShowsAnEmptyListAndNoRank() {
+        DataHandle.instance = null;
+        using (Game game = new Game()) {
+            game.host.Tap("homeUI(Clone)/Libao(Clone)/Close");
+            game.host.Tap("homeUI(Clone)/Rank");
+            Assert.Equal("", Text("Error"));
+            Assert.Equal("我的排名：--", Text("MyRank"));
+            Assert.Equal("", Text("Page/TextMesh_11"));
+            Assert.Equal(Vector3.zero, Game.Find(Rank + "Loading").transform.localScale);
+        }
+    }
+
+    [Fact]
     public void WithoutAConnectionTheErrorShowsUntilBackReturnsHome() {
         using (Game game = new Game()) {
             game.host.Tap("homeUI(Clone)/Libao(Clone)/Close");

@@ -1,14 +1,14 @@
 // Stand-in for the game's leaderboard server, reached through its Java client
 // com.httpservices.service.DataHandle. It keeps, per type, the best score that SaveScore sent for
-// this player, and answers the rankings from them (an empty board is an empty list; a player with
-// no score has no rank: EMPTYDATA). A test may cut the connection.
+// this player, and answers the rankings from them (an empty board has no list and a player with no
+// score has no rank: both throw with EMPTYDATA). A test may cut the connection or start a new server.
 using System;
 using System.Collections.Generic;
 
 namespace com.httpservices.service {
     public class DataHandle {
         public static int EMPTYDATA = 204;
-        static DataHandle instance;
+        internal static DataHandle instance;
         internal static bool connected = true;
         const string PlayerId = "Player";
         readonly Dictionary<int, Dictionary<string, int>> scores = new Dictionary<int, Dictionary<string, int>>();
@@ -60,6 +60,10 @@ namespace com.httpservices.service {
         public object[] GetScoreListForUnity(int type, int number) {
             Request();
             List<KeyValuePair<string, int>> rows = Ranking(type);
+            if (rows.Count == 0) {
+                receiveCode = EMPTYDATA;
+                throw new Exception("Empty Data");
+            }
             List<object> list = new List<object>();
             for (int i = 0; i < rows.Count && i < number; i++) {
                 list.Add(new ScoreRow(rows[i].Key, rows[i].Value));
