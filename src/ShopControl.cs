@@ -452,8 +452,12 @@ public class ShopControl : MonoBehaviour {
 
 	// 刷新种类区按钮
 	private void ResetTowerButtons() {
-		// The order must match chargeTowerUnlocked and the unlock calls in OnConfirmClicked. A
-		// name not listed leaves -1 and makes the array access fail.
+		// The order must match chargeTowerUnlocked and the unlock calls in OnConfirmClicked. This
+		// runs only on the tower tab, because an unlock result can arrive after the tab has changed,
+		// when selected would name a different kind of item.
+		if (tabIndex != TabIndex.Tower) {
+			return;
+		}
 		int index = -1;
 		if (selected == "RedBull") {
 			index = 0;

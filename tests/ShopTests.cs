@@ -70,6 +70,17 @@ public class ShopTests {
             UnityPlayerActivity.answerPaidForTest = true;
             Assert.Equal("解锁成功！", Buy(game, "List/Tower/Battery/Button", "UnlockTowerRMBButton"));
             Assert.Equal("Battery", Sprite("List/Tower/Battery/Button"));
+
+            // Billing answers after the dialog was cancelled and the tab changed, all in one frame.
+            game.host.Tap(S + "List/Tower/RedBull/Button");
+            game.host.Tap(S + "UnlockTowerRMBButton");
+            foreach (string path in new string[] { "Dialog/ConfirmButton", "Dialog/CancelButton", "Tabs/Skill" }) {
+                tk2dUIItem item = Game.Find(S + path).GetComponent<tk2dUIItem>();
+                item.Press();
+                item.Release(true);
+            }
+            game.host.Wait(5);
+            Assert.True(P.chargeTowerUnlocked[0]);
             Assert.Empty(Debug.errors);
         }
     }
