@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 
 public class XmlReader
 {
@@ -79,9 +80,9 @@ public class XmlReader
 			return 0.0f;
 		}
 		
-		// TryParse uses the device's current culture, so the decimal separator accepted depends on
-		// locale.
-		bool success = Single.TryParse(read.InnerText,out result);
+		// The data writes decimals with a dot whatever the device's locale, so they are read in the
+		// invariant culture.
+		bool success = Single.TryParse(read.InnerText,NumberStyles.Float|NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out result);
 		if(!success) {
 			Debug.LogError("Fail cast context to float: "+read.InnerText);
 			return 0.0f;
@@ -204,7 +205,7 @@ public class XmlReader
 			}
 			
 			float eachResult = 0.0f;
-			bool success = Single.TryParse(read.InnerText,out eachResult);
+			bool success = Single.TryParse(read.InnerText,NumberStyles.Float|NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out eachResult);
 			if(!success) {
 				Debug.LogError("Fail cast context to float: "+read.InnerText);
 				return null;

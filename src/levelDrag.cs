@@ -26,9 +26,9 @@ public class levelDrag : MonoBehaviour {
 	/// 触屏离开 
 	/// </summary>
 	public void onClickChange(){
-		// A release at exactly the press x counts as a tap. Any movement at all suppresses the
-		// load.
-		if (Input.mousePosition.x == mousePosition) {
+		// A release within the drag threshold of the press x counts as a tap, so a finger that
+		// drifts a pixel or two still loads the level.
+		if (Mathf.Abs(Input.mousePosition.x - mousePosition) <= maxsoad) {
 			levelcontral.instant.LevelClickLoad(this.name.ToString ());
 		}
 	}
@@ -128,7 +128,7 @@ public class levelDrag : MonoBehaviour {
 	
 	public void onClickChange_Thems()
 	{
-		if (Input.mousePosition.x == mousePosition) {
+		if (Mathf.Abs(Input.mousePosition.x - mousePosition) <= maxsoad) {
 			
 			themscontral.themsinstance.ThemClick();
 		}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -19,7 +20,7 @@ public class LevelSelectTests {
 
             game.host.Tap("themUI(Clone)/PayResult(Clone)/Close");
             game.host.Tap("themUI(Clone)/Left");
-            game.host.Tap("themUI(Clone)/thems/StageRainforest");
+            game.TapDrifting("themUI(Clone)/thems/StageRainforest", 2);
             screen = game.Screen;
             Assert.Contains(Levels + "level0/Background (480,320): sprite RainforestBackground", screen);
             Assert.Contains(Levels + "level13/Thumbnail (9580,320): sprite Thumbnail0_0_13", screen);
@@ -34,7 +35,15 @@ public class LevelSelectTests {
             Assert.NotNull(Game.Find("themlevelUI(Clone)"));
 
             game.host.Drag(Levels + "level1", 300, 0);
-            game.host.Tap(Levels + "level0");
+            // The level's data is read the same on a device whose decimal separator is a comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try {
+                game.TapDrifting(Levels + "level0", -2);
+                Assert.Equal(new Vector3(1.5f, 1.5f, 1f), Game.Find("BattleMain/Guide/HollowMask").transform.localScale);
+            } finally {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Null(Game.Find("themlevelUI(Clone)"));
             Assert.False(UIMidlt.myMidlt.toLatestLevel);
             Assert.Empty(Debug.errors);
