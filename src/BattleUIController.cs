@@ -2348,6 +2348,7 @@ public class BattleUIController : MonoBehaviour {
 					slideFlag = true;
 					break;
 				case TouchPhase.Ended:
+				case TouchPhase.Canceled:
 					// The stroke ends with the last position seen in a Moved phase. A touch that
 					// never moved passes the older slideEnd value.
 					gm.EndFlash(slideStart, slideEnd);
@@ -2381,6 +2382,8 @@ public class BattleUIController : MonoBehaviour {
 					// Kept for the next Moved phase so that only the latest segment's direction is
 					// tested.
 					slidePrevious = slideEnd;
+					break;
+				case TouchPhase.Stationary:
 					break;
 				default:
 					Debug.LogError("Invalid touch phase: " + t.phase);

@@ -53,12 +53,11 @@ public abstract class DamageableEntity : GameEntity
 
 	public void SetHitPoint(int hitPoint)
 	{
-		// The bar is drawn from the requested value, not the clamped one, so its percent can go
-		// above 1.
+		// The bar is drawn from the clamped value, so its percent never goes above 1.
 		if(hitPoint > maxHitPoint) {
 			this.hitPoint = maxHitPoint;
 			if(hitPointBar != null) {
-				float percent = (float)hitPoint / maxHitPoint;
+				float percent = (float)this.hitPoint / maxHitPoint;
 				hitPointBar.GetComponent<ValueBarController>().Show(percent, 250);
 			}
 		} else if(hitPoint <= 0) {

@@ -59,12 +59,12 @@ public class DataDictionary {
 			if (queriedFields[xml.NodeName()].Contains(key)) {
 				fieldQueried = true;
 
-				// This branch is reached only when an Is*Exist method recorded the path as
-				// missing. It returns the default without touching the XML.
+				// A path that an Is*Exist method recorded as missing returns the default without
+				// touching the XML.
 				if (dictionary[xml.NodeName()].ContainsKey(key)) {
-					// Unboxing throws if a different type's method cached this key first, such as
-					// a float from GetFloat or the null that IsNodeExist stores.
-					value = (int)dictionary[xml.NodeName()][key];
+					// A value that another type's method cached first, such as a float from
+					// GetFloat or the null that IsNodeExist stores, is read from the XML instead.
+					value = dictionary[xml.NodeName()][key] is int ? (int)dictionary[xml.NodeName()][key] : xml.ReadInt(scopes);
 				} else {
 					Debug.LogError("Data not exist");
 					return value;
@@ -131,7 +131,7 @@ public class DataDictionary {
 				fieldQueried = true;
 
 				if (dictionary[xml.NodeName()].ContainsKey(key)) {
-					value = (float)dictionary[xml.NodeName()][key];
+					value = dictionary[xml.NodeName()][key] is float ? (float)dictionary[xml.NodeName()][key] : xml.ReadFloat(scopes);
 				} else {
 					Debug.LogError("Data not exist");
 					return value;
@@ -190,7 +190,7 @@ public class DataDictionary {
 				fieldQueried = true;
 
 				if (dictionary[xml.NodeName()].ContainsKey(key)) {
-					value = (bool)dictionary[xml.NodeName()][key];
+					value = dictionary[xml.NodeName()][key] is bool ? (bool)dictionary[xml.NodeName()][key] : xml.ReadBool(scopes);
 				} else {
 					Debug.LogError("Data not exist");
 					return value;
@@ -249,9 +249,7 @@ public class DataDictionary {
 				fieldQueried = true;
 
 				if (dictionary[xml.NodeName()].ContainsKey(key)) {
-					// After IsNodeExist on the same path, this returns the cached null, not an
-					// empty string.
-					value = (string)dictionary[xml.NodeName()][key];
+					value = dictionary[xml.NodeName()][key] is string ? (string)dictionary[xml.NodeName()][key] : xml.ReadString(scopes);
 				} else {
 					Debug.LogError("Data not exist");
 					return value;
@@ -310,7 +308,7 @@ public class DataDictionary {
 				fieldQueried = true;
 
 				if (dictionary[xml.NodeName()].ContainsKey(key)) {
-					value = (char)dictionary[xml.NodeName()][key];
+					value = dictionary[xml.NodeName()][key] is char ? (char)dictionary[xml.NodeName()][key] : xml.ReadChar(scopes);
 				} else {
 					Debug.LogError("Data not exist");
 					return value;
@@ -371,7 +369,7 @@ public class DataDictionary {
 				fieldQueried = true;
 
 				if (dictionary[xml.NodeName()].ContainsKey(key)) {
-					value = (List<string>)dictionary[xml.NodeName()][key];
+					value = dictionary[xml.NodeName()][key] is List<string> ? (List<string>)dictionary[xml.NodeName()][key] : xml.ReadList(scopes).ConvertAll(node => node.NodeName());
 				} else {
 					Debug.LogError("List not exist");
 					return value;

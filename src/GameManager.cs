@@ -268,9 +268,9 @@ public class Enemy : DamageableEntity {
                     textMesh.text = eliteSpeakStrings[GameManager.GetInstance().GetStageNumber(), eliteState];
                     textMesh.Commit();
                     // Speed is stashed only when the boss is not already standing; if a line is
-                    // still showing, tempSpeed already holds the real speed and must not be
-                    // overwritten with 0.
-                    if (speakCounter <= 0) {
+                    // still showing, or the counter is at zero and Update has yet to restore the
+                    // speed, tempSpeed already holds the real speed and must not be overwritten.
+                    if (speakCounter < 0) {
                         tempSpeed = speed;
                         speed = 0;
                         gameObject.transform.FindChild("Texture").GetComponent<tk2dSpriteAnimator>().Play(type + "Stand");

@@ -217,8 +217,9 @@ public class SlideController : MonoBehaviour
             yield break;
         }
 
-        // Eases back so the centre item sits at x = 0.
-        if (slideToCenter || (firstItem.localPosition.x > 0 || firstItem.localPosition.x < (itemCount - 1) * interval))
+        // Eases back so the centre item sits at x = 0, always with slideToCenter, else only when the
+        // row went past its first or last item.
+        if (slideToCenter || (firstItem.localPosition.x > 0 || firstItem.localPosition.x < -(itemCount - 1) * interval))
         {
             StartCoroutine("MoveTo", (0 - centerIndex * interval));
         }
