@@ -91,7 +91,7 @@ public class GameHost {
     tk2dUIItem pressed;
 
     // The pointer goes down on the item at path, for one frame; gives where.
-    Vector3 Press(string path) {
+    public Vector3 Press(string path) {
         string error;
         pressed = FindItem(path, out error);
         if (pressed == null) {
@@ -106,7 +106,7 @@ public class GameHost {
     }
 
     // The pointer goes up at position, then the frames run until things settle.
-    void Release(Vector3 position, bool click) {
+    public void Release(Vector3 position, bool click) {
         Input.SetPointer(position, false);
         Input.SetTouches(TouchAt(position, TouchPhase.Ended));
         pressed.Release(click);
@@ -122,10 +122,11 @@ public class GameHost {
         return touch;
     }
 
-    public void Key(string name) {
+    /// <summary>A key held down for some frames (one by default), then the frames run until things settle.</summary>
+    public void Key(string name, int frames = 1) {
         KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
         Input.HoldKey(key);
-        Engine.Frame();
+        Engine.Frames(frames);
         Input.ReleaseKey(key);
         Engine.Frames(SettleFrames);
     }

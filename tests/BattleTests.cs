@@ -126,7 +126,7 @@ public class BattleTests {
             Assert.False(Gm.IsGamePlaying());
 
             // A back key held over frames opens the pause dialog and no more.
-            game.HoldKey(KeyCode.Escape, 5);
+            game.host.Key("Escape", 5);
             Assert.True(Shown(Main + "PauseDialog"));
             Assert.True(Shown("BattleMain"));
             game.host.Tap(Main + "PauseDialog/Restart");

@@ -71,7 +71,7 @@ public class CupTests {
 
             // A back key held over frames leaves for home, whose quit prompt stays shut.
             game.host.Tap("homeUI(Clone)/Cup");
-            game.HoldKey(KeyCode.Escape, 5);
+            game.host.Key("Escape", 5);
             Assert.NotNull(Game.Find("homeUI(Clone)/Cup"));
             Assert.Null(Game.Find("homeUI(Clone)/QuitConfirm"));
             Assert.Empty(Debug.errors);

@@ -58,21 +58,7 @@ public sealed class Game : IDisposable {
 
     /// <summary>A tap whose finger drifts by dx between press and release, still over the item.</summary>
     public void TapDrifting(string path, float dx) {
-        tk2dUIItem item = Find(path).GetComponent<tk2dUIItem>();
-        Input.SetPointer(item.transform.position, true);
-        item.Press();
-        host.Wait(1);
-        Input.SetPointer(item.transform.position + new Vector3(dx, 0, 0), false);
-        item.Release(true);
-        host.Wait(5);
-    }
-
-    /// <summary>Holds a key down over some frames, as a finger that stays on the back key.</summary>
-    public void HoldKey(KeyCode key, int frames) {
-        Input.HoldKey(key);
-        host.Wait(frames);
-        Input.ReleaseKey(key);
-        host.Wait(5);
+        host.Release(host.Press(path) + new Vector3(dx, 0, 0), true);
     }
 
     /// <summary>Runs frames until the condition holds; false if it never did.</summary>
