@@ -58,7 +58,7 @@ public class Boss : DamageableEntity
 		}
 		maxHitPoint = xr.ReadInt(new string[]{"HitPoint", type, "Boss"});
 		width = xr.ReadInt(new string[]{"Width", type, "Boss"});
-		moveStatus = 1;
+		moveStatus = Constant.Boss_Move_Status_Enter;
 		circleCounter = 0;
 		bossIndex = xr.ReadInt(new string[]{"Index", type, "Boss"});
 		// Each status step removes a fifth of max health: status 0 starts full and retreats at
@@ -77,8 +77,8 @@ public class Boss : DamageableEntity
 		for(int i = gameObject.transform.childCount - 1; i >= 0; i --) {
 			GameObject.Destroy(gameObject.transform.GetChild(i).gameObject);
 		}
-		List<XmlReader> lr = xr.ReadList(new string[]{"Parts", type, "Boss"});
-		foreach(XmlReader part in lr) {
+		List<XmlReader> partNodes = xr.ReadList(new string[]{"Parts", type, "Boss"});
+		foreach(XmlReader part in partNodes) {
 			int j = 0;
 			string nodeName = part.NodeName();
 			// Index 0 is always built, even with no Position0 node; later copies exist only while
@@ -135,12 +135,12 @@ public class Boss : DamageableEntity
 				if(j++ > 9) break;
 			}
 		}
-		List<XmlReader> lr2 = null; 
+		List<XmlReader> statusPartNodes = null; 
 		if(xr.IsNodeExist("Parts", new string[]{"Status" + status, "Status", type, "Boss"})) {
-			lr2 = xr.ReadList(new string[]{"Parts", "Status" + status, "Status", type, "Boss"});
+			statusPartNodes = xr.ReadList(new string[]{"Parts", "Status" + status, "Status", type, "Boss"});
 		}
-		if(lr2 != null) {
-			foreach (XmlReader part in lr2) {
+		if(statusPartNodes != null) {
+			foreach (XmlReader part in statusPartNodes) {
 				int j = 0;
 				string nodeName = part.NodeName();
 				// Status parts sit under Status/StatusN/Parts and are added on top of the base
@@ -196,22 +196,22 @@ public class Boss : DamageableEntity
 		hitPointBar.transform.parent = ResAndObj.HPBars;
 		hitPointBar.name = "BossHPBar (" + gameObject.name + ")";
 		hitPointBar.GetComponent<ValueBarController>().width = 190;
-		FollowEntity hpfe = hitPointBar.GetComponent<FollowEntity>();
-		hpfe.target = this;
-		hpfe.offset = new Vector3(0, 250, -20);
-		hpfe.enable = true;
+		FollowEntity hpBarFollow = hitPointBar.GetComponent<FollowEntity>();
+		hpBarFollow.target = this;
+		hpBarFollow.offset = new Vector3(0, Constant.Boss_HP_Bar_Offset, -20);
+		hpBarFollow.enable = true;
 		speak = (GameObject)GameObject.Instantiate(ResAndObj.speak);
 		speak.name = "Speak (" + gameObject.name + ")";
 		speak.transform.parent = ResAndObj.speaks;
-		FollowEntity spfe = speak.GetComponent<FollowEntity>();
-		spfe.target = this;
-		spfe.offset = new Vector3(200, 200, -40);
+		FollowEntity speakFollow = speak.GetComponent<FollowEntity>();
+		speakFollow.target = this;
+		speakFollow.offset = new Vector3(200, 200, -40);
 
-		float wr = xr.ReadFloat(new string[]{"x", "Collider", type, "Boss"});
-		float hr = xr.ReadFloat(new string[]{"y", "Collider", type, "Boss"});
+		float colliderLength = xr.ReadFloat(new string[]{"x", "Collider", type, "Boss"});
+		float colliderWidth = xr.ReadFloat(new string[]{"y", "Collider", type, "Boss"});
 		// The collider starts at the spawn position and is moved with the boss each Update while
 		// enabled.
-		collider = new RectangleImpactor(gameObject.transform.localPosition, wr, hr);
+		collider = new RectangleImpactor(gameObject.transform.localPosition, colliderLength, colliderWidth);
 		// Registers this as the single current boss; Destroy clears it again.
 		GameManager.GetInstance().boss = this;
 	}
@@ -251,7 +251,7 @@ public class Boss : DamageableEntity
 
 	public override void Die()
 	{
-		moveStatus = 0;
+		moveStatus = Constant.Boss_Move_Status_Stay;
 		GameManager.GetInstance().StartCoroutine("OnBossDie", bossIndex);
 		// The conquest flag is saved only the first time this boss is beaten, avoiding a write on
 		// every repeat kill.
@@ -284,12 +284,12 @@ public class Boss : DamageableEntity
 			GameManager.GetInstance().EndFlashMode();
 		} else {
 			float percent = (float)hitPoint / (float)maxHitPoint;
-			hitPointBar.GetComponent<ValueBarController>().Show(percent, 250);
+			hitPointBar.GetComponent<ValueBarController>().Show(percent, Constant.HP_Bar_Display_Delay);
 			// Reaching the status limit ends the fight without death: the collider is off and the
 			// boss leaves through moveStatus 3.
 			if(hitPoint <= hpLimit) {
 				collider.SetEnable(false);
-				moveStatus = 3;
+				moveStatus = Constant.Boss_Move_Status_Escape;
 				GameManager.GetInstance().EndFlashMode();
 				GameManager.GetInstance().ac.StartCoroutine("FadeOutToBackground", ResAndObj.audioBGStage);
 			} else {
@@ -298,12 +298,12 @@ public class Boss : DamageableEntity
 				for(int i = 0; i < speakLimit.Length; i++) {
 					if(percent < speakLimit[i] && before_percent >= speakLimit[i]) {
 						speak.SetActive(true);
-						tk2dTextMesh tt = speak.GetComponentInChildren<tk2dTextMesh>();
+						tk2dTextMesh speakText = speak.GetComponentInChildren<tk2dTextMesh>();
 						// Row is bossIndex and column matches the speakLimit index, so bossIndex
 						// must be 0 to 2 and both arrays must keep ten entries.
-						tt.text = speakStrings[bossIndex, i];
-						tt.Commit();
-						speakCounter = 250;
+						speakText.text = speakStrings[bossIndex, i];
+						speakText.Commit();
+						speakCounter = Constant.Speak_Delay;
 						break;
 					}
 				}
@@ -314,7 +314,7 @@ public class Boss : DamageableEntity
 	public override bool IsDead()
 	{	
 		// A retreating boss counts as dead so that it is no longer targeted.
-		return hitPoint <= 0 || moveStatus == 3;
+		return hitPoint <= 0 || moveStatus == Constant.Boss_Move_Status_Escape;
 	}
 
 	/// <summary>
@@ -322,28 +322,28 @@ public class Boss : DamageableEntity
 	/// </summary>
 	private void Floating()
 	{
-		if(moveStatus == 1) {
+		if(moveStatus == Constant.Boss_Move_Status_Enter) {
 			// Switches to circling once x is within 0.4 of 768, the step size per frame.
-			if(gameObject.transform.localPosition.x - 1024 + 256 < 0.4f) {
-				moveStatus = 2;
+			if(gameObject.transform.localPosition.x - 1024 + 256 < Constant.Boss_Float_Speed) {
+				moveStatus = Constant.Boss_Move_Status_Cycling;
 				circleCounter = 312;
 			}
-			float x = Mathf.Cos(0 * Mathf.Deg2Rad) * (-0.4f);
+			float x = Mathf.Cos(0 * Mathf.Deg2Rad) * (-Constant.Boss_Float_Speed);
 			gameObject.transform.Translate(x, 0, 0, Space.Self);
-		} else if(moveStatus == 2) {
+		} else if(moveStatus == Constant.Boss_Move_Status_Cycling) {
 			// Starting at counter 312 puts the heading near 180 degrees, so circling carries on
 			// leftward smoothly; 1250 frames make one full loop of about 500 units in
 			// circumference.
 			float toward = (360 * circleCounter / 1250f + 90f) * Mathf.Deg2Rad;
-			gameObject.transform.Translate(0.4f * Mathf.Cos(toward), 0.4f * Mathf.Sin(toward), 0, Space.Self);
+			gameObject.transform.Translate(Constant.Boss_Float_Speed * Mathf.Cos(toward), Constant.Boss_Float_Speed * Mathf.Sin(toward), 0, Space.Self);
 			circleCounter = (circleCounter + 1) % 1250;
-		} else if(moveStatus == 3) {
+		} else if(moveStatus == Constant.Boss_Move_Status_Escape) {
 			if(gameObject.transform.localPosition.x <= -1024 + 256) {
 				Destroy();
 			} else {
 				gameObject.transform.Translate(-8, -1.6f, 0, Space.Self);
 			}
-		} else if(moveStatus != 0) {
+		} else if(moveStatus != Constant.Boss_Move_Status_Stay) {
 			Debug.LogError("Invalid boss move status: " + moveStatus);
 		}
 	}

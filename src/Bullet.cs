@@ -49,7 +49,7 @@ public class Bullet : InvasiveEntity
         	texture.GetComponent<tk2dSprite>().SetSprite(ResAndObj.bulletCollection, type);
         }
 		if(dd.IsFloatExist(GameManager.GetInstance().bulletXml, new string[]{"Range", levelStr, type})) {
-			trigger = new RoundTrigger(gameObject.transform.localPosition, range * 128f);
+			trigger = new RoundTrigger(gameObject.transform.localPosition, range * Constant.Grid_Padding);
 		}
 		GameManager.GetInstance().bullets.Add(this);
 	}
@@ -98,9 +98,9 @@ public class Bullet : InvasiveEntity
 	{
 		// Speed is scaled by 1.6 per frame; the world direction is turned into local space because
 		// Translate works in Self space on a rotated object.
-		float forward = Mathf.Cos(toward * Mathf.Deg2Rad) * speed * 1.6f;
-		float backward = Mathf.Sin(toward * Mathf.Deg2Rad) * speed * 1.6f;
-		gameObject.transform.Translate(gameObject.transform.InverseTransformDirection(forward, backward, 0)); 	
+		float stepX = Mathf.Cos(toward * Mathf.Deg2Rad) * speed * 1.6f;
+		float stepY = Mathf.Sin(toward * Mathf.Deg2Rad) * speed * 1.6f;
+		gameObject.transform.Translate(gameObject.transform.InverseTransformDirection(stepX, stepY, 0)); 	
 		// Spinning only turns the sprite; the path follows toward, not the transform rotation.
 		gameObject.transform.Rotate(0, 0, rotation);
 		if(rebound > 0) {
@@ -155,7 +155,7 @@ public class Bullet : InvasiveEntity
 		if(bulletNumber > 0) {
 			// SBulletProbability is a percent; the special type fires when the random value is at
 			// or below it, for example 30 giving a 30% chance.
-			string firebullet = sBulletProbability * 0.01f < Random.value 
+			string firebullet = sBulletProbability * Constant.One_Percent < Random.value 
 								? bulletType : sBulletType; 	
 			List<Bullet> bullets =  FireBullet(firebullet, bulletNumber, bulletAngleRandom,
 										  	   bulletAngleInterval, bulletAngleOffset);

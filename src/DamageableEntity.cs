@@ -58,7 +58,7 @@ public abstract class DamageableEntity : GameEntity
 			this.hitPoint = maxHitPoint;
 			if(hitPointBar != null) {
 				float percent = (float)this.hitPoint / maxHitPoint;
-				hitPointBar.GetComponent<ValueBarController>().Show(percent, 250);
+				hitPointBar.GetComponent<ValueBarController>().Show(percent, Constant.HP_Bar_Display_Delay);
 			}
 		} else if(hitPoint <= 0) {
 			this.hitPoint = 0;
@@ -67,7 +67,7 @@ public abstract class DamageableEntity : GameEntity
 			this.hitPoint = hitPoint;
 			if(hitPointBar != null) {
 				float percent = (float)hitPoint / maxHitPoint;
-				hitPointBar.GetComponent<ValueBarController>().Show(percent, 250);
+				hitPointBar.GetComponent<ValueBarController>().Show(percent, Constant.HP_Bar_Display_Delay);
 			}
 		}
 	}
@@ -95,7 +95,7 @@ public abstract class DamageableEntity : GameEntity
 			Die();
 		} else if(hitPointBar != null) {
 			float percent = (float)hitPoint / (maxHitPoint);
-			hitPointBar.GetComponent<ValueBarController>().Show(percent, 250);
+			hitPointBar.GetComponent<ValueBarController>().Show(percent, Constant.HP_Bar_Display_Delay);
 		}
 	}
 
@@ -104,7 +104,7 @@ public abstract class DamageableEntity : GameEntity
 		if(buffs != null) {
 			foreach(Buff buff in buffs) {
 				// Buff type 2 deals damage once every 25 ticks of its timer.
-				if(buff.GetBuffType() == 2 && buff.GetTime() % 25 == 0) {
+				if(buff.GetBuffType() == Constant.Buff_Type_Poison && buff.GetTime() % Constant.Poison_Interval == 0) {
 					BeDamaged(buff.GetValue());
 				}		
 			}

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -17,38 +16,38 @@ public class ElongatedTrigger : Trigger
 		this.width = width;
 		// Normalises toward into [0, 360); for example 450 becomes 90 and -30 becomes 330. The
 		// quadrant choice in CollideBy depends on this.
-		if (toward >= 360f)
+		if (toward >= Constant.One_Round)
 		{
-			toward %= 360f;
+			toward %= Constant.One_Round;
 		}
 		else
 		{
 			while (toward < 0f)
 			{
-				toward += 360f;
+				toward += Constant.One_Round;
 			}
 		}
 		this.toward = toward;
-		float num = Mathf.Sin(toward * (float)Math.PI / 180f);
-		float num2 = Mathf.Cos(toward * (float)Math.PI / 180f);
+		float sin = Mathf.Sin(toward * Mathf.PI / 180f);
+		float cos = Mathf.Cos(toward * Mathf.PI / 180f);
 		vertices = new Vector2[4];
 		// Vertices 0 and 3 sit at the start, offset along the normal (sin, -cos); vertices 1 and 2
 		// are the same points moved 2560 along the direction (cos, sin).
-		vertices[0] = new Vector2(position.x + this.width * num, position.y - this.width * num2);
-		vertices[1] = new Vector2(position.x + 2560f * num2 + this.width * num, position.y + 2560f * num - this.width * num2);
-		vertices[2] = new Vector2(position.x + 2560f * num2 - this.width * num, position.y + 2560f * num + this.width * num2);
-		vertices[3] = new Vector2(position.x - this.width * num, position.y + this.width * num2);
+		vertices[0] = new Vector2(position.x + this.width * sin, position.y - this.width * cos);
+		vertices[1] = new Vector2(position.x + 2560f * cos + this.width * sin, position.y + 2560f * sin - this.width * cos);
+		vertices[2] = new Vector2(position.x + 2560f * cos - this.width * sin, position.y + 2560f * sin + this.width * cos);
+		vertices[3] = new Vector2(position.x - this.width * sin, position.y + this.width * cos);
 	}
 
 	public override void SetPosition(Vector2 position)
 	{
 		base.SetPosition(position);
-		float num = Mathf.Sin(toward * (float)Math.PI / 180f);
-		float num2 = Mathf.Cos(toward * (float)Math.PI / 180f);
-		vertices[0].Set(position.x + width * num, position.y - width * num2);
-		vertices[1].Set(position.x + 2560f * num2 + width * num, position.y + 2560f * num - width * num2);
-		vertices[2].Set(position.x + 2560f * num2 - width * num, position.y + 2560f * num + width * num2);
-		vertices[3].Set(position.x - width * num, position.y + width * num2);
+		float sin = Mathf.Sin(toward * Mathf.PI / 180f);
+		float cos = Mathf.Cos(toward * Mathf.PI / 180f);
+		vertices[0].Set(position.x + width * sin, position.y - width * cos);
+		vertices[1].Set(position.x + 2560f * cos + width * sin, position.y + 2560f * sin - width * cos);
+		vertices[2].Set(position.x + 2560f * cos - width * sin, position.y + 2560f * sin + width * cos);
+		vertices[3].Set(position.x - width * sin, position.y + width * cos);
 	}
 
 	public override bool CollideBy(Impactor impactor)
@@ -60,43 +59,43 @@ public class ElongatedTrigger : Trigger
 		if (impactor is RectangleImpactor)
 		{
 			RectangleImpactor rectangleImpactor = (RectangleImpactor)impactor;
-			float num = 0f;
-			float num2 = 0f;
-			float num3 = 0f;
-			float num4 = 0f;
+			float left = 0f;
+			float right = 0f;
+			float bottom = 0f;
+			float top = 0f;
 			// Picks which vertices give the min/max x and y of the rotated beam for the current
 			// quadrant, forming an axis-aligned bounding box.
-			if (toward <= 90f)
+			if (toward <= Constant.Quarter_Round)
 			{
-				num = vertices[3].x;
-				num2 = vertices[1].x;
-				num3 = vertices[0].y;
-				num4 = vertices[2].y;
+				left = vertices[3].x;
+				right = vertices[1].x;
+				bottom = vertices[0].y;
+				top = vertices[2].y;
 			}
-			else if (toward <= 180f)
+			else if (toward <= Constant.Half_Round)
 			{
-				num = vertices[2].x;
-				num2 = vertices[0].x;
-				num3 = vertices[3].y;
-				num4 = vertices[1].y;
+				left = vertices[2].x;
+				right = vertices[0].x;
+				bottom = vertices[3].y;
+				top = vertices[1].y;
 			}
-			else if (toward <= 270f)
+			else if (toward <= Constant.Three_Quarters_Round)
 			{
-				num = vertices[1].x;
-				num2 = vertices[3].x;
-				num3 = vertices[2].y;
-				num4 = vertices[0].y;
+				left = vertices[1].x;
+				right = vertices[3].x;
+				bottom = vertices[2].y;
+				top = vertices[0].y;
 			}
 			else
 			{
-				num = vertices[0].x;
-				num2 = vertices[2].x;
-				num3 = vertices[1].y;
-				num4 = vertices[3].y;
+				left = vertices[0].x;
+				right = vertices[2].x;
+				bottom = vertices[1].y;
+				top = vertices[3].y;
 			}
 			// A cheap bounding-box check first; the exact convex test only runs when the boxes
 			// overlap.
-			if (!ToolSet.AreCollidedRectangleAndRectangle2D(rectangleImpactor.GetPosition(), rectangleImpactor.GetLength(), rectangleImpactor.GetWidth(), num, num2, num3, num4))
+			if (!ToolSet.AreCollidedRectangleAndRectangle2D(rectangleImpactor.GetPosition(), rectangleImpactor.GetLength(), rectangleImpactor.GetWidth(), left, right, bottom, top))
 			{
 				return false;
 			}

@@ -187,7 +187,7 @@ public abstract class InvasiveEntity : GameEntity
 			// Declared locally, so it hides the field; the field toward is not changed by firing.
 			float toward = 0;
 			if(randomToward){
-				toward = UnityEngine.Random.value * 360;
+				toward = UnityEngine.Random.value * Constant.One_Round;
 				
 			}else{
 				// With a fixed angle the bullets are spread around baseToward by angleInterval;
@@ -209,11 +209,11 @@ public abstract class InvasiveEntity : GameEntity
 		if(this.areaType == "Round"){
 			// areaSize is in cells, after SetData divided it by 100, and 128 units make one cell.
 			// A Size of 150 in the data gives 1.5 * 128 = 192.
-			trigger = new RoundTrigger(this.gameObject.transform.localPosition, this.areaSize * 128);
+			trigger = new RoundTrigger(this.gameObject.transform.localPosition, this.areaSize * Constant.Grid_Padding);
 		}else if(this.areaType == "Sector"){
-			trigger = new SectorTrigger(this.gameObject.transform.localPosition, this.areaSize * 128, this.toward);
+			trigger = new SectorTrigger(this.gameObject.transform.localPosition, this.areaSize * Constant.Grid_Padding, this.toward);
 		}else if(this.areaType == "Cross"){
-			trigger = new CrossTrigger(this.gameObject.transform.localPosition, this.areaSize * 128);
+			trigger = new CrossTrigger(this.gameObject.transform.localPosition, this.areaSize * Constant.Grid_Padding);
 		}else if(this.areaType == "Elongated"){
 			// Elongated areas scale by 50 instead of 128.
 			trigger = new ElongatedTrigger(this.gameObject.transform.localPosition, this.areaSize*50, this.toward);
@@ -223,32 +223,32 @@ public abstract class InvasiveEntity : GameEntity
 		}
 		
 		// Generate attack effect
-		GameObject obj = null;
+		GameObject effectObj = null;
 		if(this.areaType == "Round"){
-			obj = GenerateEffect(this.areaEffect, this.gameObject.transform.localPosition, areaSize, false);
+			effectObj = GenerateEffect(this.areaEffect, this.gameObject.transform.localPosition, areaSize, false);
 		}else if(this.areaType == "Sector"){
 			Vector2 viewPos = this.gameObject.transform.localPosition;
 			// Sector effects are drawn 150 units ahead along the facing angle, which is in
 			// degrees.
-			viewPos += new Vector2((float)(150 * Mathf.Cos(this.toward/180*Mathf.PI)), (float)(150 * Mathf.Sin(this.toward/180*Mathf.PI)));
-			obj = GenerateEffect(this.areaEffect, viewPos, this.toward, areaSize, false);
+			viewPos += new Vector2(Constant.Effect_Sector_Distance * Mathf.Cos(this.toward/180*Mathf.PI), Constant.Effect_Sector_Distance * Mathf.Sin(this.toward/180*Mathf.PI));
+			effectObj = GenerateEffect(this.areaEffect, viewPos, this.toward, areaSize, false);
 		}else if(this.areaType == "Cross"){
-			obj = GenerateEffect(this.areaEffect, this.gameObject.transform.localPosition, areaSize, false);
+			effectObj = GenerateEffect(this.areaEffect, this.gameObject.transform.localPosition, areaSize, false);
 		}else if(this.areaType == "Elongated"){
-			float length = 20 * 128;
+			float length = 20 * Constant.Grid_Padding;
 			Vector2 viewPos = this.gameObject.transform.localPosition;
 			// Elongated effects are centred half of (length + 100) ahead, so the sprite starts
 			// near the shooter: with length 2560 the offset is 1330 units.
-			viewPos.x += (float)((length+100) * Mathf.Cos(this.toward*Mathf.PI/180)/2);
-			viewPos.y += (float)((length+100) * Mathf.Sin(this.toward*Mathf.PI/180)/2);
+			viewPos.x += (length+100) * Mathf.Cos(this.toward*Mathf.PI/180)/2;
+			viewPos.y += (length+100) * Mathf.Sin(this.toward*Mathf.PI/180)/2;
 			Vector2 v = new Vector2(length/128, this.areaSize * 500 /128);
-			obj = GenerateEffect(this.areaEffect, viewPos, this.toward, v, false, null);
+			effectObj = GenerateEffect(this.areaEffect, viewPos, this.toward, v, false, null);
 		}else{
 			Debug.LogError("Invalid attack area type: " + this.areaType);
 			return null;
 		}
 		// Reached only with a known area type, since the else branches return first.
-		obj.name += " (" + GetName() + ")";
+		effectObj.name += " (" + GetName() + ")";
 
 		return trigger;
 	}
@@ -367,12 +367,12 @@ public abstract class InvasiveEntity : GameEntity
 		}
 
 		// Buff
-		if(this.buffType == 5){ // pick up(gold) enabler
+		if(this.buffType == Constant.Buff_Type_Add_Gold){ // pick up(gold) enabler
 			// The gold from pick-up buffs is added up here and dropped later by Update, not at
 			// once.
 			this.pickUpCounter += this.buffValue;
-			GameObject obj = GenerateEffect(buffEffect, target.GetPosition(), target.GetSize(), true, target);
-			obj.name += " (" + target.GetName() + ")";
+			GameObject effectObj = GenerateEffect(buffEffect, target.GetPosition(), target.GetSize(), true, target);
+			effectObj.name += " (" + target.GetName() + ")";
 		}
 		// Buff types 1 and 8 apply only to enemies; type 2 applies to any damageable target.
 		if((this.buffType == 1 && target is Enemy) || (this.buffType == 8 && target is Enemy || (this.buffType == 2))){// slow-down & poison enabler
@@ -383,19 +383,19 @@ public abstract class InvasiveEntity : GameEntity
 			if(!updateSuccess){ // new added
 				// Position 3 is drawn at the body centre but does not follow the target.
 				bool stickOnObj = this.buffPosition != 3; 
-				GameObject obj = GenerateEffect(buffEffect, target.GetPosition(), target.GetSize(), stickOnObj, target);
-				obj.name += " (" + target.GetName() + ")";
+				GameObject effectObj = GenerateEffect(buffEffect, target.GetPosition(), target.GetSize(), stickOnObj, target);
+				effectObj.name += " (" + target.GetName() + ")";
 				Vector3 offset = Vector3.zero;
 				if(this.buffPosition == 1){ // head(top)
-					offset = new Vector3(0,50,0);
+					offset = new Vector3(0,Constant.Buff_Position_Head_Offset,0);
 				}else if(this.buffPosition == 2 || this.buffPosition == 3){ // center of body
-					offset = new Vector3(0,-50,0);
+					offset = new Vector3(0,Constant.Buff_Position_Foot_Offset,0);
 				}
 				// The offset is stored so the follow component keeps it, and is also applied now
 				// so the first frame is already in place.
-				obj.GetComponent<FollowEntity>().offset = offset;
-				obj.transform.Translate(offset); // set its position
-				buff.SetEffect(obj);
+				effectObj.GetComponent<FollowEntity>().offset = offset;
+				effectObj.transform.Translate(offset); // set its position
+				buff.SetEffect(effectObj);
 				target.AddBuff(buff);
 			}			
 		}
@@ -412,12 +412,12 @@ public abstract class InvasiveEntity : GameEntity
 		int damageTemp = this.damage;
 		if(this.buffs != null){
 			foreach(Buff buff in this.buffs){ // add buff
-				if(buff.GetBuffType() == 3){
+				if(buff.GetBuffType() == Constant.Buff_Type_Attack_Damage){
 					// Types 3 and 7 both scale damage by value percent, flooring after each buff.
 					// For example, 100 with +20% and then +10% gives 120, then 132.
-					damageTemp = Mathf.FloorToInt((damageTemp * (1 + buff.GetValue()*0.01f)));
-				}else if(buff.GetBuffType() == 7){
-					damageTemp = Mathf.FloorToInt((damageTemp * (1 + buff.GetValue()*0.01f)));
+					damageTemp = Mathf.FloorToInt((damageTemp * (1 + buff.GetValue()*Constant.One_Percent)));
+				}else if(buff.GetBuffType() == Constant.Buff_Type_Attack_Damage_Extend){
+					damageTemp = Mathf.FloorToInt((damageTemp * (1 + buff.GetValue()*Constant.One_Percent)));
 				}
 			}
 		}

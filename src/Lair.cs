@@ -41,7 +41,7 @@ public class Lair : Obstacle {
 
 		// HitPoint bar
 		this.hitPointBar.name = "HPBar (" + this.gameObject.name + ")";
-		this.hitPointBar.transform.localPosition = this.gameObject.transform.localPosition + new Vector3(0,60,0);
+		this.hitPointBar.transform.localPosition = this.gameObject.transform.localPosition + new Vector3(0,Constant.HP_Bar_Offset,0);
 
 		// lock on button
 		this.lockOnButton.name = "LockOnButton (" + this.gameObject.name + ")";

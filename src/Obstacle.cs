@@ -49,7 +49,7 @@ public class Obstacle : DamageableEntity {
 
 		// HitPoint bar
 		this.hitPointBar.name = "HPBar (" + this.gameObject.name + ")";
-		this.hitPointBar.transform.localPosition = this.gameObject.transform.localPosition + new Vector3(0,60,0);
+		this.hitPointBar.transform.localPosition = this.gameObject.transform.localPosition + new Vector3(0,Constant.HP_Bar_Offset,0);
 
 		// lock on button
 		this.lockOnButton.name = "LockOnButton (" + this.gameObject.name + ")";
@@ -75,7 +75,7 @@ public class Obstacle : DamageableEntity {
 					Debug.LogError("Grid(" + subGrid.x + ", " + subGrid.y + ") is not empty");
 					continue;
 				}
-				GameManager.GetInstance().map.SetGridType(subGrid, 2);
+				GameManager.GetInstance().map.SetGridType(subGrid, Map.GridType.OBSTACLE);
 			}
 		}
 
@@ -98,7 +98,7 @@ public class Obstacle : DamageableEntity {
 					continue;
 				}
 				
-				GameManager.GetInstance().map.SetGridType(subGrid, 2);
+				GameManager.GetInstance().map.SetGridType(subGrid, Map.GridType.OBSTACLE);
 			}
 		}
 		
@@ -121,8 +121,8 @@ public class Obstacle : DamageableEntity {
 	public override void Die(){
 		
 		// Explode
-		GameObject obj = GenerateEffect("AppearSmoke", this.gameObject.transform.position, this.size, true);
-		obj.name += " (" + this.gameObject.name + ")";
+		GameObject effect = GenerateEffect("AppearSmoke", this.gameObject.transform.position, this.size, true);
+		effect.name += " (" + this.gameObject.name + ")";
 
 
 		// The position is read before Destroy, so that drops after it still have a place to
@@ -140,9 +140,9 @@ public class Obstacle : DamageableEntity {
 		}
 		
 		if(compensateTime > 0){
-			obj = GenerateEffect("Clock", position, this.size, true);
+			effect = GenerateEffect("Clock", position, this.size, true);
 			// The time reward is given only when the clock animation ends.
-			obj.GetComponent<tk2dSpriteAnimator>().AnimationCompleted += (tk2dSpriteAnimator a, tk2dSpriteAnimationClip b) => GameManager.GetInstance().PickUpItem(position, this.compensateTime, "Clock");
+			effect.GetComponent<tk2dSpriteAnimator>().AnimationCompleted += (tk2dSpriteAnimator a, tk2dSpriteAnimationClip b) => GameManager.GetInstance().PickUpItem(position, this.compensateTime, "Clock");
 		}
 
 		if(compensateTowers != null){
@@ -168,7 +168,7 @@ public class Obstacle : DamageableEntity {
 	public override void Destroy(){
 		for(int x = 0; x < this.across.x; x++){
 			for(int y = 0; y < this.across.y; y++){
-				GameManager.GetInstance().map.SetGridType(new Integer2(grid.x+x, grid.y+y), 0);
+				GameManager.GetInstance().map.SetGridType(new Integer2(grid.x+x, grid.y+y), Map.GridType.EMPTY);
 			}	
 		}
 		base.Destroy ();
@@ -189,7 +189,7 @@ public class Obstacle : DamageableEntity {
 	
 	public void SetCompensation(int compensationFactor){
 		// Each factor step is worth 50 gold: a factor of 3 drops 150.
-		this.compensation = 50*compensationFactor;
+		this.compensation = Constant.Obstacle_Base_Compensation*compensationFactor;
 	}
 	
 	public void SetCompensateTime(int time){

@@ -267,11 +267,11 @@ public class ResAndObj
         assistLayer = GameObject.Find("AssistLayer").transform;
         // The 12 by 7 grid must match the BuildIndicator children in the scene. Any cell whose
         // child is absent is left null, since FindChild does not throw.
-        buildIndicators = new Transform[12, 7];
+        buildIndicators = new Transform[Constant.Map_Size_X, Constant.Map_Size_Y];
         var buildIndicatorsParent = GameObject.Find("BuildIndicators").transform;
-        for (var i = 0; i < 12; i++)
+        for (var i = 0; i < Constant.Map_Size_X; i++)
         {
-            for (var j = 0; j < 7; j++)
+            for (var j = 0; j < Constant.Map_Size_Y; j++)
             {
                 // Builds the child name from the column and row. For i = 3, j = 5 this gives "05",
                 // then "305", then "0305", so the name is "BuildIndicator0305". For i = 11, j = 6

@@ -52,7 +52,7 @@ public class Route {
             if (incubateCounter <= 0)
             {
                 int mode = GameManager.GetInstance().GetMode();
-                if (mode == 0 || mode == 1)
+                if (mode == Constant.Game_Mode_Theme || mode == Constant.Game_Mode_Challenge)
                 {
                     int hp = DataDictionary.GetInstance().GetInt(GameManager.GetInstance().enemyComboXml, new string[] {
                         incubateClassifications[0].ToString(), "HitPoint", "Scope" + incubateScope, "Theme" });
@@ -61,7 +61,7 @@ public class Route {
                     incubateClassifications.RemoveAt(0);
                     if (incubateClassifications.Count > 0)
                     {
-                        incubateCounter = 35;
+                        incubateCounter = Constant.Incubate_Interval;
                     }
                     else
                     {
@@ -70,7 +70,7 @@ public class Route {
                         GameManager.GetInstance().IncubateNumberIncrease(index);
                     }
                 }
-                else if (mode == 2)
+                else if (mode == Constant.Game_Mode_Minute)
                 {
                     int hp = DataDictionary.GetInstance().GetInt(GameManager.GetInstance().enemyXml, new string[] {
                         "HitPoint", incubateClassifications[0].ToString(), GameManager.GetInstance().GetStage(),
@@ -80,7 +80,7 @@ public class Route {
                     incubateClassifications.RemoveAt(0);
                     if (incubateClassifications.Count > 0)
                     {
-                        incubateCounter = 35;
+                        incubateCounter = Constant.Incubate_Interval;
                     }
                     else
                     {

@@ -129,16 +129,16 @@ public class SlideController : MonoBehaviour
 
         firstItem = null;
         itemCount = 0;
-        bool flag = false;
+        bool foundFirst = false;
         for (int count = 0; count < items.Count; count++)
         {
             if (itemVisible[count])
             {
                 itemCount++;
-                if (!flag)
+                if (!foundFirst)
                 {
                     firstItem = items[count];
-                    flag = true;
+                    foundFirst = true;
                 }
             }
         }

@@ -82,7 +82,7 @@ public class Tower : InvasiveEntity {
 		//设置炮塔碰撞box与搜索范围
 		collider = new RectangleImpactor((Vector2)gameObject.transform.localPosition, 32f, 32f);
 		// Range is given in grid cells; 128 px per cell.
-		trigger = new RoundTrigger ((Vector2)gameObject.transform.localPosition, range*128f);
+		trigger = new RoundTrigger ((Vector2)gameObject.transform.localPosition, range*Constant.Grid_Padding);
 
 		// The grid is marked as a tower only when it is empty and not road; otherwise the tower is
 		// still built and registered, and only an error is logged.
@@ -118,13 +118,13 @@ public class Tower : InvasiveEntity {
 									bool mirror = (buffPosition != 3);
 									GameObject e = GenerateEffect (buffEffect, o.GetPosition(), o.GetSize(), mirror, null);
 									e.name = e.name + " (" + o.GetName() + ")";
-									Vector3 o_ep = Vector3.zero;
+									Vector3 offset = Vector3.zero;
 									if (buffPosition == 1) {
-										o_ep.y = 50f;
+										offset.y = Constant.Buff_Position_Head_Offset;
 									}else if (buffPosition == 2 || buffPosition == 3) {
-										o_ep.y = -50f;
+										offset.y = Constant.Buff_Position_Foot_Offset;
 									}
-									e.transform.Translate (o_ep);
+									e.transform.Translate (offset);
 									b.SetEffect (e);
 									o.AddBuff (b);
 								}
@@ -141,7 +141,7 @@ public class Tower : InvasiveEntity {
 					if (buffs != null) {
 						foreach (Buff b in buffs) {
 							if (b.GetBuffType() == Buff.BuffType.HASTE) {
-								ats = Mathf.Max(Mathf.FloorToInt(ats*b.GetValue()*0.01f), 1);
+								ats = Mathf.Max(Mathf.FloorToInt(ats*b.GetValue()*Constant.One_Percent), 1);
 							}
 						}
 					}
@@ -149,7 +149,7 @@ public class Tower : InvasiveEntity {
 					// for example attackSpeed 50 with a haste value of 80 gives floor(50*0.8) =
 					// 40, so the cooldown is 625/40 = 15 frames. The result is clamped to 1 so the
 					// division below never hits zero.
-					cooldown = 625 / ats;//攻击cooldown，等于攻击速度的倒数（单位换算：秒——>帧）
+					cooldown = Constant.Attack_Base_Interval / ats;//攻击cooldown，等于攻击速度的倒数（单位换算：秒——>帧）
 				}
 			}else{
 				cooldown--;
@@ -211,14 +211,14 @@ public class Tower : InvasiveEntity {
 					if (ignoreType != IgnoreTypes.Enemy) {
 						foreach (Enemy o in GameManager.GetInstance().enemys) {
 							if (t.CollideBy (o.GetCollider())) {
-								ToAttackDelay (o,12);//12frame延迟，0.2s
+								ToAttackDelay (o,Constant.Attack_Delay);//12frame延迟，0.2s
 							}
 						}
 					}
 					if (ignoreType != IgnoreTypes.Obstacle) {
 						foreach (Obstacle o in GameManager.GetInstance().obstacles) {
 							if (t.CollideBy (o.GetCollider())) {
-								ToAttackDelay (o,12);//12frame延迟，0.2s
+								ToAttackDelay (o,Constant.Attack_Delay);//12frame延迟，0.2s
 							}
 						}
 					}
@@ -235,14 +235,14 @@ public class Tower : InvasiveEntity {
 						animator.Play (type + "Common");
 					};
 
-					float diretion = ToolSet.AngleOfPoints2D(gameObject.transform.localPosition, currentTarget.GetPosition()) + bulletAngleOffset;
+					float direction = ToolSet.AngleOfPoints2D(gameObject.transform.localPosition, currentTarget.GetPosition()) + bulletAngleOffset;
 					List<Bullet> bs = null;
 					// sBulletProbability is a percentage. The sub-bullet fires when a random value
 					// in [0,1) is at or below probability/100, so 0 keeps only normal bullets.
-					if (sBulletProbability*0.01f < UnityEngine.Random.value) {
-						bs = FireBullet (bulletType, bulletNumber, bulletAngleRandom, bulletAngleInterval, diretion);
+					if (sBulletProbability*Constant.One_Percent < UnityEngine.Random.value) {
+						bs = FireBullet (bulletType, bulletNumber, bulletAngleRandom, bulletAngleInterval, direction);
 					}else{
-						bs = FireBullet (sBulletType, bulletNumber, bulletAngleRandom, bulletAngleInterval, diretion);
+						bs = FireBullet (sBulletType, bulletNumber, bulletAngleRandom, bulletAngleInterval, direction);
 					}
 					//debuff挂载
 					if (bs != null) {
@@ -271,9 +271,9 @@ public class Tower : InvasiveEntity {
 						if (b.GetBuffType() == Buff.BuffType.HASTE) {//急速buff
 							// Haste and speed stack by multiplication, each flooring in turn, so
 							// the order of the buffs in the list can change the result by a point.
-							ats = Mathf.FloorToInt(ats*(1.0f+b.GetValue()*0.01f));
+							ats = Mathf.FloorToInt(ats*(1.0f+b.GetValue()*Constant.One_Percent));
 						}else if (b.GetBuffType() == Buff.BuffType.SPEED) {//攻速buff
-							ats = Mathf.FloorToInt(ats*(1.0f+b.GetValue()*0.01f));
+							ats = Mathf.FloorToInt(ats*(1.0f+b.GetValue()*Constant.One_Percent));
 						}
 					}
 				}
@@ -281,22 +281,22 @@ public class Tower : InvasiveEntity {
 				// example attackSpeed 25 gives 25 frames, and a 20% haste or speed buff gives
 				// floor(25*1.2) = 30, so 20 frames. If a buff value drops ats to 0, this line
 				// throws.
-				cooldown = 625 / ats;//攻击cooldown，等于攻击速度的倒数（单位换算：秒——>帧）
+				cooldown = Constant.Attack_Base_Interval / ats;//攻击cooldown，等于攻击速度的倒数（单位换算：秒——>帧）
 			}else{
 				cooldown--;
 			}
 
 			//调整kill型攻击特效
 			if (singleEffectObject != null && singleEffectObject.activeSelf) {
-				Vector2 po1 = (Vector2)gameObject.transform.localPosition;
-				Vector2 po2 = (Vector2)currentTarget.GetPosition();
+				Vector2 towerPos = (Vector2)gameObject.transform.localPosition;
+				Vector2 targetPos = (Vector2)currentTarget.GetPosition();
 				// The effect is stretched from tower to target: its x scale is the distance in
 				// grid units of 128 px. For example 256 px apart gives a scale of 2, centred at
 				// the midpoint.
-				float ddd = Mathf.Pow(Mathf.Pow((po2.x-po1.x),2) + Mathf.Pow((po2.y-po1.y),2), 0.5f) / 128f;
-				singleEffectObject.transform.localPosition = (po1 + po2) / 2;
-				singleEffectObject.transform.localScale = new Vector3(ddd, 1.0f, 1.0f);
-				singleEffectObject.transform.localRotation = Quaternion.Euler(0, 0, ToolSet.AngleOfPoints2D(po2, po1));
+				float distanceInCells = Mathf.Pow(Mathf.Pow((targetPos.x-towerPos.x),2) + Mathf.Pow((targetPos.y-towerPos.y),2), 0.5f) / Constant.Grid_Padding;
+				singleEffectObject.transform.localPosition = (towerPos + targetPos) / 2;
+				singleEffectObject.transform.localScale = new Vector3(distanceInCells, 1.0f, 1.0f);
+				singleEffectObject.transform.localRotation = Quaternion.Euler(0, 0, ToolSet.AngleOfPoints2D(targetPos, towerPos));
 			}
 		}else{//没有攻击目标
 			// With no target the cooldown still runs down but stops at zero, so the next target is
@@ -369,7 +369,7 @@ public class Tower : InvasiveEntity {
 		// The old trigger is released before the range is rebuilt, since range may change with the
 		// level.
 		trigger.Destroy();
-		trigger = new RoundTrigger ((Vector2)gameObject.transform.localPosition, range*128f);
+		trigger = new RoundTrigger ((Vector2)gameObject.transform.localPosition, range*Constant.Grid_Padding);
 	}
 
 	/// <summary>
