@@ -73,7 +73,7 @@ public class BattleUIController : MonoBehaviour {
 			Integer2 grid = GetMouseGrid();
 			// The shadow only follows the pointer inside the board and keeps its last position
 			// outside.
-			if (grid.x >= 0 && grid.x < 12 && grid.y >= 0 && grid.y < 7) {
+			if (grid.x >= 0 && grid.x < Constant.Map_Size_X && grid.y >= 0 && grid.y < Constant.Map_Size_Y) {
 				ResAndObj.landmineShadow.localPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 				if (gm.map.IsRoad(grid) && gm.map.IsEmpty(grid)) {
 					// The flag makes the colour change only when validity flips, not on every
@@ -113,10 +113,10 @@ public class BattleUIController : MonoBehaviour {
 	}
 	
 	private void Start() {
-		actionStatus = 0;
+		actionStatus = Constant.UI_Action_Status_None;
 		
-		for (int x = 0; x < 12; x++) {
-			for (int y = 0; y < 7; y++) {
+		for (int x = 0; x < Constant.Map_Size_X; x++) {
+			for (int y = 0; y < Constant.Map_Size_Y; y++) {
 				ResAndObj.buildIndicators[x, y].gameObject.SetActive(false);
 			}
 		}
@@ -135,9 +135,9 @@ public class BattleUIController : MonoBehaviour {
 		ResAndObj.confirmDialog.gameObject.SetActive(false);
 		
 		// The thunder skill is hidden in time mode.
-		if (gm.GetMode() == 0 || gm.GetMode() == 1) {
+		if (gm.GetMode() == Constant.Game_Mode_Theme || gm.GetMode() == Constant.Game_Mode_Challenge) {
 			ResAndObj.skillBarThunder.gameObject.SetActive(true);
-		} else if (gm.GetMode() == 2) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Minute) {
 			ResAndObj.skillBarThunder.gameObject.SetActive(false);
 		}
 	}
@@ -156,11 +156,11 @@ public class BattleUIController : MonoBehaviour {
 		// 1: challenge
 		// 2: time
 		tk2dTextMesh t = ResAndObj.pauseDialogMode.GetComponent<tk2dTextMesh>();
-		if (gm.GetMode() == 0) {
+		if (gm.GetMode() == Constant.Game_Mode_Theme) {
 			t.text = "主题模式";
-		} else if (gm.GetMode() == 1) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Challenge) {
 			t.text = "挑战模式";
-		} else if (gm.GetMode() == 2) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Minute) {
 			t.text = "时间模式";
 		}
 		t.Commit();
@@ -230,8 +230,8 @@ public class BattleUIController : MonoBehaviour {
 		int towerIndex = 0;
 		int chargeIndex = 0;
 		DataDictionary dataDictionary = DataDictionary.GetInstance();
-		List<string> towerList2 = dataDictionary.GetList(gm.towerXml);
-		foreach (string tower in towerList2) {
+		List<string> towerTypes = dataDictionary.GetList(gm.towerXml);
+		foreach (string tower in towerTypes) {
 			// Ordinary towers are listed only when they have a general Stages entry and one for
 			// the current stage.
 			if (dataDictionary.IsNodeExist(gm.towerXml, new string[]{"Stages", tower}) && dataDictionary.IsNodeExist(gm.towerXml, new string[]{gm.GetStage(), "Stages", tower})) {
@@ -379,11 +379,11 @@ public class BattleUIController : MonoBehaviour {
 		
 		// mode
 		tk2dTextMesh t = summary.FindChild("ModeBar/Content").GetComponent<tk2dTextMesh>();
-		if (gm.GetMode() == 0) {
+		if (gm.GetMode() == Constant.Game_Mode_Theme) {
 			t.text = "主题模式";
-		} else if (gm.GetMode() == 1) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Challenge) {
 			t.text = "挑战模式";
-		} else if (gm.GetMode() == 2) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Minute) {
 			t.text = "时间模式";
 		}
 		t.Commit();
@@ -414,27 +414,27 @@ public class BattleUIController : MonoBehaviour {
 		summary.FindChild("WaveBar").gameObject.SetActive(false);
 		
 		// mode : 0: theme, 1: challenge, 2: time
-		if (gm.GetMode() == 0 || gm.GetMode() == 1) {
-			tk2dTextMesh score = summary.FindChild("ScoreTimeBar/Title").GetComponent<tk2dTextMesh>();
-			score.text = "得分：";
-			score.Commit();
-			tk2dTextMesh score2 = summary.FindChild("ScoreTimeBar/Title/Shadow").GetComponent<tk2dTextMesh>();
-			score2.text = "得分：";
-			score2.Commit();
+		if (gm.GetMode() == Constant.Game_Mode_Theme || gm.GetMode() == Constant.Game_Mode_Challenge) {
+			tk2dTextMesh scoreTitle = summary.FindChild("ScoreTimeBar/Title").GetComponent<tk2dTextMesh>();
+			scoreTitle.text = "得分：";
+			scoreTitle.Commit();
+			tk2dTextMesh scoreShadow = summary.FindChild("ScoreTimeBar/Title/Shadow").GetComponent<tk2dTextMesh>();
+			scoreShadow.text = "得分：";
+			scoreShadow.Commit();
 			summary.FindChild("ScoreTimeBar/Content").GetComponent<NumberShower>().Show(gm.GetScore());
 			// The score is compared with the stored high score, so this must run before anything
 			// stores the new score.
 			summary.FindChild("NewHighscore").gameObject.SetActive(gm.GetScore() > gm.profile.highscore);
-		} else if (gm.GetMode() == 2) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Minute) {
 			// The time left is kept in fixed steps. Multiplying by fixedDeltaTime converts it to
 			// seconds, rounded up. For example, 1001 steps at 0.02 gives 20.02, shown as 21.
 			int realTime = Mathf.CeilToInt(gm.GetTimeLeft() * Time.fixedDeltaTime);
-			tk2dTextMesh time1 = summary.FindChild("ScoreTimeBar/Title").GetComponent<tk2dTextMesh>();
-			time1.text = "剩余时间：";
-			time1.Commit();
-			tk2dTextMesh time2 = summary.FindChild("ScoreTimeBar/Title/Shadow").GetComponent<tk2dTextMesh>();
-			time2.text = "剩余时间：";
-			time2.Commit();
+			tk2dTextMesh timeTitle = summary.FindChild("ScoreTimeBar/Title").GetComponent<tk2dTextMesh>();
+			timeTitle.text = "剩余时间：";
+			timeTitle.Commit();
+			tk2dTextMesh timeShadow = summary.FindChild("ScoreTimeBar/Title/Shadow").GetComponent<tk2dTextMesh>();
+			timeShadow.text = "剩余时间：";
+			timeShadow.Commit();
 			summary.FindChild("ScoreTimeBar/Content").GetComponent<NumberShower>().Show(realTime);
 			int currentLevel = 0;
 			// This turns (stage, level) into a flat index across all stages by adding the level
@@ -474,13 +474,13 @@ public class BattleUIController : MonoBehaviour {
 		
 		// next button
 		bool show = false;
-		if (gm.GetMode() == 0) {
+		if (gm.GetMode() == Constant.Game_Mode_Theme) {
 			// In theme mode the next level must exist within the same stage. The next button does
 			// not carry over to another stage.
 			if (gm.GetLevel() < UIMidlt.myMidlt.levelCount[gm.GetMode()][gm.GetStageNumber()] - 1 && UIMidlt.myMidlt.ishidegk(0, gm.GetStageNumber(), gm.GetLevel() + 1)) {
 				show = true;
 			}
-		} else if (gm.GetMode() == 1 || gm.GetMode() == 2) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Challenge || gm.GetMode() == Constant.Game_Mode_Minute) {
 			if (gm.GetStageNumber() < UIMidlt.myMidlt.stageCount - 1 || gm.GetLevel() < UIMidlt.myMidlt.levelCount[gm.GetMode()][gm.GetStageNumber()] - 1) {
 				int newStageNumber = 0;
 				int newLevel = 0;
@@ -545,11 +545,11 @@ public class BattleUIController : MonoBehaviour {
 		
 		// mode
 		tk2dTextMesh t = summary.FindChild("ModeBar/Content").GetComponent<tk2dTextMesh>();
-		if (gm.GetMode() == 0) {
+		if (gm.GetMode() == Constant.Game_Mode_Theme) {
 			t.text = "主题模式";
-		} else if (gm.GetMode() == 1) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Challenge) {
 			t.text = "挑战模式";
-		} else if (gm.GetMode() == 2) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Minute) {
 			t.text = "时间模式";
 		}
 		t.Commit();
@@ -577,7 +577,7 @@ public class BattleUIController : MonoBehaviour {
 		// result
 		summary.FindChild("ScoreTimeBar").gameObject.SetActive(false);
 		// mode : 0: theme, 1: challenge, 2: time
-		if (gm.GetMode() == 0 || gm.GetMode() == 1) {
+		if (gm.GetMode() == Constant.Game_Mode_Theme || gm.GetMode() == Constant.Game_Mode_Challenge) {
 			summary.FindChild("Stars").gameObject.SetActive(true);
 			summary.FindChild("StarFrames").gameObject.SetActive(true);
 			// On failure in theme or challenge mode, the star frames are shown empty.
@@ -591,7 +591,7 @@ public class BattleUIController : MonoBehaviour {
 			// The wave bar shows the value from GetWave next to the total wave count.
 			summary.FindChild("WaveBar/Content").GetComponent<NumberShower>().Show(gm.GetWave());
 			summary.FindChild("WaveBar/ContentMax").GetComponent<NumberShower>().Show(gm.GetWaveNumber());
-		} else if (gm.GetMode() == 2) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Minute) {
 			summary.FindChild("Stars").gameObject.SetActive(false);
 			summary.FindChild("StarFrames").gameObject.SetActive(false);
 			
@@ -730,9 +730,9 @@ public class BattleUIController : MonoBehaviour {
 	// battle menu
 	
 	public void SetLockOnIndicator(DamageableEntity target) {
-		FollowEntity f = ResAndObj.lockOnIndicator.GetComponent<FollowEntity>();
-		f.target = target;
-		f.offset = new Vector3(0, 90, 0);
+		FollowEntity follow = ResAndObj.lockOnIndicator.GetComponent<FollowEntity>();
+		follow.target = target;
+		follow.offset = new Vector3(0, Constant.Lock_On_Indicator_Offset, 0);
 		ResAndObj.lockOnIndicator.gameObject.SetActive(true);
 	}
 	
@@ -745,13 +745,13 @@ public class BattleUIController : MonoBehaviour {
 		color.a = 1f;
 		ResAndObj.centerLast.GetComponent<tk2dSprite>().color = color;
 		
-		for (int t = 0; t < 150; t++) {
+		for (int t = 0; t < Constant.Last_Display_Delay; t++) {
 			yield return 0;
 		}
 		
-		for (int t = 0; t < 40; t++) {
+		for (int t = 0; t < Constant.Last_Fade_Out_Delay; t++) {
 			color = ResAndObj.centerLast.GetComponent<tk2dSprite>().color;
-			color.a = Mathf.Lerp(1f, 0f, t / 40.0f);
+			color.a = Mathf.Lerp(1f, 0f, (float)t / Constant.Last_Fade_Out_Delay);
 			ResAndObj.centerLast.GetComponent<tk2dSprite>().color = color;
 			yield return 0;
 		}
@@ -768,13 +768,13 @@ public class BattleUIController : MonoBehaviour {
 		color.a = 1f;
 		ResAndObj.centerObstacleClear.GetComponent<tk2dSprite>().color = color;
 		
-		for (int t = 0; t < 150; t++) {
+		for (int t = 0; t < Constant.Clear_Display_Delay; t++) {
 			yield return 0;
 		}
 		
-		for (int t = 0; t < 40; t++) {
+		for (int t = 0; t < Constant.Clear_Fade_Out_Delay; t++) {
 			color = ResAndObj.centerObstacleClear.GetComponent<tk2dSprite>().color;
-			color.a = Mathf.Lerp(1f, 0f, t / 40.0f);
+			color.a = Mathf.Lerp(1f, 0f, (float)t / Constant.Clear_Fade_Out_Delay);
 			ResAndObj.centerObstacleClear.GetComponent<tk2dSprite>().color = color;
 			yield return 0;
 		}
@@ -799,13 +799,13 @@ public class BattleUIController : MonoBehaviour {
 		color.a = 1f;
 		bossClear.GetComponent<tk2dSprite>().color = color;
 		
-		for (int t = 0; t < 150; t++) {
+		for (int t = 0; t < Constant.Clear_Display_Delay; t++) {
 			yield return 0;
 		}
 		
-		for (int t = 0; t < 40; t++) {
+		for (int t = 0; t < Constant.Clear_Fade_Out_Delay; t++) {
 			color = bossClear.GetComponent<tk2dSprite>().color;
-			color.a = Mathf.Lerp(1f, 0f, t / 40.0f);
+			color.a = Mathf.Lerp(1f, 0f, (float)t / Constant.Clear_Fade_Out_Delay);
 			bossClear.GetComponent<tk2dSprite>().color = color;
 			yield return 0;
 		}
@@ -830,8 +830,8 @@ public class BattleUIController : MonoBehaviour {
 	}
 	
 	public void HideActionMenu() {
-		for (int x = 0; x < 12; x++) {
-			for (int y = 0; y < 7; y++) {
+		for (int x = 0; x < Constant.Map_Size_X; x++) {
+			for (int y = 0; y < Constant.Map_Size_Y; y++) {
 				ResAndObj.buildIndicators[x, y].gameObject.SetActive(false);
 			}
 		}
@@ -841,7 +841,7 @@ public class BattleUIController : MonoBehaviour {
 		
 		actionTower = null;
 		
-		actionStatus = 0;
+		actionStatus = Constant.UI_Action_Status_None;
 	}
 	
 	public void ClearActionMenu() {
@@ -864,14 +864,14 @@ public class BattleUIController : MonoBehaviour {
 	public void ResetTopBar() {
 		ResetTopGold();
 		
-		if (gm.GetMode() == 0 || gm.GetMode() == 1) {
+		if (gm.GetMode() == Constant.Game_Mode_Theme || gm.GetMode() == Constant.Game_Mode_Challenge) {
 			ResAndObj.topBarWaveBar.gameObject.SetActive(true);
 			ResAndObj.topBarLifeBar.gameObject.SetActive(true);
 			ResAndObj.topBarTimeBar.gameObject.SetActive(false);
 			
 			ResetTopWave();
 			ResetTopLife();
-		} else if (gm.GetMode() == 2) {
+		} else if (gm.GetMode() == Constant.Game_Mode_Minute) {
 			ResAndObj.topBarWaveBar.gameObject.SetActive(false);
 			ResAndObj.topBarLifeBar.gameObject.SetActive(false);
 			ResAndObj.topBarTimeBar.gameObject.SetActive(true);
@@ -994,7 +994,7 @@ public class BattleUIController : MonoBehaviour {
 	}
 	
 	public bool IsInAction() {
-		return (actionStatus != 0);
+		return (actionStatus != Constant.UI_Action_Status_None);
 	}
 	
 	// reset button's status when sth change
@@ -1074,9 +1074,9 @@ public class BattleUIController : MonoBehaviour {
 	public void OnGoldChanged() {
 		// Only the open menu is refreshed, because the gold change alters which buttons the player
 		// can afford.
-		if (actionStatus == 1)
+		if (actionStatus == Constant.UI_Action_Status_Build)
 			ResetBuildMenu();
-		else if (actionStatus == 2)
+		else if (actionStatus == Constant.UI_Action_Status_Upgrade)
 			ResetTowerMenu();
 		
 		ResetTopGold();
@@ -1183,7 +1183,7 @@ public class BattleUIController : MonoBehaviour {
 		
 		// A click while a menu is open only closes it, so a tower click never switches straight to
 		// another tower's menu.
-		if (actionStatus != 0) {
+		if (actionStatus != Constant.UI_Action_Status_None) {
 			HideActionMenu();
 		} else {
 			actionTower = tower;
@@ -1205,7 +1205,7 @@ public class BattleUIController : MonoBehaviour {
 			}
 		}
 
-		if (actionStatus != 0) {
+		if (actionStatus != Constant.UI_Action_Status_None) {
 			HideActionMenu();
 		} else {
 			gm.SetLockOn(damageable);
@@ -1215,9 +1215,9 @@ public class BattleUIController : MonoBehaviour {
 	public void OnItemClicked(tk2dUIItem obj) {
 		// Item names are "{type}_{number}". The number part must parse as an int or the pickup
 		// throws.
-		string rabbitType = obj.name.Substring(0, obj.name.IndexOf("_"));
-		int rabbitNumber = int.Parse(obj.name.Substring(obj.name.IndexOf("_") + 1));
-		gm.PickUpItem((Vector2)obj.transform.localPosition, rabbitNumber, rabbitType);
+		string itemType = obj.name.Substring(0, obj.name.IndexOf("_"));
+		int itemNumber = int.Parse(obj.name.Substring(obj.name.IndexOf("_") + 1));
+		gm.PickUpItem((Vector2)obj.transform.localPosition, itemNumber, itemType);
 
 		gm.RemoveItemObject(obj.gameObject);
 		// The handler is removed before the object goes back to the pool, so a reused item does
@@ -1238,12 +1238,12 @@ public class BattleUIController : MonoBehaviour {
 				GuideContinue();
 			}
 		}
-		if (actionStatus != 0) {
+		if (actionStatus != Constant.UI_Action_Status_None) {
 			HideActionMenu();
 		} else {
 			currentGrid = GetMouseGrid();
 			// Clicks outside the 12 x 7 board do nothing.
-			if (currentGrid.x < 0 || currentGrid.x >= 12 || currentGrid.y < 0 || currentGrid.y >= 7) {
+			if (currentGrid.x < 0 || currentGrid.x >= Constant.Map_Size_X || currentGrid.y < 0 || currentGrid.y >= Constant.Map_Size_Y) {
 				return;
 			}
 			if (gm.map.IsRoad(currentGrid)) {
@@ -1271,7 +1271,7 @@ public class BattleUIController : MonoBehaviour {
 		
 		HideActionMenu();
 		// check 10 towers limit
-		if (gm.towers.Count >= 10) {
+		if (gm.towers.Count >= Constant.Tower_Limit) {
 			gm.GamePause(true);
 			ResAndObj.mask.gameObject.SetActive(true);
 			ResAndObj.confirmDialog.gameObject.SetActive(true);
@@ -1323,7 +1323,7 @@ public class BattleUIController : MonoBehaviour {
 		for (int i = 0; i < actionTower.GetLevel() + 1; i++) {
 			price += DataDictionary.GetInstance().GetInt(gm.towerXml, new string[] {"Price", "Level" + i, actionTower.GetEntityType()});
 		}
-		price = Mathf.FloorToInt(price * 0.5f);
+		price = Mathf.FloorToInt(price * Constant.Tower_Sell_Discount);
 		gm.AddGold(price);
 		gm.ac.PlaySound(ResAndObj.audioSell);
 		HideActionMenu();
@@ -1395,7 +1395,7 @@ public class BattleUIController : MonoBehaviour {
 		Integer2 grid = GetMouseGrid();
 		// A mine is placed only on an empty road cell inside the board. Releasing anywhere else
 		// just hides the shadow.
-		if (grid.x >= 0 && grid.x < 12 && grid.y >= 0 && grid.y < 7 && gm.map.IsRoad(grid) && gm.map.IsEmpty(grid)) {
+		if (grid.x >= 0 && grid.x < Constant.Map_Size_X && grid.y >= 0 && grid.y < Constant.Map_Size_Y && gm.map.IsRoad(grid) && gm.map.IsEmpty(grid)) {
 			gm.BuriedLandmine(grid);
 			ResetSkillBar();
 		}
@@ -1740,7 +1740,7 @@ public class BattleUIController : MonoBehaviour {
 	private void OnCancelClicked() {
 		// Cancel with no lives left in a wave mode either revives the player, if a revive was just
 		// bought, or ends the game. In all other cases it only resumes play.
-		if ((gm.GetMode() == 0 || gm.GetMode() == 1) && gm.GetLives() <= 0) {
+		if ((gm.GetMode() == Constant.Game_Mode_Theme || gm.GetMode() == Constant.Game_Mode_Challenge) && gm.GetLives() <= 0) {
 			if (reviveFlag) {
 				reviveFlag = false;
 				gm.Revive();
@@ -2007,24 +2007,24 @@ public class BattleUIController : MonoBehaviour {
 		
 		// show build indicators
 		Integer2 pos = new Integer2(0, 0);
-		UnityEngine.Color color = new UnityEngine.Color(0.12f, 0.45f, 0.45f);
-		UnityEngine.Color color2 = UnityEngine.Color.white;
+		UnityEngine.Color selectedColor = new UnityEngine.Color(0.12f, 0.45f, 0.45f);
+		UnityEngine.Color buildableColor = UnityEngine.Color.white;
 		// On the snow stage, white indicators are replaced with a grey-blue tint. The same colour
 		// is used when obstacles clear.
 		if (gm.GetStage() == "Snowfield") {
-			color2 = new UnityEngine.Color(0.56f, 0.72f, 0.72f);
+			buildableColor = new UnityEngine.Color(0.56f, 0.72f, 0.72f);
 		}
-		while (pos.x < 12) {
+		while (pos.x < Constant.Map_Size_X) {
 			pos.y = 0;
-			while (pos.y < 7) {
+			while (pos.y < Constant.Map_Size_Y) {
 				if (!gm.map.IsRoad(pos) && gm.map.IsEmpty(pos)) {
 					ResAndObj.buildIndicators[pos.x, pos.y].gameObject.SetActive(true);
 					// The clicked cell is tinted differently from the other buildable cells so the
 					// player can see where the tower will go.
 					if (pos.Equals(grid)) {
-						ResAndObj.buildIndicators[pos.x, pos.y].GetComponent<tk2dSprite>().color = color;
+						ResAndObj.buildIndicators[pos.x, pos.y].GetComponent<tk2dSprite>().color = selectedColor;
 					} else {
-						ResAndObj.buildIndicators[pos.x, pos.y].GetComponent<tk2dSprite>().color = color2;
+						ResAndObj.buildIndicators[pos.x, pos.y].GetComponent<tk2dSprite>().color = buildableColor;
 					}
 				} else {
 					ResAndObj.buildIndicators[pos.x, pos.y].gameObject.SetActive(false);
@@ -2073,30 +2073,30 @@ public class BattleUIController : MonoBehaviour {
 		// only for y = 0/6
 		float buttonXPosBias = 0f;
 		// the first length: left limit, the second length: right limit
-		buttonXPosBias += Mathf.Max(-0.5f + rowFirst * 0.5f - grid.x, 0f) * 128f;
+		buttonXPosBias += Mathf.Max(-0.5f + rowFirst * 0.5f - grid.x, 0f) * Constant.Grid_Padding;
 		// This shifts the row left when its right half would pass column 11. With 3 buttons at
 		// grid.x = 11: 11.5 - 1.5 - 11 = -1, so the row moves 128 units left. Away from the edges
 		// both terms are 0.
-		buttonXPosBias += Mathf.Min(11.5f - rowFirst * 0.5f - grid.x, 0f) * 128f;
+		buttonXPosBias += Mathf.Min(11.5f - rowFirst * 0.5f - grid.x, 0f) * Constant.Grid_Padding;
 		
 		
 		for (int i = 0; i < buttons.Count; i++) {
 			float x = 0f;
 			float y = 0f;
-			int j;
-			int t;
+			int rowLength;
+			int rowIndex;
 			// Buttons in the second row are numbered from 0 within their own row, so each row is
 			// centred on its own length.
 			if (doubleRow && i >= rowFirst) {
-				j = buttons.Count - rowFirst;
-				t = i - rowFirst;
+				rowLength = buttons.Count - rowFirst;
+				rowIndex = i - rowFirst;
 			} else {
-				j = rowFirst;
-				t = i;
+				rowLength = rowFirst;
+				rowIndex = i;
 			}
 
 			// x position
-			x = ToolSet.PointInPointSequence1D(t, j, basePosition.x + buttonXPosBias, 128f);
+			x = ToolSet.PointInPointSequence1D(rowIndex, rowLength, basePosition.x + buttonXPosBias, 128f);
 
 			// y position
 			y = basePosition.y;
@@ -2143,17 +2143,17 @@ public class BattleUIController : MonoBehaviour {
 		
 		// Setting this tells OnGoldChanged to refresh build button affordability while the menu is
 		// open.
-		actionStatus = 1;
+		actionStatus = Constant.UI_Action_Status_Build;
 	}
 	
 	public void UpdateBuildIndicatorByObstacle(Obstacle obstacle) {
-		if (actionStatus == 1) {
+		if (actionStatus == Constant.UI_Action_Status_Build) {
 			Integer2 basePos = obstacle.GetGrid();
 			Integer2 size = obstacle.GetAcross();
 			Integer2 pos = new Integer2(0, 0);
-			UnityEngine.Color color2 = UnityEngine.Color.white;
+			UnityEngine.Color buildableColor = UnityEngine.Color.white;
 			if (gm.GetStage() == "Snowfield") {
-				color2 = new UnityEngine.Color(0.56f, 0.72f, 0.72f);
+				buildableColor = new UnityEngine.Color(0.56f, 0.72f, 0.72f);
 			}
 			for (int x = basePos.x; x < basePos.x + size.x; x++) {
 				pos.x = x;
@@ -2161,7 +2161,7 @@ public class BattleUIController : MonoBehaviour {
 					pos.y = y;
 					if (!gm.map.IsRoad(pos) && gm.map.IsEmpty(pos)) {
 						ResAndObj.buildIndicators[x, y].gameObject.SetActive(true);
-						ResAndObj.buildIndicators[x, y].GetComponent<tk2dSprite>().color = color2;
+						ResAndObj.buildIndicators[x, y].GetComponent<tk2dSprite>().color = buildableColor;
 					}
 				}
 			}
@@ -2271,16 +2271,16 @@ public class BattleUIController : MonoBehaviour {
 			y = basePosition.y - 128f;
 		}
 		sell.transform.localPosition = new Vector3(x, y, 0f);
-		int price2 = 0;
+		int sellPrice = 0;
 		// The sell value is half of everything paid for levels 0 to current, rounded down. For
 		// example, Level0 = 100 and Level1 = 150 give 125.
 		for (int i = 0; i < actionTower.GetLevel() + 1; i++) {
-			price2 += DataDictionary.GetInstance().GetInt(gm.towerXml, new string[] {"Price", "Level" + i, actionTower.GetEntityType()});
+			sellPrice += DataDictionary.GetInstance().GetInt(gm.towerXml, new string[] {"Price", "Level" + i, actionTower.GetEntityType()});
 		}
-		price2 = Mathf.FloorToInt(price2 * 0.5f);
-		sell.GetComponentInChildren<NumberShower>().Show(price2);
+		sellPrice = Mathf.FloorToInt(sellPrice * Constant.Tower_Sell_Discount);
+		sell.GetComponentInChildren<NumberShower>().Show(sellPrice);
 		
-		actionStatus = 2;
+		actionStatus = Constant.UI_Action_Status_Upgrade;
 	}
 	
 	private IEnumerator ShowInvalid(Integer2 grid) {
@@ -2288,9 +2288,9 @@ public class BattleUIController : MonoBehaviour {
 		
 		ResAndObj.invalidIndicator.localPosition = (Vector3)basePosition;
 		ResAndObj.invalidIndicator.gameObject.SetActive(true);
-		for (int t = 0; t < 40; t++) {
+		for (int t = 0; t < Constant.Invalid_Fade_Out_Delay; t++) {
 			UnityEngine.Color color = ResAndObj.invalidIndicator.GetComponent<tk2dSprite>().color;
-			color.a = Mathf.Lerp(1f, 0f, t / 40.0f);
+			color.a = Mathf.Lerp(1f, 0f, (float)t / Constant.Invalid_Fade_Out_Delay);
 			ResAndObj.invalidIndicator.GetComponent<tk2dSprite>().color = color;
 			yield return 0;
 		}
@@ -2365,13 +2365,13 @@ public class BattleUIController : MonoBehaviour {
 						// The direction is measured from the previous touch sample, not from the
 						// stroke start. This way a sharp turn is caught even after a long straight
 						// run.
-						float f2 = Mathf.Atan2(slideEnd.y - slidePrevious.y, slideEnd.x - slidePrevious.x);
+						float moveDirection = Mathf.Atan2(slideEnd.y - slidePrevious.y, slideEnd.x - slidePrevious.x);
 						// A move whose direction differs from the stroke's direction by 90 to 270
 						// degrees counts as a turn back. It ends the current flash and starts a
 						// new stroke at this point. For example, a stroke heading right (0 rad)
 						// followed by a move heading left (PI rad) gives a difference of PI, so it
 						// splits.
-						if (Mathf.Abs(f2 - slideDirection) >= Mathf.PI * 0.5f && Mathf.Abs(f2 - slideDirection) <= Mathf.PI * 1.5f) {
+						if (Mathf.Abs(moveDirection - slideDirection) >= Mathf.PI * 0.5f && Mathf.Abs(moveDirection - slideDirection) <= Mathf.PI * 1.5f) {
 							gm.EndFlash(slideStart, slideEnd);
 							slideStart = slideEnd;
 							slideFlag = true;
@@ -2398,8 +2398,8 @@ public class BattleUIController : MonoBehaviour {
 		// The world is laid out in 128-unit cells, and flooring keeps negative coordinates outside
 		// the grid. For example, x = 300 gives cell 2 and x = -10 gives cell -1, which callers
 		// reject with their 12 x 7 bounds checks.
-		int x = Mathf.FloorToInt(worldPoint.x / 128f);
-		int y = Mathf.FloorToInt(worldPoint.y / 128f);
+		int x = Mathf.FloorToInt(worldPoint.x / Constant.Grid_Padding);
+		int y = Mathf.FloorToInt(worldPoint.y / Constant.Grid_Padding);
 		return new Integer2(x, y);
 	}
 

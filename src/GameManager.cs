@@ -29,9 +29,9 @@ public class Enemy : DamageableEntity {
         string classificationString = classification.ToString();
         int mode = GameManager.GetInstance().GetMode();
         string typeString = string.Empty;
-        if (mode == 0 || mode == 1) {
+        if (mode == Constant.Game_Mode_Theme || mode == Constant.Game_Mode_Challenge) {
             typeString = "Theme";
-        } else if (mode == 2) {
+        } else if (mode == Constant.Game_Mode_Minute) {
             typeString = "Minute";
         } else {
             Debug.LogError("Invalid game mode: " + mode);
@@ -54,7 +54,7 @@ public class Enemy : DamageableEntity {
         penalty = 0;
         // Score and life penalty apply only in modes 0 and 1. In mode 2 both stay 0, and rabbit
         // collisions are not checked in Walk.
-        if (mode == 0 || mode == 1) {
+        if (mode == Constant.Game_Mode_Theme || mode == Constant.Game_Mode_Challenge) {
             score = dataDictionary.GetInt(enemyXmlReader, new string[] { "Score", classificationString, stage, typeString });
             // The penalty defaults to one life when the data gives no Penalty value.
             penalty = 1;
@@ -71,7 +71,7 @@ public class Enemy : DamageableEntity {
         if (classification == 'S') {
             tempSpeed = speed;
             speed = 0f;
-            speakCounter = 250;
+            speakCounter = Constant.Speak_Delay;
         }
         eliteState = 0;
         // Priority starts at minus the route length times 128 and grows by the distance moved each
@@ -98,14 +98,14 @@ public class Enemy : DamageableEntity {
         }
         gameObject.transform.localPosition = position;
         /** 大小设置 */
-        if (mode == 2 && classification >= 'G') {
+        if (mode == Constant.Game_Mode_Minute && classification >= 'G') {
             gameObject.transform.localScale = new Vector3(size * 1.5f, size * 1.5f, 1);
         } else {
             gameObject.transform.localScale = new Vector3(size, size, 1);
         }
         /** 贴图转向 */
         Transform textureTF = gameObject.transform.FindChild("Texture");
-        if (direction == 1) {
+        if (direction == Constant.Direction_Right) {
             textureTF.localRotation = Quaternion.Euler(0, 180, 0);
         }
         /** 图 */
@@ -124,9 +124,9 @@ public class Enemy : DamageableEntity {
         FollowEntity follow = hitPointBar.GetComponent<FollowEntity>();
         follow.target = this;
         if (elite) {
-            follow.offset = new Vector3(0, 100, 0);
+            follow.offset = new Vector3(0, Constant.Elite_HP_Bar_Offset, 0);
         } else {
-            follow.offset = new Vector3(0, 60, 0);
+            follow.offset = new Vector3(0, Constant.HP_Bar_Offset, 0);
         }
         follow.enable = true;
         /** LockOnButton */
@@ -277,14 +277,14 @@ public class Enemy : DamageableEntity {
                     }
                     // Each new line restarts the 250-update pause, and Update restores the walking
                     // speed when the counter reaches zero.
-                    speakCounter = 250;
+                    speakCounter = Constant.Speak_Delay;
                 }
             }
 
             // The health bar stays hidden while underground.
             if (!underground) {
-                float percent = (float)hitPoint / maxHitPoint;
-                hitPointBar.GetComponent<ValueBarController>().Show(percent, 250);
+                float ratio = (float)hitPoint / maxHitPoint;
+                hitPointBar.GetComponent<ValueBarController>().Show(ratio, Constant.HP_Bar_Display_Delay);
             }
         }
     }
@@ -308,22 +308,22 @@ public class Enemy : DamageableEntity {
                 if (buff.GetBuffType() == 1) {
                     // Buff types 1 and 8 each scale speed by (100 - value)%, and they multiply:
                     // values of 30 and 50 give 0.7 × 0.5 = 0.35 of the base speed.
-                    walkSpeed *= (1 - buff.GetValue() * 0.01f);
+                    walkSpeed *= (1 - buff.GetValue() * Constant.One_Percent);
                 } else if (buff.GetBuffType() == 8) {
-                    walkSpeed *= (1 - buff.GetValue() * 0.01f);
+                    walkSpeed *= (1 - buff.GetValue() * Constant.One_Percent);
                 }
             }
         }
 
         // Example: speed 10 gives 3.2 units per update.
-        float moveDistance = 0.32f * walkSpeed;
+        float moveDistance = Constant.Base_Walk_Speed * walkSpeed;
         Vector2 nowVectorPosition = gameObject.transform.localPosition;
         Vector2 targetVectorPosition = Map.GetPositionByGrid(route.GetPosition(gridIndex + 1));
         bool atTargetGrid = false;
 
 
         switch (direction) {
-            case 0:
+            case Constant.Direction_Left:
                 // The step either fits before the next grid centre or the enemy arrives this
                 // update; the grid coordinate moves one cell in the direction of travel.
                 if (nowVectorPosition.x - moveDistance > targetVectorPosition.x) {
@@ -333,7 +333,7 @@ public class Enemy : DamageableEntity {
                     atTargetGrid = true;
                 }
                 break;
-            case 1:
+            case Constant.Direction_Right:
                 if (nowVectorPosition.x + moveDistance < targetVectorPosition.x) {
                     gameObject.transform.Translate(moveDistance, 0, 0);
                 } else {
@@ -341,7 +341,7 @@ public class Enemy : DamageableEntity {
                     atTargetGrid = true;
                 }
                 break;
-            case 2:
+            case Constant.Direction_Down:
                 if (nowVectorPosition.y - moveDistance > targetVectorPosition.y) {
                     gameObject.transform.Translate(0, -moveDistance, 0);
                 } else {
@@ -349,7 +349,7 @@ public class Enemy : DamageableEntity {
                     atTargetGrid = true;
                 }
                 break;
-            case 3:
+            case Constant.Direction_Up:
                 if (nowVectorPosition.y + moveDistance < targetVectorPosition.y) {
                     gameObject.transform.Translate(0, moveDistance, 0);
                 } else {
@@ -365,7 +365,7 @@ public class Enemy : DamageableEntity {
         // Arrival checks run in order: rabbit, then landmine, then portal. The first two end the
         // walk with the object gone.
         if (atTargetGrid) {
-            if (GameManager.GetInstance().GetMode() == 0 || GameManager.GetInstance().GetMode() == 1) {
+            if (GameManager.GetInstance().GetMode() == Constant.Game_Mode_Theme || GameManager.GetInstance().GetMode() == Constant.Game_Mode_Challenge) {
                 if (GameManager.GetInstance().map.IsRabbit(grid)) {
                     //break the rabbit
                     GameManager.GetInstance().LossLife(penalty);
@@ -380,7 +380,7 @@ public class Enemy : DamageableEntity {
             if (!elite && !underground && GameManager.GetInstance().IfStepLandmine(grid)) {
                 GenerateEffect("LandmineExplosion", gameObject.transform.localPosition, 1.0f, true);
                 Die();
-                GameManager.GetInstance().StartRabbitSpeak(4);
+                GameManager.GetInstance().StartRabbitSpeak(Constant.Rabbit_Speak_Type_Skill);
                 GameManager.GetInstance().ac.PlaySound(ResAndObj.audioLandmine);
                 return;
             }
@@ -427,7 +427,7 @@ public class Enemy : DamageableEntity {
             // What is left of the step after reaching the centre is carried into the new
             // direction. Example: a step of 3.2 with 1.2 to go leaves 2.0 along the next leg.
             float overDistance = moveDistance;
-            if (direction == 0 || direction == 1) {
+            if (direction == Constant.Direction_Left || direction == Constant.Direction_Right) {
                 overDistance -= Mathf.Abs(nowVectorPosition.x - targetVectorPosition.x);
             } else {
                 overDistance -= Mathf.Abs(nowVectorPosition.y - targetVectorPosition.y);
@@ -443,9 +443,9 @@ public class Enemy : DamageableEntity {
             direction = route.GetDirection(gridIndex);
             Transform textureTF = gameObject.transform.FindChild("Texture");
             // Only left and right flip the sprite; vertical moves keep the last facing.
-            if (direction == 0) {
+            if (direction == Constant.Direction_Left) {
                 textureTF.localRotation = Quaternion.Euler(0, 0, 0);
-            } else if (direction == 1) {
+            } else if (direction == Constant.Direction_Right) {
                 textureTF.localRotation = Quaternion.Euler(0, 180, 0);
             }
             WalkCorrection(direction, overDistance);
@@ -459,16 +459,16 @@ public class Enemy : DamageableEntity {
     /// </summary>
     private void WalkCorrection(int direction, float distance) {
         switch (direction) {
-            case 0:
+            case Constant.Direction_Left:
                 gameObject.transform.Translate(-distance, 0, 0);
                 break;
-            case 1:
+            case Constant.Direction_Right:
                 gameObject.transform.Translate(distance, 0, 0);
                 break;
-            case 2:
+            case Constant.Direction_Down:
                 gameObject.transform.Translate(0, -distance, 0);
                 break;
-            case 3:
+            case Constant.Direction_Up:
                 gameObject.transform.Translate(0, distance, 0);
                 break;
             default:
@@ -486,9 +486,9 @@ public class Enemy : DamageableEntity {
         string classificationString = classification.ToString();
         int mode = GameManager.GetInstance().GetMode();
         string typeString = string.Empty;
-        if (mode == 0 || mode == 1) {
+        if (mode == Constant.Game_Mode_Theme || mode == Constant.Game_Mode_Challenge) {
             typeString = "Theme";
-        } else if (mode == 2) {
+        } else if (mode == Constant.Game_Mode_Minute) {
             typeString = "Minute";
         } else {
             Debug.LogError("Invalid game mode: " + mode);
@@ -679,14 +679,8 @@ public abstract class GameEntity {
 /// </summary>
 public class GameManager : MonoBehaviour {
     private const int TowerSlots = 4;
-    private const int LifeNumber = 10;
-    private const int WaveOverDelay = 300;
-    private const int GameClearPickDelay = 350;
-    private const int RabbitSpeakDelay = 250;
-    private const int BombDelay = 60;
     private const int BombDamage = 200;
     private const int BossVisits = 5;
-    private const int BossDelay = 190;
     private const int FlashDamage = 20;
     private const int FlashFadeFrames = 10;
     private static readonly string[] rabbitSpeakStrings = {
@@ -807,7 +801,7 @@ public class GameManager : MonoBehaviour {
         int mode = GetMode();
         stageNumber = UIMidlt.myMidlt.gkstate[1];
         level = UIMidlt.myMidlt.gkstate[2];
-        if (mode != 0) {
+        if (mode != Constant.Game_Mode_Theme) {
             stageNumber = 0;
             while (stageNumber < UIMidlt.myMidlt.stageCount - 1 && level >= UIMidlt.myMidlt.levelCount[mode][stageNumber]) {
                 level -= UIMidlt.myMidlt.levelCount[mode][stageNumber];
@@ -818,11 +812,11 @@ public class GameManager : MonoBehaviour {
 
     /// <summary>The level's index in Profile: within its stage in theme mode, flat otherwise.</summary>
     private int ProfileLevel() {
-        return GetMode() == 0 ? level : UIMidlt.myMidlt.gkstate[2];
+        return GetMode() == Constant.Game_Mode_Theme ? level : UIMidlt.myMidlt.gkstate[2];
     }
 
     private int ProfileStage() {
-        return GetMode() == 0 ? stageNumber : 0;
+        return GetMode() == Constant.Game_Mode_Theme ? stageNumber : 0;
     }
 
     private string[] LevelScope(params string[] inner) {
@@ -844,14 +838,14 @@ public class GameManager : MonoBehaviour {
         playing = false;
         ended = false;
         score = 0;
-        lives = LifeNumber;
+        lives = Constant.Life_Number;
         wave = 0;
         lockOn = null;
         SetGameSpeed(1);
         gold = mapXml.ReadInt(LevelScope("Gold"));
         towerNumber = mapXml.IsNodeExist("TowerNumber", LevelScope()) ? mapXml.ReadInt(LevelScope("TowerNumber")) : TowerSlots;
         // Minute mode counts its limit (seconds in the data) in fixed steps.
-        timeLimit = GetMode() == 2 ? Mathf.RoundToInt(mapXml.ReadInt(LevelScope("TimeLimit")) / Time.fixedDeltaTime) : 0;
+        timeLimit = GetMode() == Constant.Game_Mode_Minute ? Mathf.RoundToInt(mapXml.ReadInt(LevelScope("TimeLimit")) / Time.fixedDeltaTime) : 0;
         timeLeft = timeLimit;
         waveTimer = 0;
         minuteQueues.Clear();
@@ -1030,7 +1024,7 @@ public class GameManager : MonoBehaviour {
         if (boss != null) {
             boss.Update();
         }
-        if (GetMode() == 2) {
+        if (GetMode() == Constant.Game_Mode_Minute) {
             UpdateMinute();
         } else {
             UpdateWave();
@@ -1052,12 +1046,12 @@ public class GameManager : MonoBehaviour {
         waveOverCounter = 0;
         int scope = waves[index].ReadInt("Scope");
         string[] lists = waves[index].ReadString("Enemies").Split('|');
-        if (GetMode() == 0 && waves[index].IsNodeExist("Boss")) {
+        if (GetMode() == Constant.Game_Mode_Theme && waves[index].IsNodeExist("Boss")) {
             StartBoss(waves[index].ReadString("Boss"));
         }
         for (int i = 0; i < routeReaders.Count; i++) {
             List<char> classifications = new List<char>(i < lists.Length ? lists[i].Trim() : "");
-            if (GetMode() == 2) {
+            if (GetMode() == Constant.Game_Mode_Minute) {
                 if (classifications.Count > 0) {
                     Route route = index == 0 ? routes[i] : ReadRoute(routeReaders[i]);
                     route.ToIncubateEnemyMinute(classifications);
@@ -1108,15 +1102,15 @@ public class GameManager : MonoBehaviour {
         if (wave >= waveNumber - 1) {
             // The last wave is over and its boss gone: a while to pick up what lies around, then
             // the victory.
-            if (waveOverCounter >= GameClearPickDelay && boss == null) {
+            if (waveOverCounter >= Constant.Game_Clear_Pick_Delay && boss == null) {
                 GameClear();
             }
         } else if (waveOverCounter == 1) {
-            StartRabbitSpeak(3);
-        } else if (waveOverCounter >= WaveOverDelay) {
+            StartRabbitSpeak(Constant.Rabbit_Speak_Type_Wave_Over);
+        } else if (waveOverCounter >= Constant.Wave_Over_Delay) {
             wave++;
             StartWave(wave);
-            StartRabbitSpeak(0);
+            StartRabbitSpeak(Constant.Rabbit_Speak_Type_Incubate);
         }
     }
 
@@ -1128,7 +1122,7 @@ public class GameManager : MonoBehaviour {
         timeLeft--;
         buic.ResetTopTime();
         if (wave < waveNumber - 1) {
-            if (++waveTimer >= 625) {
+            if (++waveTimer >= Constant.Minute_Wave_Interval) {
                 waveTimer = 0;
                 wave++;
                 StartWave(wave);
@@ -1193,8 +1187,8 @@ public class GameManager : MonoBehaviour {
         lives = Mathf.Max(lives - penalty, 0);
         buic.ResetTopLife();
         ac.PlaySound(ResAndObj.audioEscape);
-        StartRabbitSpeak(lives > 3 ? 1 : 2);
-        if (lives <= 0 && GetMode() != 2) {
+        StartRabbitSpeak(lives > 3 ? Constant.Rabbit_Speak_Type_Escape : Constant.Rabbit_Speak_Type_Escape_Skill);
+        if (lives <= 0 && GetMode() != Constant.Game_Mode_Minute) {
             GamePause(true);
             buic.ShowReviveDialog();
         }
@@ -1202,7 +1196,7 @@ public class GameManager : MonoBehaviour {
 
     /// <summary>A bought revive: every rabbit life back, and every enemy on the board killed.</summary>
     public void Revive() {
-        lives = LifeNumber;
+        lives = Constant.Life_Number;
         foreach (Enemy enemy in enemys.ToArray()) {
             if (enemys.Contains(enemy)) {
                 enemy.Die();
@@ -1249,8 +1243,8 @@ public class GameManager : MonoBehaviour {
     /// share gives two stars, less one.
     /// </summary>
     public int GetStarNumber() {
-        int kept = GetMode() == 2 ? timeLeft * 100 / timeLimit : lives * 100 / LifeNumber;
-        int full = GetMode() == 0 ? 100 : (GetMode() == 1 ? Constant.Required_Full_Star_Challange : Constant.Required_Full_Star_Minute);
+        int kept = GetMode() == Constant.Game_Mode_Minute ? timeLeft * 100 / timeLimit : lives * 100 / Constant.Life_Number;
+        int full = GetMode() == Constant.Game_Mode_Theme ? 100 : (GetMode() == Constant.Game_Mode_Challenge ? Constant.Required_Full_Star_Challange : Constant.Required_Full_Star_Minute);
         if (kept >= full) {
             return 3;
         }
@@ -1264,26 +1258,26 @@ public class GameManager : MonoBehaviour {
 
     private void SaveResult() {
         int mode = GetMode();
-        int s = ProfileStage();
-        int l = ProfileLevel();
-        int count = profile.levelStars[mode][s].Length;
-        profile.levelProgress[mode][s] = Mathf.Max(profile.levelProgress[mode][s], Mathf.Min(l + 2, count));
-        profile.levelStars[mode][s][l] = Mathf.Max(profile.levelStars[mode][s][l], GetStarNumber());
-        int result = mode == 2 ? SecondsLeft() : score;
-        int uploadType = 0;
-        if (result > profile.levelBestResult[mode][s][l]) {
-            profile.levelBestResult[mode][s][l] = result;
-            if (mode == 2) {
-                uploadType = 2;
+        int stageIndex = ProfileStage();
+        int levelIndex = ProfileLevel();
+        int count = profile.levelStars[mode][stageIndex].Length;
+        profile.levelProgress[mode][stageIndex] = Mathf.Max(profile.levelProgress[mode][stageIndex], Mathf.Min(levelIndex + 2, count));
+        profile.levelStars[mode][stageIndex][levelIndex] = Mathf.Max(profile.levelStars[mode][stageIndex][levelIndex], GetStarNumber());
+        int result = mode == Constant.Game_Mode_Minute ? SecondsLeft() : score;
+        int uploadType = Constant.Highscore_Type_None;
+        if (result > profile.levelBestResult[mode][stageIndex][levelIndex]) {
+            profile.levelBestResult[mode][stageIndex][levelIndex] = result;
+            if (mode == Constant.Game_Mode_Minute) {
+                uploadType = Constant.Highscore_Type_Time;
             }
         }
-        if (mode != 2 && score > profile.highscore) {
+        if (mode != Constant.Game_Mode_Minute && score > profile.highscore) {
             profile.highscore = score;
-            uploadType = 1;
+            uploadType = Constant.Highscore_Type_Score;
         }
         profile.SaveAll();
         // A new record goes to the leaderboard: the score, or the sum of the best times.
-        if (uploadType != 0) {
+        if (uploadType != Constant.Highscore_Type_None) {
             UIMidlt.myMidlt.uploadType = uploadType;
             UIMidlt.myMidlt.StartCoroutine("UploadHighscore");
         }
@@ -1530,38 +1524,38 @@ public class GameManager : MonoBehaviour {
                 enemy.Die();
             }
         }
-        StartRabbitSpeak(4);
+        StartRabbitSpeak(Constant.Rabbit_Speak_Type_Skill);
     }
 
     public void FreezeAttack() {
         profile.freeze--;
         profile.SaveItem();
         ShowSkill(ResAndObj.freeze);
-        BuffEnemies(1, 400, 100, "Frost");
+        BuffEnemies(1, Constant.Freeze_Duration, Constant.Freeze_Value, "Frost");
     }
 
     public void ShacklesAttack() {
         profile.shackles--;
         profile.SaveItem();
         ShowSkill(ResAndObj.shackles);
-        BuffEnemies(8, 800, 50, "MudSlow");
+        BuffEnemies(8, Constant.Shackles_Duration, Constant.Shackles_Value, "MudSlow");
     }
 
     public void SuperAttack() {
         profile.super--;
         profile.SaveItem();
         foreach (Tower tower in towers) {
-            AddBuff(tower, new Buff(Buff.BuffType.ATTACK, 600, 50), "Super");
-            AddBuff(tower, new Buff(Buff.BuffType.SPEED, 600, 50), null);
+            AddBuff(tower, new Buff(Buff.BuffType.ATTACK, Constant.Super_Duration, Constant.Super_Value), "Super");
+            AddBuff(tower, new Buff(Buff.BuffType.SPEED, Constant.Super_Duration, Constant.Super_Value), null);
         }
-        StartRabbitSpeak(4);
+        StartRabbitSpeak(Constant.Rabbit_Speak_Type_Skill);
     }
 
     private void BuffEnemies(int type, int duration, int value, string effect) {
         foreach (Enemy enemy in enemys) {
             AddBuff(enemy, new Buff(type, duration, value), enemy.IsUnderground() ? null : effect);
         }
-        StartRabbitSpeak(4);
+        StartRabbitSpeak(Constant.Rabbit_Speak_Type_Skill);
     }
 
     /// <summary>A buff of a type the entity holds only refreshes it; a new one brings its effect.</summary>
@@ -1570,9 +1564,9 @@ public class GameManager : MonoBehaviour {
             return;
         }
         if (effect != null) {
-            GameObject e = GameEntity.GenerateEffect(effect, entity.GetPosition(), entity.GetSize(), true, entity);
-            e.name = e.name + " (" + entity.GetName() + ")";
-            buff.SetEffect(e);
+            GameObject effectObject = GameEntity.GenerateEffect(effect, entity.GetPosition(), entity.GetSize(), true, entity);
+            effectObject.name = effectObject.name + " (" + entity.GetName() + ")";
+            buff.SetEffect(effectObject);
         }
         entity.AddBuff(buff);
     }
@@ -1629,7 +1623,7 @@ public class GameManager : MonoBehaviour {
         tk2dTextMesh text = rabbitSpeak.GetComponentInChildren<tk2dTextMesh>();
         text.text = rabbitSpeakStrings[type];
         text.Commit();
-        rabbitSpeakCounter = RabbitSpeakDelay;
+        rabbitSpeakCounter = Constant.Rabbit_Speak_Delay;
     }
 
     /// <summary>Every pet is grown: towers hit a fifth harder.</summary>
@@ -1644,11 +1638,11 @@ public class GameManager : MonoBehaviour {
 
     // ---- Obstacles, bombs, bosses and the swipe ----
 
-    // A fallen bomb goes off BombDelay ticks later: BombDamage to every enemy above ground and obstacle within one cell of its cells.
+    // A fallen bomb goes off Constant.Bomb_Delay ticks later: BombDamage to every enemy above ground and obstacle within one cell of its cells.
     public void AddBomb(Integer2 grid, Integer2 across) {
         Vector2 centre = Map.GetPositionByGrid(grid) + new Vector2((across.x - 1) * Map.CellSize / 2, (across.y - 1) * Map.CellSize / 2);
         bombs.Add(new RectangleTrigger(centre, (across.x + 2) * Map.CellSize / 2, (across.y + 2) * Map.CellSize / 2));
-        bombDelays.Add(BombDelay);
+        bombDelays.Add(Constant.Bomb_Delay);
     }
 
     private void UpdateBombs() {
@@ -1737,7 +1731,7 @@ public class GameManager : MonoBehaviour {
     public IEnumerator OnBossDie(int bossIndex) {
         buic.StartCoroutine("ShowBossClear", bossIndex);
         ac.StartCoroutine("FadeOutToBackground", ResAndObj.audioBGStage);
-        for (int i = 0; i < BossDelay; i++) {
+        for (int i = 0; i < Constant.Boss_Delay; i++) {
             yield return 0;
         }
         boss.Destroy();

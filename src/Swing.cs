@@ -1,13 +1,13 @@
 using UnityEngine;
 
 public class Swing : MonoBehaviour {
-    private float basic;
+    private float startX;
     private float offset;
     public float distance = 20;
 
     void Start()
     {
-        basic = transform.localPosition.x;
+        startX = transform.localPosition.x;
     }
 
     void Update()
@@ -17,7 +17,7 @@ public class Swing : MonoBehaviour {
         {
             Vector3 pos = transform.localPosition;
             offset = Time.frameCount / 10 % 5 * distance;
-            pos.x = basic + offset;
+            pos.x = startX + offset;
             transform.localPosition = pos;
         }
     }

@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class logo : MonoBehaviour {
 
-	private int mpfcount;
+	private int updateCount;
 	void Update () {
-	mpfcount ++;
+	updateCount ++;
 	// The first frame is skipped so the animation has started before isPlaying is checked.
-	if(mpfcount>1 && !animation.isPlaying)
+	if(updateCount>1 && !animation.isPlaying)
 	{
 	//播放结束后销毁游戏对象
 	Destroy(this.gameObject);
