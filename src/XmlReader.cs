@@ -112,15 +112,12 @@ public class XmlReader
 	/// <summary> Read string in scope. </summary>
 	public string ReadString(params string[] scopes) 
 	{
-		string result = String.Empty;
 		XmlNode read =  FindNode(node,scopes);
 		if(read == null) { 
 			return String.Empty;
 		}
 		// InnerText joins the text of all descendants.
-		result = read.InnerText;
-		
-		return result;
+		return read.InnerText;
 	}
 	
 	/// <summary> Read character in scope. </summary>
@@ -280,15 +277,13 @@ public class XmlReader
 	/// <summary> Check if a node is exist. </summary>
 	public bool IsNodeExist(string name,params string[] scopes)
 	{
-		bool result = false;
 		XmlNode read =  FindNode(node,scopes);
 		if(read == null) { 
 			return false;
 		}
 		// Only direct children of the scoped node are searched for name, and a missing name logs
 		// no error.
-		result = (SearchInNode(name,read) != null);
-		return result;
+		return SearchInNode(name,read) != null;
 	}
 	
 	/// <summary> Get the number of child nodes under given scopes. </summary>

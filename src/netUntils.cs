@@ -15,11 +15,11 @@ public class netUntils {
 	public netUntils(){
 		try
 		{
-			AndroidJavaClass cj = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			Debug.Log("jc获取完成");
-		AndroidJavaObject jo =  cj.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject currentActivity =  unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 			Debug.Log("jo:获取完成");
-			dataHandle = new AndroidJavaClass ("com.httpservices.service.DataHandle").CallStatic<AndroidJavaObject>("getInstance",jo);
+			dataHandle = new AndroidJavaClass ("com.httpservices.service.DataHandle").CallStatic<AndroidJavaObject>("getInstance",currentActivity);
 			Debug.Log("dataHandle是否为空"+(dataHandle==null));
 			bool ret = dataHandle.Call<bool>("AppStart");
 		    Debug.Log("dataHandle信息初始完成"+ret);
@@ -50,15 +50,15 @@ public class netUntils {
 	 */
 	public bool isConnect(){
 		// Stays false if the Java call throws.
-		bool bret = false;
+		bool connected = false;
 		try{
-			 bret = dataHandle.Call<bool>("isConnect");
+			 connected = dataHandle.Call<bool>("isConnect");
 			
-			Debug.Log("网络可用！"+bret);
+			Debug.Log("网络可用！"+connected);
 		}catch(Exception e)
 		{
 			Debug.Log("获取网络是否可用失败！");
-			if(dataHandle == null) return bret;
+			if(dataHandle == null) return connected;
 			int rcode = dataHandle.Call<int>("getReceiveCode");
 			Debug.Log("ReceiveCode: "+rcode);
 			if(rcode == dataHandle.GetStatic<int>("EMPTYDATA"))
@@ -72,7 +72,7 @@ public class netUntils {
 				Debug.Log("Receive String: "+receive_string);
 			}
 		}
-		return bret;
+		return connected;
 	}
 	/*
 	 * 用于获取针对指定用户的排名信息
@@ -90,9 +90,9 @@ public class netUntils {
 			AndroidJavaObject[] retObj = dataHandle.Call<AndroidJavaObject[]> ("GetScoreListForUnity",type,number);	
 			int i =0;
 			foreach(AndroidJavaObject score in retObj){
-				string[] temp = score.Call<string[]>("getArray");
-				ret[i,0] = temp[0];
-				ret[i,1] = temp[1];
+				string[] entry = score.Call<string[]>("getArray");
+				ret[i,0] = entry[0];
+				ret[i,1] = entry[1];
 				Debug.Log("ID: "+ret[i,0]+", score: "+ret[i,1]);
 				i ++;
 			}
