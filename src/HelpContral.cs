@@ -124,7 +124,7 @@ public class HelpContral : MonoBehaviour
 			// The cooldown is counted in FixedUpdate ticks, so a higher AttackSpeed fires more
 			// often. For example, AttackSpeed 25 gives 625 / 25 = 25 ticks between shots. Integer
 			// division truncates, and an AttackSpeed of zero would throw.
-			demoCooldown = (int)(625 / demoAttackSpeed);
+			demoCooldown = Constant.Attack_Base_Interval / demoAttackSpeed;
 		} else {
 			if (demoIsBullet) {
 				for (int i = 0; i < demoBullets.Length; i++) {
@@ -190,8 +190,8 @@ public class HelpContral : MonoBehaviour
 
 	private void looktitle ()
 	{
-		tk2dSprite[] tmp = TextTitle.GetComponentsInChildren<tk2dSprite> ();
-		foreach (tk2dSprite obj in tmp)
+		tk2dSprite[] titleSprites = TextTitle.GetComponentsInChildren<tk2dSprite> ();
+		foreach (tk2dSprite obj in titleSprites)
 			switch (obj.name) {
 			case "title1":
 				if (about_state == 0) {
@@ -400,7 +400,7 @@ public class HelpContral : MonoBehaviour
 			// The stat bars are clipped horizontally to value / max, so the maxima set in Start
 			// define a full bar. For example, a Range of 125 in the data becomes 1.25, and 1.25 /
 			// 2.5 gives a half-filled bar. Values above the maximum give a ratio above 1.
-			demoCooldown = (int)(625 / demoAttackSpeed);
+			demoCooldown = Constant.Attack_Base_Interval / demoAttackSpeed;
 			//更新数据UI
 			GameObject.Find ("Textword/sd").GetComponent<tk2dClippedSprite> ().clipTopRight = new Vector2 (demoAttackSpeed / maxAttackSpeed, 1f);
 			GameObject.Find ("Textword/fw").GetComponent<tk2dClippedSprite> ().clipTopRight = new Vector2 (demoRange / maxRange, 1f);
@@ -568,19 +568,19 @@ public class HelpContral : MonoBehaviour
 				demoAttackEffect.SetActive (false);
 			};
 		}
-		demoCooldown = (int)(625 / demoAttackSpeed);
+		demoCooldown = Constant.Attack_Base_Interval / demoAttackSpeed;
 
 
-		tk2dSprite[] tmp = GameObject.Find ("Textword").GetComponentsInChildren<tk2dSprite> ();
-		foreach (tk2dSprite obj1 in tmp) 
+		tk2dSprite[] textSprites = GameObject.Find ("Textword").GetComponentsInChildren<tk2dSprite> ();
+		foreach (tk2dSprite sprite in textSprites) 
 		{
-	          switch (obj1.name) {
+	          switch (sprite.name) {
 			      case "describle" : 
 			             
-						 obj1.SetSprite ("describle_" + index);
+						 sprite.SetSprite ("describle_" + index);
 						 break;
 			      case "whichTowerName":
-						 obj1.SetSprite ("weanponname_" + index);
+						 sprite.SetSprite ("weanponname_" + index);
 						 break;
 						
 				
@@ -614,9 +614,9 @@ public class HelpContral : MonoBehaviour
 				// Only a horizontal-dominant swipe pages. Moving the finger right shows the
 				// previous page and moving it left shows the next one.
 				if (Input.touches [0].phase == TouchPhase.Ended && Input.touches [0].phase != TouchPhase.Canceled) {
-					Vector2 tmp = Input.touches [0].position;
-					if (Mathf.Abs (m_screenpos.x - tmp.x) > Mathf.Abs (m_screenpos.y - tmp.y)) {
-						if (m_screenpos.x - tmp.x < 0) {
+					Vector2 endpos = Input.touches [0].position;
+					if (Mathf.Abs (m_screenpos.x - endpos.x) > Mathf.Abs (m_screenpos.y - endpos.y)) {
+						if (m_screenpos.x - endpos.x < 0) {
 							if (about_state == 0) {
 								if (gl_page > 1) {
 									gl_page -= 1;
@@ -653,7 +653,7 @@ public class HelpContral : MonoBehaviour
 										0));
 								}
 							}
-						} else if (m_screenpos.x - tmp.x > 0) {
+						} else if (m_screenpos.x - endpos.x > 0) {
 							if (about_state == 0) {
 								if (gl_page < 4) {
 									gl_page += 1;

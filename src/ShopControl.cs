@@ -208,18 +208,18 @@ public class ShopControl : MonoBehaviour {
 		display.gameObject.SetActive(true);
 		display.FindChild("Image").GetComponent<tk2dSprite>().SetSprite(selected);
 		text.gameObject.SetActive(true);
-		tk2dTextMesh t1 = text.FindChild("Title").GetComponent<tk2dTextMesh>();
-		t1.text = texts[selected][0];
-		t1.Commit();
-		tk2dTextMesh t2 = text.FindChild("Number").GetComponent<tk2dTextMesh>();
-		t2.text = texts[selected][1];
-		t2.Commit();
-		tk2dTextMesh t3 = text.FindChild("Content").GetComponent<tk2dTextMesh>();
-		t3.text = texts[selected][2];
-		t3.Commit();
-		tk2dTextMesh t4 = text.FindChild("Supplement").GetComponent<tk2dTextMesh>();
-		t4.text = texts[selected][3];
-		t4.Commit();
+		tk2dTextMesh title = text.FindChild("Title").GetComponent<tk2dTextMesh>();
+		title.text = texts[selected][0];
+		title.Commit();
+		tk2dTextMesh number = text.FindChild("Number").GetComponent<tk2dTextMesh>();
+		number.text = texts[selected][1];
+		number.Commit();
+		tk2dTextMesh content = text.FindChild("Content").GetComponent<tk2dTextMesh>();
+		content.text = texts[selected][2];
+		content.Commit();
+		tk2dTextMesh supplement = text.FindChild("Supplement").GetComponent<tk2dTextMesh>();
+		supplement.text = texts[selected][3];
+		supplement.Commit();
 		ResetTowerButtons();
 	}
 	
@@ -240,18 +240,18 @@ public class ShopControl : MonoBehaviour {
 		display.gameObject.SetActive(true);
 		display.FindChild("Image").GetComponent<tk2dSprite>().SetSprite(selected);
 		text.gameObject.SetActive(true);
-		tk2dTextMesh t1 = text.FindChild("Title").GetComponent<tk2dTextMesh>();
-		t1.text = texts[selected][0];
-		t1.Commit();
-		tk2dTextMesh t2 = text.FindChild("Number").GetComponent<tk2dTextMesh>();
-		t2.text = texts[selected][1];
-		t2.Commit();
-		tk2dTextMesh t3 = text.FindChild("Content").GetComponent<tk2dTextMesh>();
-		t3.text = texts[selected][2];
-		t3.Commit();
-		tk2dTextMesh t4 = text.FindChild("Supplement").GetComponent<tk2dTextMesh>();
-		t4.text = texts[selected][3];
-		t4.Commit();
+		tk2dTextMesh title = text.FindChild("Title").GetComponent<tk2dTextMesh>();
+		title.text = texts[selected][0];
+		title.Commit();
+		tk2dTextMesh number = text.FindChild("Number").GetComponent<tk2dTextMesh>();
+		number.text = texts[selected][1];
+		number.Commit();
+		tk2dTextMesh content = text.FindChild("Content").GetComponent<tk2dTextMesh>();
+		content.text = texts[selected][2];
+		content.Commit();
+		tk2dTextMesh supplement = text.FindChild("Supplement").GetComponent<tk2dTextMesh>();
+		supplement.text = texts[selected][3];
+		supplement.Commit();
 		// Both buttons are hidden first. ResetSkillButtons then shows the one that matches the
 		// skill's unlock state.
 		buySkillButton.gameObject.SetActive(false);
@@ -328,18 +328,18 @@ public class ShopControl : MonoBehaviour {
 			display.gameObject.SetActive(true);
 			display.FindChild("Image").GetComponent<tk2dSprite>().SetSprite(selected);
 			text.gameObject.SetActive(true);
-			tk2dTextMesh t1 = text.FindChild("Title").GetComponent<tk2dTextMesh>();
-			t1.text = texts[selected][0];
-			t1.Commit();
-			tk2dTextMesh t2 = text.FindChild("Number").GetComponent<tk2dTextMesh>();
-			t2.text = texts[selected][1];
-			t2.Commit();
-			tk2dTextMesh t3 = text.FindChild("Content").GetComponent<tk2dTextMesh>();
-			t3.text = texts[selected][2];
-			t3.Commit();
-			tk2dTextMesh t4 = text.FindChild("Supplement").GetComponent<tk2dTextMesh>();
-			t4.text = texts[selected][3];
-			t4.Commit();
+			tk2dTextMesh title = text.FindChild("Title").GetComponent<tk2dTextMesh>();
+			title.text = texts[selected][0];
+			title.Commit();
+			tk2dTextMesh number = text.FindChild("Number").GetComponent<tk2dTextMesh>();
+			number.text = texts[selected][1];
+			number.Commit();
+			tk2dTextMesh content = text.FindChild("Content").GetComponent<tk2dTextMesh>();
+			content.text = texts[selected][2];
+			content.Commit();
+			tk2dTextMesh supplement = text.FindChild("Supplement").GetComponent<tk2dTextMesh>();
+			supplement.text = texts[selected][3];
+			supplement.Commit();
 		} else if (selected == "Package0" || selected == "Package1") {
 			items.FindChild(selected).gameObject.SetActive(true);
 		}

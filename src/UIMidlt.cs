@@ -80,11 +80,11 @@ public class UIMidlt : MonoBehaviour {
 		if (result)
 		{
 			int uploadScore = 0;
-			if (uploadType == 1)
+			if (uploadType == Constant.Highscore_Type_Score)
 			{
 				uploadScore = prf.highscore;
 			} 
-			else if (uploadType == 2)
+			else if (uploadType == Constant.Highscore_Type_Time)
 			{
 				int minuteCount = 0;
 				// Minute mode's level total is the sum of its per-stage counts read from MapData,
@@ -135,23 +135,23 @@ public class UIMidlt : MonoBehaviour {
 		
 		// Starts above the visible area at y 1200 and slides down 2 units a frame to 970 on
 		// success or 950 on failure, about 115 or 125 frames.
-		ResAndObj.uploadBar.localPosition = new Vector3(768, 1200, 1);
+		ResAndObj.uploadBar.localPosition = new Vector3(768, Constant.Upload_Bar_Retract_Position, 1);
 		string sprite = success ? "UploadBarSuccess" : "UploadBarFailed";
 		ResAndObj.uploadBar.GetComponent<tk2dSprite>().SetSprite(sprite);
 		
-		float expandPosition = success ? 970f : 950f;
+		float expandPosition = success ? Constant.Upload_Bar_Expand_Position_Success : Constant.Upload_Bar_Expand_Position_Failed;
 		
 		ResAndObj.uploadBarRetryButton.gameObject.SetActive(!success);
 		ResAndObj.uploadBarCancelButton.gameObject.SetActive(!success);
 		
 		while (ResAndObj.uploadBar.localPosition.y > expandPosition)
 		{
-			ResAndObj.uploadBar.Translate(0, -2, 0);
+			ResAndObj.uploadBar.Translate(0, -Constant.Upload_Bar_Expand_Speed, 0);
 			yield return 0;
 		}
 		
 		// Holds the bar on screen for 300 frames before it retracts.
-		for (int i = 0; i < 300; i++) 
+		for (int i = 0; i < Constant.Upload_Bar_Delay; i++) 
 		{
 			yield return 0;
 		}
@@ -163,9 +163,9 @@ public class UIMidlt : MonoBehaviour {
 		// Cancels the show animation so it cannot keep pulling the bar down while this pushes it
 		// up.
 		StopCoroutine("ShowUploadBar");
-		while (ResAndObj.uploadBar.localPosition.y < 1200)
+		while (ResAndObj.uploadBar.localPosition.y < Constant.Upload_Bar_Retract_Position)
 		{
-			ResAndObj.uploadBar.Translate(0, 2, 0);
+			ResAndObj.uploadBar.Translate(0, Constant.Upload_Bar_Expand_Speed, 0);
 			yield return 0;
 		}
 	}
@@ -387,7 +387,7 @@ public class UIMidlt : MonoBehaviour {
 		loadingPage.SetActive(false);
 		
 		ViewState=2;
-		gkstate[0]=0;
+		gkstate[0]=Constant.Game_Mode_Theme;
 		if(usingPre_obj == null)
 		{
 			usingPre_obj = (GameObject)Resources.Load("themUI");
@@ -405,7 +405,7 @@ public class UIMidlt : MonoBehaviour {
 		ViewState=3;
 		// gkstate[0] holds the selected mode: 0 theme, 1 challenge, 2 minute, matching the model
 		// index used by ishidegk.
-		gkstate[0]=2;
+		gkstate[0]=Constant.Game_Mode_Minute;
 		if(usingPre_obj == null)
 		{
 			usingPre_obj = (GameObject)Resources.Load("themlevelUI");
@@ -421,7 +421,7 @@ public class UIMidlt : MonoBehaviour {
 	/*--加载挑战界面--*/
 	public void LoadChellenge () {
 		ViewState=4;
-		gkstate[0]=1;
+		gkstate[0]=Constant.Game_Mode_Challenge;
 		if(usingPre_obj == null)
 		{
 			usingPre_obj = (GameObject)Resources.Load("themlevelUI");
@@ -526,43 +526,43 @@ public class UIMidlt : MonoBehaviour {
 	/// </summary>
 	public bool ishidegk(int model, int them, int gk)
 	{
-		bool state0 = false;
-		bool state1 = false;
+		bool enemyReady = false;
+		bool extraEnemyReady = false;
 		
 		int enemyId = 0;
-		int gkext = 0;
+		int extraEnemyId = 0;
 		// gk arrives zero-based; incrementing makes it one-based, so theme 0 level 11 (gk 10 on
 		// entry) is the first hidden one and maps to pet 1.
 		gk++;
 		
 		switch (model)
 		{
-		case 0://theme mode
+		case Constant.Game_Mode_Theme://theme mode
 			switch(them)
 			{
 			case 0:if(gk<11)return true;
 				enemyId = gk-10;break;
 			case 1:if(gk<12)return true;
-				if(gk == 12){enemyId=5;gkext=37;}
+				if(gk == 12){enemyId=5;extraEnemyId=37;}
 				else if(gk>12)enemyId=gk-7;break;
 			case 2:if(gk<13)return true;
-				if(gk == 13){enemyId=9;gkext=38;}
+				if(gk == 13){enemyId=9;extraEnemyId=38;}
 				else enemyId=gk-4;break;
 			case 3:if(gk<12)return true;
-				if(gk == 12){enemyId=13;gkext=39;}
+				if(gk == 12){enemyId=13;extraEnemyId=39;}
 				else enemyId=gk+1;break;
 			case 4:if(gk<12)return true;
-				if(gk == 12){enemyId=17;gkext=40;}
+				if(gk == 12){enemyId=17;extraEnemyId=40;}
 				else enemyId=gk+5;break;
 			case 5:if(gk<13)return true;
-				if(gk == 13){enemyId=21;gkext=41;}
+				if(gk == 13){enemyId=21;extraEnemyId=41;}
 				else enemyId=gk+8;break;
 			}break;
-		case 1://chellenge mode 
+		case Constant.Game_Mode_Challenge://chellenge mode 
 			if(gk<21)return true;
-			if(gk == 21){enemyId=42;gkext=43;}
+			if(gk == 21){enemyId=42;extraEnemyId=43;}
 			else			enemyId=gk+4;break;
-		case 2://minute mode
+		case Constant.Game_Mode_Minute://minute mode
 			if(gk<14)		return true;
 			// With gk of 14 or more, 14 maps to pet 44, 20 to pet 45 and every other level to
 			// gk+17; 15 gives pet 32.
@@ -572,17 +572,17 @@ public class UIMidlt : MonoBehaviour {
 		}
 
         // Pet ids are one-based while culPetState rows are zero-based, so id 5 reads row 4; an id
-        // of 0 means no pet requirement and leaves state0 false.
+        // of 0 means no pet requirement and leaves enemyReady false.
         if (enemyId != 0 && prf.culPetState[enemyId - 1, 0] == 2)
-            state0 = true;
+            enemyReady = true;
 
-        // A zero gkext means no second pet is required, so that half of the check passes by
+        // A zero extraEnemyId means no second pet is required, so that half of the check passes by
         // default.
-        if (gkext != 0 && prf.culPetState[gkext - 1, 0] == 2)
-            state1 = true;
-        else if (gkext == 0)
-            state1 = true;
+        if (extraEnemyId != 0 && prf.culPetState[extraEnemyId - 1, 0] == 2)
+            extraEnemyReady = true;
+        else if (extraEnemyId == 0)
+            extraEnemyReady = true;
 
-		return state0 && state1;
+		return enemyReady && extraEnemyReady;
 	}
 }

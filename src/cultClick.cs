@@ -3,10 +3,10 @@ using UnityEngine;
 public class cultClick : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
-		tk2dUIItem bi = GetComponent<tk2dUIItem>();
-		if (bi)
+		tk2dUIItem uiItem = GetComponent<tk2dUIItem>();
+		if (uiItem)
 		{
-			bi.OnClick += ClickChange;
+			uiItem.OnClick += ClickChange;
 		}
 	}
 

@@ -40,10 +40,10 @@ public class cultDrag : MonoBehaviour {
 		
 		// A drag beyond maxsoad either way changes the page; shorter drags snap back to the
 		// current page.
-		float soad = pages_transform.position.x-starPoint.x;
+		float dragDistance = pages_transform.position.x-starPoint.x;
 		
-		if(soad > maxsoad)	Levelsminus();
-		else if(soad < -maxsoad)	Levelsadd();
+		if(dragDistance > maxsoad)	Levelsminus();
+		else if(dragDistance < -maxsoad)	Levelsadd();
 		
 		// Each page is 960 wide with page 0 centred at x 480, so page 2 tweens to x -1440 over
 		// half a second.

@@ -78,7 +78,7 @@ public class cultcontral : MonoBehaviour {
 												"王者的世界注定是孤独的，但我却是注定的王者。"
 												};
 
-	private static Dictionary<string, int> cb;		//newLand识别
+	private static Dictionary<string, int> newLandSlots;		//newLand识别
 	private static Dictionary<string, int> cc;
 	
 	private string[] petname=new string[]{								//剪影
@@ -135,17 +135,17 @@ public class cultcontral : MonoBehaviour {
 	void initpet(){
 		// Each of the 45 slots "pet_1".."pet_45" gets a locked or unlocked overlay from the
 		// profile. Slots 1 to 42 use the pet prefabs and slots 43 to 45 use the boss prefabs.
-		GameObject prefab_lock=(GameObject)Resources.Load("petlocked") as GameObject;			//加载预制
-		GameObject prefab_and=(GameObject)Resources.Load("petunlocked") as GameObject;
-		GameObject prefab_except_lock=(GameObject)Resources.Load("bosslocked") as GameObject;
-		GameObject prefab_except_and=(GameObject)Resources.Load("bossunlocked") as GameObject;
+		GameObject prefab_lock=(GameObject)Resources.Load("petlocked");			//加载预制
+		GameObject prefab_unlock=(GameObject)Resources.Load("petunlocked");
+		GameObject prefab_boss_lock=(GameObject)Resources.Load("bosslocked");
+		GameObject prefab_boss_unlock=(GameObject)Resources.Load("bossunlocked");
 		
 		// i is 1-based to match the scene object names, so the profile row is i-1.
 		for(int i=1;i<=45;i++){
 			pet_obj=GameObject.Find("pet_"+i);
 			if(i<43){
 				if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==0){			//未解锁
-					GameObject go_lock=(GameObject)Instantiate(prefab_lock) as GameObject;
+					GameObject go_lock=(GameObject)Instantiate(prefab_lock);
 					tk2dTextMesh words_lock=go_lock.GetComponentInChildren<tk2dTextMesh>();
 					words_lock.text=i.ToString();
 					words_lock.Commit();
@@ -156,34 +156,34 @@ public class cultcontral : MonoBehaviour {
                     // reset to unit scale there.
                     if (i >= 37) go_lock.transform.localScale = Vector3.one;
 				}else{																//解锁
-					GameObject go_and=(GameObject)Instantiate(prefab_and) as GameObject;
-					go_and.transform.parent=pet_obj.transform;
+					GameObject go_unlock=(GameObject)Instantiate(prefab_unlock);
+					go_unlock.transform.parent=pet_obj.transform;
                     // Slots 37 and up are shifted down 20 units. openlock_Now applies the same
                     // offset so that a fresh unlock lines up with a reload.
-                    go_and.transform.localPosition = (i >= 37) ? new Vector3(0, -20, 0) : Vector3.zero;
+                    go_unlock.transform.localPosition = (i >= 37) ? new Vector3(0, -20, 0) : Vector3.zero;
 
                     pet_obj = GameObject.Find("PetAnimate_" + i);
 
-					tk2dSprite SC=pet_obj.GetComponent<tk2dSprite>();
+					tk2dSprite petSprite=pet_obj.GetComponent<tk2dSprite>();
 					// Growth is replayed from the saved state: +2 sprite scale and +5 height per
 					// stage. State 1 with one food finished gets one step and state 2 gets two, the
 					// same steps FeedBread and FeedMilk add when a food is finished.
 					if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==1&&(UIMidlt.myMidlt.getProfile().culPetState[(i-1),1]==0||UIMidlt.myMidlt.getProfile().culPetState[(i-1),2]==0)){
-						SC.scale=new Vector3(SC.scale.x+2f,SC.scale.y+2f,1f);
+						petSprite.scale=new Vector3(petSprite.scale.x+2f,petSprite.scale.y+2f,1f);
 						pet_obj.transform.localPosition=new Vector3(pet_obj.transform.localPosition.x,pet_obj.transform.localPosition.y+5f,pet_obj.transform.localPosition.z);
 					}else if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==2){
-						SC.scale=new Vector3(SC.scale.x+4f,SC.scale.y+4f,1f);
+						petSprite.scale=new Vector3(petSprite.scale.x+4f,petSprite.scale.y+4f,1f);
 						pet_obj.transform.localPosition=new Vector3(pet_obj.transform.localPosition.x,pet_obj.transform.localPosition.y+10f,pet_obj.transform.localPosition.z);
 					}
 				}
 			}else{
 				if(UIMidlt.myMidlt.getProfile().culPetState[(i-1),0]==0){												//未解锁
-					GameObject go=(GameObject)Instantiate(prefab_except_lock) as GameObject;
+					GameObject go=(GameObject)Instantiate(prefab_boss_lock);
 					go.name="petlocked_"+i;
 					go.transform.parent=pet_obj.transform;
 					go.transform.localPosition=new Vector3(0,0,0);
 				}else{																	//解锁
-					GameObject go=(GameObject)Instantiate(prefab_except_and) as GameObject;
+					GameObject go=(GameObject)Instantiate(prefab_boss_unlock);
 					// Assigning a parent keeps the world position, so the prefab's own local
 					// position is saved first and restored after reparenting.
 					Vector3 bossposition = go.transform.localPosition;
@@ -217,21 +217,21 @@ public class cultcontral : MonoBehaviour {
 		
 		look_ThemsandModel();
 		
-		// Only the children named in cb are changed. cb is a static dictionary built on first use
-		// and shared by all instances.
+		// Only the children named in newLandSlots are changed. newLandSlots is a static dictionary
+		// built on first use and shared by all instances.
 		tk2dSprite[] sprites=newLand.GetComponentsInChildren<tk2dSprite>();			//新领地页面
-		foreach(tk2dSprite A in sprites){
-			string name=A.name;
+		foreach(tk2dSprite sprite in sprites){
+			string name=sprite.name;
             int which;
             if (name != null)
             {
-                if (cb == null)
+                if (newLandSlots == null)
                 {
-                    cb = new Dictionary<string, int>(2);
-                    cb.Add("which_model", 0);
-                    cb.Add("them_pic", 1);
+                    newLandSlots = new Dictionary<string, int>(2);
+                    newLandSlots.Add("which_model", 0);
+                    newLandSlots.Add("them_pic", 1);
                 }
-                if (cb.TryGetValue(name, out which))
+                if (newLandSlots.TryGetValue(name, out which))
                 {
                     switch (which)
                     {
@@ -239,27 +239,27 @@ public class cultcontral : MonoBehaviour {
                             {
                                 if (them_model == 0)
                                 {
-                                    A.SetSprite("themword");
+                                    sprite.SetSprite("themword");
                                 }
                                 else if (them_model == 1)
                                 {
-                                    A.SetSprite("challengeword");
+                                    sprite.SetSprite("challengeword");
                                 }
                                 else if (them_model == 2)
                                 {
-                                    A.SetSprite("timeword");
+                                    sprite.SetSprite("timeword");
                                 }
                             }
                             break;
                         case 1:
                             switch (thems_nub)
                             {
-                                case 0: A.SetSprite("them_tree"); break;
-                                case 1: A.SetSprite("them_snow"); break;
-                                case 2: A.SetSprite("them_fire"); break;
-                                case 3: A.SetSprite("them_desert"); break;
-                                case 4: A.SetSprite("them_sea"); break;
-                                case 5: A.SetSprite("them_marsh"); break;
+                                case 0: sprite.SetSprite("them_tree"); break;
+                                case 1: sprite.SetSprite("them_snow"); break;
+                                case 2: sprite.SetSprite("them_fire"); break;
+                                case 3: sprite.SetSprite("them_desert"); break;
+                                case 4: sprite.SetSprite("them_sea"); break;
+                                case 5: sprite.SetSprite("them_marsh"); break;
                             }
                             break;
                     }
@@ -379,8 +379,8 @@ public class cultcontral : MonoBehaviour {
 		talkCount=200;
 		talk_obj=Instantiate(Resources.Load("CultTalk",typeof(GameObject))) as GameObject;
 		
-		Transform tf=GameObject.Find("PetAnimate_"+(index1+1)).transform;					//说话动画
-		talk_obj.transform.parent=tf;
+		Transform petAnimate=GameObject.Find("PetAnimate_"+(index1+1)).transform;					//说话动画
+		talk_obj.transform.parent=petAnimate;
 		// Bubble placement depends on the page layout. The last pages use bosses, whose parents
 		// are scaled down, so the bubble is scaled up 3x and pushed further out.
 		if(pages_index<6){
@@ -556,8 +556,8 @@ public class cultcontral : MonoBehaviour {
 				go_Unlock.transform.parent=pet_obj.transform;
                 go_Unlock.transform.localPosition = (index1 >= 36) ? new Vector3(0, -20, 0) : Vector3.zero;
 			}else{
-				GameObject prefab_except_and=Resources.Load("bossunlocked") as GameObject;
-				GameObject go_Unlock=Instantiate(prefab_except_and) as GameObject;
+				GameObject prefab_boss_unlock=Resources.Load("bossunlocked") as GameObject;
+				GameObject go_Unlock=Instantiate(prefab_boss_unlock) as GameObject;
 				Vector3 bossposition = go_Unlock.transform.localPosition;
 				go_Unlock.transform.parent=pet_obj.transform;
 				go_Unlock.transform.localPosition = bossposition;
@@ -580,8 +580,8 @@ public class cultcontral : MonoBehaviour {
 				
 				pet_obj = GameObject.Find("PetAnimate_" + (index1 + 1));
 				if(index1<42){
-					tk2dSprite SC=pet_obj.GetComponent<tk2dSprite>();
-					SC.scale=new Vector3(SC.scale.x+2f,SC.scale.y+2f,1f);
+					tk2dSprite petSprite=pet_obj.GetComponent<tk2dSprite>();
+					petSprite.scale=new Vector3(petSprite.scale.x+2f,petSprite.scale.y+2f,1f);
 					pet_obj.transform.localPosition=new Vector3(pet_obj.transform.localPosition.x,pet_obj.transform.localPosition.y+5f,pet_obj.transform.localPosition.z);
 				}else{
 					pet_obj.transform.localScale=new Vector3(pet_obj.transform.localScale.x+0.05f,pet_obj.transform.localScale.y+0.05f,1f);
@@ -607,7 +607,7 @@ public class cultcontral : MonoBehaviour {
 				if(otherPet==0){
 					shownew_land();
 				}else{
-					needAnotherTip=(GameObject)Instantiate(Resources.Load("NeedAnotherTip",typeof(GameObject))) as GameObject;
+					needAnotherTip=(GameObject)Instantiate(Resources.Load("NeedAnotherTip",typeof(GameObject)));
 					needAnotherTip.transform.FindChild("Pet/Image").GetComponent<tk2dSprite>().SetSprite(petname[otherPet]);
 					tk2dTextMesh otherNumber=needAnotherTip.transform.FindChild("Pet/Number").GetComponent<tk2dTextMesh>();
 					otherNumber.text=(otherPet+1).ToString();
@@ -636,8 +636,8 @@ public class cultcontral : MonoBehaviour {
 				
 				pet_obj = GameObject.Find("PetAnimate_" + (index1 + 1));
 				if(index1<42){
-					tk2dSprite SC=pet_obj.GetComponent<tk2dSprite>();
-					SC.scale=new Vector3(SC.scale.x+2f,SC.scale.y+2f,1f);
+					tk2dSprite petSprite=pet_obj.GetComponent<tk2dSprite>();
+					petSprite.scale=new Vector3(petSprite.scale.x+2f,petSprite.scale.y+2f,1f);
 					pet_obj.transform.localPosition=new Vector3(pet_obj.transform.localPosition.x,pet_obj.transform.localPosition.y+5f,pet_obj.transform.localPosition.z);
 				}else{
 					pet_obj.transform.localScale=new Vector3(pet_obj.transform.localScale.x+0.05f,pet_obj.transform.localScale.y+0.05f,1f);
@@ -658,7 +658,7 @@ public class cultcontral : MonoBehaviour {
 				if(otherPet==0){
 					shownew_land();
 				}else{
-					needAnotherTip=(GameObject)Instantiate(Resources.Load("NeedAnotherTip",typeof(GameObject))) as GameObject;
+					needAnotherTip=(GameObject)Instantiate(Resources.Load("NeedAnotherTip",typeof(GameObject)));
 					needAnotherTip.transform.FindChild("Pet/Image").GetComponent<tk2dSprite>().SetSprite(petname[otherPet]);
 					tk2dTextMesh otherNumber=needAnotherTip.transform.FindChild("Pet/Number").GetComponent<tk2dTextMesh>();
 					otherNumber.text=(otherPet+1).ToString();
@@ -681,11 +681,11 @@ public class cultcontral : MonoBehaviour {
 		bigbtn.SetActive(false);
 	}
 	
-	public void PetClicked(string petname){
-		// The pet number is taken after the last underscore, e.g. "pet_12" gives find 12 and
+	public void PetClicked(string objName){
+		// The pet number is taken after the last underscore, e.g. "pet_12" gives petNumber 12 and
 		// index1 11. A name without digits after the underscore makes Convert throw.
-		int find = Convert.ToInt32(petname.Substring(petname.LastIndexOf("_")+1));
-		index1 =find-1;
+		int petNumber = Convert.ToInt32(objName.Substring(objName.LastIndexOf("_")+1));
+		index1 =petNumber-1;
 
 		// For normal pets, index is the 1-based position on a six-slot page, e.g. index1 13 gives
 		// 2. For bosses it is the 0-based offset past 42.
@@ -736,58 +736,58 @@ public class cultcontral : MonoBehaviour {
 	/// none.
 	/// </summary>
 	public int isNewLand(int petn){
-		int unlock=0;
+		int partner=0;
 		if(petn==4||petn==36){														//领地1
 			if(UIMidlt.myMidlt.getProfile().culPetState[4,0]!=2||UIMidlt.myMidlt.getProfile().culPetState[36,0]!=2){
 				if(petn==4){
-					unlock=36;
+					partner=36;
 				}else{
-					unlock=4;
+					partner=4;
 				}
 			}
 		}else if(petn==8||petn==37){												//领地2
 			if(UIMidlt.myMidlt.getProfile().culPetState[8,0]!=2||UIMidlt.myMidlt.getProfile().culPetState[37,0]!=2){
 				if(petn==8){
-					unlock=37;
+					partner=37;
 				}else{
-					unlock=8;
+					partner=8;
 				}
 			}
 		}else if(petn==12||petn==38){												//领地3
 			if(UIMidlt.myMidlt.getProfile().culPetState[12,0]!=2||UIMidlt.myMidlt.getProfile().culPetState[38,0]!=2){
 				if(petn==12){
-					unlock=38;
+					partner=38;
 				}else{
-					unlock=12;
+					partner=12;
 				}
 			}
 		}else if(petn==16||petn==39){												//领地4
 			if(UIMidlt.myMidlt.getProfile().culPetState[16,0]!=2||UIMidlt.myMidlt.getProfile().culPetState[39,0]!=2){
 				if(petn==16){
-					unlock=39;
+					partner=39;
 				}else{
-					unlock=16;
+					partner=16;
 				}
 			}
 		}else if(petn==20||petn==40){												//领地5
 			if(UIMidlt.myMidlt.getProfile().culPetState[20,0]!=2||UIMidlt.myMidlt.getProfile().culPetState[40,0]!=2){
 				if(petn==20){
-					unlock=40;
+					partner=40;
 				}else{
-					unlock=20;
+					partner=20;
 				}
 			}
 		}else if(petn==41||petn==42){												//领地6
 			if(UIMidlt.myMidlt.getProfile().culPetState[41,0]!=2||UIMidlt.myMidlt.getProfile().culPetState[42,0]!=2){
 				if(petn==41){
-					unlock=42;
+					partner=42;
 				}else{
-					unlock=41;
+					partner=41;
 				}
 			}
 		}
 		
-		return unlock;
+		return partner;
 	}
 
     public void IsNewWeaponUnlock(int petIndex)

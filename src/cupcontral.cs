@@ -230,16 +230,16 @@ public class cupcontral : MonoBehaviour {
 	/// <param name="them">Them.</param>
 	/// <param name="levels_length">Levels_length.</param>
 	bool ishadStar(int model,int them,int levels_length){
-		bool retan = false;
+		bool hasStar = false;
 		// The loop reads levels_length entries, so each saved star row must be at least as long as
 		// the matching them_length entry.
 		for (int i = 0; i < levels_length; i++) {
 			if(levelStars[model][them][i] > 0){
-				retan = true;
+				hasStar = true;
 				break;
 			}
 		}
-		return retan;
+		return hasStar;
 	}
 	/// <summary>
 	/// Isalls the stars three.
@@ -250,14 +250,14 @@ public class cupcontral : MonoBehaviour {
 	/// <param name="levels_length">Levels_length.</param>
 	bool isallStarsThree(int model,int them,int levels_length){
 		// An all-true default means a length of 0 would count as every level at three stars.
-		bool retan = true;
+		bool allThree = true;
 		for (int i = 0; i < levels_length; i++) {
 			if(levelStars[model][them][i] != 3){
-				retan = false;
+				allThree = false;
 				break;
 			}
 		}
-		return retan;
+		return allThree;
 	}
 
 	/// <summary>
@@ -269,14 +269,14 @@ public class cupcontral : MonoBehaviour {
 	/// <param name="levels_length">Levels_length.</param>
 	bool isallClear(int model,int them,int levels_length){
 		// As with stars, a length of 0 would count as every obstacle cleared.
-		bool retan = true;
+		bool allClear = true;
 		for (int i = 0; i < levels_length; i++) {
 			if(!levelObstacleClear[model][them][i]){
-				retan = false;
+				allClear = false;
 				break;
 			}
 		}
-		return retan;
+		return allClear;
 	}
 
 // share result

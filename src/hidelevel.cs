@@ -49,19 +49,19 @@ public class hidelevel : MonoBehaviour {
 		ttext2.text = nub.ToString();
 		ttext2.Commit();	
 	}
-	private void OnPetClicked(tk2dUIItem obj)
+	private void OnPetClicked(tk2dUIItem item)
 	{
 		// The object names are expected as "prefix_N". Without an underscore and a number after
 		// it, the parse throws.
-		int index =  int.Parse(obj.name.Split('_')[1]);
-		int thems = 0;
+		int index =  int.Parse(item.name.Split('_')[1]);
+		int page = 0;
 		// Indices 1-42 map six per group, so 1-6 give 0 and 37-42 give 6. Above 42 the mapping is
 		// one per index, so 43 gives 7.
 		if(index <= 42){
-			thems = (index-1)/6;
+			page = (index-1)/6;
 		}else{
-			thems = index-36;
+			page = index-36;
 		}
-		levelcontral.instant.LoadCult(thems);
+		levelcontral.instant.LoadCult(page);
 	}
 }

@@ -16,9 +16,9 @@ public class levelDrag : MonoBehaviour {
 	{
 		if (pressed)
 		{
-			Vector3 speed = levels_transform.position;
-			speed.x = levelsPosition+ Input.mousePosition.x - mousePosition;
-			levels_transform.position = speed;
+			Vector3 newPosition = levels_transform.position;
+			newPosition.x = levelsPosition+ Input.mousePosition.x - mousePosition;
+			levels_transform.position = newPosition;
 		}
 	}
 	
@@ -51,10 +51,10 @@ public class levelDrag : MonoBehaviour {
 	public void OnReleaseChange(){
 		pressed=false;
 		//抬起时计算手指滑动的距离，判定是否拖动
-		float each = 	Input.mousePosition.x - mousePosition;
-		if(each > maxsoad){
+		float dragDistance = 	Input.mousePosition.x - mousePosition;
+		if(dragDistance > maxsoad){
 			Levelsminus ();
-		}else if(each < -maxsoad){
+		}else if(dragDistance < -maxsoad){
 			Levelsadd ();
 		}
 		//图片移动
@@ -96,10 +96,10 @@ public class levelDrag : MonoBehaviour {
 
 		pressed=false;
 		//抬起时计算手指滑动的距离，判定是否拖动
-		float each = 	Input.mousePosition.x - mousePosition;
-		if(each > maxsoad){
+		float dragDistance = 	Input.mousePosition.x - mousePosition;
+		if(dragDistance > maxsoad){
 			Themsminus ();
-		}else if(each < -maxsoad){
+		}else if(dragDistance < -maxsoad){
 			Themsadd ();
 		}
 		//图片移动

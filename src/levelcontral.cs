@@ -819,14 +819,14 @@ public class levelcontral : UnityEngine.MonoBehaviour {
         UnityEngine.Object.Destroy(gameObject);
         UIMidlt.myMidlt.LoadCult(page);
     }
-    public void LevelClickLoad(string arg)
+    public void LevelClickLoad(string cardName)
     {
         // The card index is the text after the last 'l' in the name. For example, "level12" gives
         // 12. Convert.ToInt32 throws if that text is not a number.
-        int i = System.Convert.ToInt32(arg.Substring(arg.LastIndexOf("l") + 1));
+        int cardIndex = System.Convert.ToInt32(cardName.Substring(cardName.LastIndexOf("l") + 1));
         // A tap on a card other than the selected one does nothing here. Only the selected card
         // starts a battle, and only when its index is below the unlocked count.
-        if (i == UIMidlt.myMidlt.gkstate[2])
+        if (cardIndex == UIMidlt.myMidlt.gkstate[2])
         {
             if (UIMidlt.myMidlt.gkstate[2] < UIMidlt.myMidlt.getProfile().levelProgress[UIMidlt.myMidlt.gkstate[0]][UIMidlt.myMidlt.gkstate[1]])
             {

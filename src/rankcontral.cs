@@ -70,10 +70,10 @@ public class rankcontral : MonoBehaviour {
 		if(loading && loadingstate==0)
 		{
 			load_transform.Rotate(new Vector3(0,0,countload));
-			cnl++;
-			if(cnl == 1200)
+			spinFrames++;
+			if(spinFrames == 1200)
 			{
-				cnl = 0;
+				spinFrames = 0;
 				countload --;
 				if(countload == -360)
 				{
@@ -189,9 +189,9 @@ public class rankcontral : MonoBehaviour {
 		// here and the yield comes after. All the Java calls run in the coroutine's first step.
 		try
 		{
-			bool bret = UIMidlt.myMidlt.getNetUntils().isConnect();
+			bool connected = UIMidlt.myMidlt.getNetUntils().isConnect();
 			
-			if(bret)
+			if(connected)
 			{
 				
 				//获取获取针对指定用户的排名信息
@@ -246,28 +246,28 @@ public class rankcontral : MonoBehaviour {
 	int  maxpage(string [,] place)
 	{
 		// Counts rows whose score column is non-null. place must have at least 50 rows.
-		int bb = 0;
+		int entryCount = 0;
 		for(int i=0; i<50;i++)
 		{
 			if(place[i,1]!= null){
-				bb = bb+1;
+				entryCount = entryCount+1;
 			}
 		}
 		// Pages of 10, at least 1 and at most 5. For example, 23 entries give 2 full pages plus 3
 		// left over, which is 3 pages. 0 entries give 1 page, and 50 give 5.
-		int rp = bb/10;
-		int yp = bb%10;
+		int pageCount = entryCount/10;
+		int remainder = entryCount%10;
 		//确定最大的页数
-		if(rp==0){
-			rp = 1;
+		if(pageCount==0){
+			pageCount = 1;
 		}
-		else if(rp != 0 && yp>0){
-			rp = rp+1;
+		else if(pageCount != 0 && remainder>0){
+			pageCount = pageCount+1;
 		}
-		if(rp>5){
-			rp = 5;
+		if(pageCount>5){
+			pageCount = 5;
 		}
-		return rp;
+		return pageCount;
 	}
 	
 	//显示自己的排名
@@ -596,5 +596,5 @@ public class rankcontral : MonoBehaviour {
 		}
 	
 	//处理
-	int cnl = 0;
+	int spinFrames = 0;
 }

@@ -140,7 +140,7 @@ public class themscontral : MonoBehaviour
 
 			// The child name is built from stageStrs[i], so stageStrs needs at least six entries
 			// matching the scene's Stage objects.
-			Transform thems = this.transform.FindChild("thems/" + "Stage" + UIMidlt.myMidlt.stageStrs[i]);
+			Transform stage = this.transform.FindChild("thems/" + "Stage" + UIMidlt.myMidlt.stageStrs[i]);
 		
 			//专场解锁//
 			bool isOpen			= UIMidlt.myMidlt.getProfile().levelProgress[0][i] > 0;	
@@ -167,45 +167,45 @@ public class themscontral : MonoBehaviour
 			}	
 
 			//添加点击事件//
-			levelDrag themClick = thems.GetComponent<levelDrag>();
+			levelDrag themClick = stage.GetComponent<levelDrag>();
 			// Remove before adding so that re-running theminit (as OnBuyResult does) never
 			// attaches the handler twice.
-			thems.GetComponent<tk2dUIItem>().OnClick -= themClick.onClickChange_Thems;
-			thems.GetComponent<tk2dUIItem>().OnClick += themClick.onClickChange_Thems;
+			stage.GetComponent<tk2dUIItem>().OnClick -= themClick.onClickChange_Thems;
+			stage.GetComponent<tk2dUIItem>().OnClick += themClick.onClickChange_Thems;
 
 			//添加是否解锁样式//
 			if(isOpen){
 
-				thems.FindChild("Lock").renderer.enabled = false;
-				thems.FindChild("Texture").GetComponent<tk2dSprite>().color = Color.white;
+				stage.FindChild("Lock").renderer.enabled = false;
+				stage.FindChild("Texture").GetComponent<tk2dSprite>().color = Color.white;
 			}
 			else{
 
-				thems.FindChild("Lock").renderer.enabled = true;
-				thems.FindChild("Texture").GetComponent<tk2dSprite>().color = new Color(0.5f,0.5f,0.5f);
+				stage.FindChild("Lock").renderer.enabled = true;
+				stage.FindChild("Texture").GetComponent<tk2dSprite>().color = new Color(0.5f,0.5f,0.5f);
 			}
 
-			thems.FindChild("CompleteBar/Max").GetComponent<NumberShower>().Show(maxLevel);
-			thems.FindChild("CompleteBar/Current").GetComponent<NumberShower>().Show(currentLevel);
+			stage.FindChild("CompleteBar/Max").GetComponent<NumberShower>().Show(maxLevel);
+			stage.FindChild("CompleteBar/Current").GetComponent<NumberShower>().Show(currentLevel);
 
-			thems.FindChild("StarBar/Max").GetComponent<NumberShower>().Show(maxStar);
-			thems.FindChild("StarBar/Current").GetComponent<NumberShower>().Show(currentStar);
+			stage.FindChild("StarBar/Max").GetComponent<NumberShower>().Show(maxStar);
+			stage.FindChild("StarBar/Current").GetComponent<NumberShower>().Show(currentStar);
 
-			thems.FindChild("ThreeStarsBar/Max").GetComponent<NumberShower>().Show(maxThreeStars);
-			thems.FindChild("ThreeStarsBar/Current").GetComponent<NumberShower>().Show(currentThreeStars);
+			stage.FindChild("ThreeStarsBar/Max").GetComponent<NumberShower>().Show(maxThreeStars);
+			stage.FindChild("ThreeStarsBar/Current").GetComponent<NumberShower>().Show(currentThreeStars);
 
 			// Only chapters 1, 4 and 5 have boss badges, read from bossConquer[0], [1] and [2] in
 			// that order.
 			switch(i){
 
 				case 1:
-					thems.FindChild("BadgeFoxKing").renderer.enabled = UIMidlt.myMidlt.getProfile().bossConquer[0];
+					stage.FindChild("BadgeFoxKing").renderer.enabled = UIMidlt.myMidlt.getProfile().bossConquer[0];
 					break;
 				case 4:
-					thems.FindChild("BadgeWhale").renderer.enabled = UIMidlt.myMidlt.getProfile().bossConquer[1];
+					stage.FindChild("BadgeWhale").renderer.enabled = UIMidlt.myMidlt.getProfile().bossConquer[1];
 					break;
 				case 5:
-					thems.FindChild("BadgeWorfKing").renderer.enabled = UIMidlt.myMidlt.getProfile().bossConquer[2];
+					stage.FindChild("BadgeWorfKing").renderer.enabled = UIMidlt.myMidlt.getProfile().bossConquer[2];
 					break;
 				default:
 					break;
